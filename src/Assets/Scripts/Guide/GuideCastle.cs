@@ -1,0 +1,54 @@
+using UnityEngine;
+
+//古堡的引导
+public class GuideCastle : BaseUI
+{
+    private const string oldBtnPath = "ui_main(Clone)/Grid1/castlebtn";
+    private const string newBtnPath = "castlebtn";
+
+    private GameObject btnObj;
+    private Transform oldTarget;
+    private Transform newTarget;
+
+
+    public override EnumUIType GetUIType()
+    {
+        return EnumUIType.panel_guide_castle;
+    }
+
+    protected override void OnLoad()
+    {
+        base.OnLoad();
+        UIManager.Instance.CloseGuideMutexUI();
+        //找到按钮 存储
+        btnObj = transform.FindChild("mask").gameObject;
+
+        UIEventListener.Get(btnObj).onClick = OnClick;
+        
+    }
+
+    //设置引导圈的新坐标
+    protected override void OnSetTargetPos()
+    {
+        oldTarget = Game.Instance.NguiCamera.gameObject.transform.FindChild(oldBtnPath);
+        newTarget = transform.FindChild(newBtnPath);
+        if(oldTarget!=null && newTarget!=null)
+            newTarget.position = oldTarget.position;
+    }
+
+
+    //---------------------和古堡按钮绑定 手动触发按钮 关闭自己 打开新ui-----------------------
+    void OnClick(GameObject go)
+    {
+        if (oldTarget == null)//防止上一个ui还未加载出来 让oldtarget为null 尝试绑定一次
+            OnSetTargetPos();
+
+        if (oldTarget != null)
+        {
+            UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).OnClick(oldTarget.gameObject);
+            UIManager.Instance.CloseUI(EnumUIType.panel_guide_castle);
+            UIManager.Instance.OpenUI(EnumUIType.panel_guide_castle_1, typeof(GuideCastle_1));
+        }
+       
+    }
+}

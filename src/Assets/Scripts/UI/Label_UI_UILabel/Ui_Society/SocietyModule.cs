@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SocietyModule : BaseObject
+{
+    public SocietyModule()
+    {
+        this.AutoRegisterToModuleManager = true;
+    }
+
+    protected override void OnLoad()
+    {
+        base.OnLoad();
+    }
+}
