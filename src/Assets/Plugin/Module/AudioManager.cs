@@ -221,7 +221,7 @@ public class AudioManager : MonoBehaviour {
         return useAudio;
     }
 
-    public void PlayAudioEffect(string name, bool loop) {
+    public void PlayAudioEffect(string name, bool loop = false) {
         if (!OpenSound) return;
             
         if (!DicAudioClip.ContainsKey(name))
@@ -262,7 +262,7 @@ public class AudioManager : MonoBehaviour {
     /// <summary>
     /// 同时只播一个，这里面包括音乐与音效(不包括点击音效)
     /// </summary>
-    public void PlayAudioEffect(string name, AudioEffectType type, bool loop)
+    public void PlayAudioEffect(string name, AudioEffectType type, bool loop = false)
     {
         if (!OpenSound) return;
         if (!DicAudioClip.ContainsKey(name))

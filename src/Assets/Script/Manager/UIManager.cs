@@ -339,7 +339,7 @@ public class UIManager
     /// 打开UI界面（多个）
     /// </summary>
     /// <param name="uiTypes"></param>
-    public void OpenUI(EnumUIType[] uiTypes)
+    public void OpenUI(params EnumUIType[] uiTypes)
     {
         OpenUI(false, uiTypes, null);
     }
@@ -810,7 +810,7 @@ public class UIManager
         }
     }
 
-    public void SetUITweenPos(EnumUIType uiType, Vector3 startPos, Vector3 endPos, bool isSwap)
+    public void SetUITweenPos(EnumUIType uiType, Vector3 startPos, Vector3 endPos, bool isTween = false)
     {
         GameObject uiObject = null;
         if (dicAllOpenUI.TryGetValue(uiType, out uiObject))
@@ -818,7 +818,7 @@ public class UIManager
             TweenPosition tweenPos = uiObject.GetComponent<TweenPosition>();
             if (tweenPos != null)
             {
-                if (isSwap)
+                if (isTween)
                 {
                     Vector3 pos = uiObject.transform.localPosition;
                     if (endPos == pos)

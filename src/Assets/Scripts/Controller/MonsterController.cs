@@ -166,8 +166,8 @@ public class MonsterController : MonoBehaviour
         else
         {
             isUpdate = true;
-            Transform loadObj = PoolManager.Pools["Blood"].prefabs["life_bar"];
-            Transform objInstance = PoolManager.Pools["Blood"].Spawn(loadObj);
+            Transform loadObj = PathologicalGames.PoolManager.Pools["Blood"].prefabs["life_bar"];
+            Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(loadObj);
             if (objInstance!=null)
             {
                 this.LifeBar = objInstance.GetComponent<LifeBar>();
@@ -396,9 +396,9 @@ public class MonsterController : MonoBehaviour
     public void AttackfightNum(string AttackNum, string path, bool isCritAtk)
     {
         // 数值预设
-        Transform prefInstance = PoolManager.Pools["Blood"].prefabs[path];
+        Transform prefInstance = PathologicalGames.PoolManager.Pools["Blood"].prefabs[path];
         // 实例化对象
-        Transform objInstance = PoolManager.Pools["Blood"].Spawn(prefInstance);
+        Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(prefInstance);
 
         if (GlobalManager.currentFightState == FightState.FightingBoss)
         {

@@ -27,9 +27,9 @@ public class ObjPoolManager : Singleton<ObjPoolManager>
 	public void CreateObjPool(GameObject obj, string poolName, Transform prefab, int preloadAmount = 30, int cullAbove = 30, int cullDelay = 300, int limitAmount = 50)
 	{
 		SpawnPool pool = null;
-		if(!PoolManager.Pools.ContainsKey(poolName))
+		if(!PathologicalGames.PoolManager.Pools.ContainsKey(poolName))
 		{
-			pool = PoolManager.Pools.Create(poolName);
+			pool = PathologicalGames.PoolManager.Pools.Create(poolName);
 			pool.group.parent = obj.transform;
 			pool.group.localPosition = Vector3.zero;
 			pool.group.localScale = new Vector3(1f, 1f, 1f);
@@ -37,7 +37,7 @@ public class ObjPoolManager : Singleton<ObjPoolManager>
 		}
 		else
 		{
-			pool = PoolManager.Pools[poolName];
+			pool = PathologicalGames.PoolManager.Pools[poolName];
 		}
 		
 		createPrefabPool(prefab, pool, preloadAmount, cullAbove, cullDelay, limitAmount);

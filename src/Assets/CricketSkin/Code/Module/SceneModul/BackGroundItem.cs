@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// One background: the names of its assets, its monsters and its bosses.
+/// </summary>
+public class BackGroundItem
+{
+    public List<string> BgNames { get; set; }
+
+    public List<string> MonsterNames { get; set; }
+
+    public List<string> BossNames { get; set; }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves the background; enabled while the hero runs.
+/// </summary>
+public class BgController : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Transitions of the maid's state machine.
+/// </summary>
+public enum MaidTransition
+{
+    Rage,
+    Clover
+}

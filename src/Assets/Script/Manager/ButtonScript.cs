@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// On a message box's button: the sign that its handler receives.
+/// </summary>
+public class ButtonScript : MonoBehaviour
+{
+    public void SetButtonSign(string sign)
+    {
+    }
+}

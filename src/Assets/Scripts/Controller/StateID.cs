@@ -1,0 +1,10 @@
+/// <summary>
+/// States of the monster FSM.
+/// </summary>
+public enum StateID
+{
+    Run,
+    Idle,
+    BeAttacked,
+    Dead,
+}

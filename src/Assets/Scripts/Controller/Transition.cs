@@ -1,0 +1,10 @@
+/// <summary>
+/// Transitions of the monster FSM.
+/// </summary>
+public enum Transition
+{
+    BossWaiting,
+    MeetHero,
+    FightFailure,
+    SearchHero,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of the current boss (GlobalManager.currentBossType).
+/// </summary>
+public enum BossType
+{
+}

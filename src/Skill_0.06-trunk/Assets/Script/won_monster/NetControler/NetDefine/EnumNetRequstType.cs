@@ -1,0 +1,7 @@
+/// <summary>
+/// Request types of the server (NetDefine.GetRequestType).
+/// </summary>
+public enum EnumNetRequstType
+{
+    ROLE
+}

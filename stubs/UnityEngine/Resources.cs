@@ -1,0 +1,94 @@
+// Stand-in for UnityEngine (Unity's engine API): Resources. A TextAsset is read from a real file under
+// <dataPath>/Resources; prefabs and art are not in the repo, so the rest are blank placeholders named after the path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>Loads assets by path from the Resources folder.</summary>
+    public sealed class Resources
+    {
+        static readonly string[] textExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv" };
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        /// <summary>A TextAsset when a file exists at the path, else a placeholder GameObject (a prefab).</summary>
+        public static Object Load(string path)
+        {
+            return Load(path, TextFile(path) != null ? typeof(TextAsset) : typeof(GameObject));
+        }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        /// <summary>
+        /// A TextAsset from the file (null when there is none); a GameObject or component as a placeholder prefab
+        /// (with the component on it); any other asset type as a blank object.
+        /// </summary>
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Type type = systemTypeInstance == typeof(Object) ? (TextFile(path) != null ? typeof(TextAsset) : typeof(GameObject)) : systemTypeInstance;
+            string key = Application.dataPath + "|" + path + "|" + type.FullName;
+            Object asset;
+            if (cache.TryGetValue(key, out asset) && asset != null)
+            {
+                return asset;
+            }
+            if (type == typeof(TextAsset))
+            {
+                string file = TextFile(path);
+                asset = file == null ? null : new TextAsset(File.ReadAllBytes(file));
+            }
+            else if (type == typeof(GameObject))
+            {
+                asset = Placeholder(path);
+            }
+            else if (typeof(Component).IsAssignableFrom(type))
+            {
+                var go = (GameObject)Load(path, typeof(GameObject));
+                asset = go.GetComponent(type) ?? go.AddComponent(type);
+            }
+            else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                asset = (Object)Activator.CreateInstance(type);
+            }
+            if (asset != null)
+            {
+                asset.name = LastPart(path);
+                cache[key] = asset;
+            }
+            return asset;
+        }
+
+        internal static void Clear()
+        {
+            cache.Clear();
+        }
+
+        /// <summary>A blank prefab: an asset object outside the scene that makes any child asked of it.</summary>
+        internal static GameObject Placeholder(string path)
+        {
+            var go = new GameObject(LastPart(path), true);
+            go.placeholder = true;
+            return go;
+        }
+
+        static string LastPart(string path)
+        {
+            int slash = path.LastIndexOf('/');
+            return slash < 0 ? path : path.Substring(slash + 1);
+        }
+
+        static string TextFile(string path)
+        {
+            string baseName = Path.Combine(Path.Combine(Application.dataPath, "Resources"), path);
+            foreach (string ext in textExtensions)
+            {
+                if (File.Exists(baseName + ext))
+                {
+                    return baseName + ext;
+                }
+            }
+            return null;
+        }
+    }
+}
