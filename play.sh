@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 for project in player/Player.csproj stubs/GameServer/GameServer.csproj; do
-    dotnet build "$project" -nologo -v q -clp:ErrorsOnly >&2
+    out=$(dotnet build "$project" -nologo -v q 2>&1) || { echo "$out" >&2; exit 1; }
 done
 mono stubs/GameServer/bin/Debug/net48/GameServer.exe "$@" &
 server=$!

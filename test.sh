@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 for project in tests/Tests.csproj player/Player.csproj stubs/GameServer/GameServer.csproj; do
-    dotnet build "$project" -nologo -v q -clp:ErrorsOnly
+    dotnet build "$project" -nologo -v q -clp:NoSummary
 done
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"

@@ -1,12 +1,199 @@
-// The host's part: starts the game as Unity would, runs its frames and reads the player's commands (see README.md).
+// The host's part: starts the game as Unity would (a boot object holding Game), runs its frames at real time and
+// reads the player's commands from standard input, acting as the game's screen and touch (see README.md).
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
 
 /// <summary>
 /// Player entry point
 /// </summary>
 public static class Program
 {
+    static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
+    static readonly Stopwatch clock = Stopwatch.StartNew();
+    static long frames;
+
     public static int Main(string[] args)
     {
+        Console.OutputEncoding = new UTF8Encoding(false);
+        Engine.PersistentDataPath = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "tapgame-player");
+        Directory.CreateDirectory(Engine.PersistentDataPath);
+        new Thread(ReadCommands) { IsBackground = true }.Start();
+
+        new GameObject("Game").AddComponent<Game>();
+        while (!Engine.QuitRequested)
+        {
+            string command;
+            if (commands.TryTake(out command))
+            {
+                if (!Run(command.Trim()))
+                {
+                    break;
+                }
+            }
+            Frame();
+        }
         return 0;
+    }
+
+    static void ReadCommands()
+    {
+        Console.InputEncoding = new UTF8Encoding(false);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            commands.Add(line);
+        }
+        commands.Add("quit");
+    }
+
+    /// <summary>
+    /// One frame, paced at real time
+    /// </summary>
+    static void Frame()
+    {
+        Engine.Frame();
+        frames++;
+        int ahead = (int)(frames * Engine.DeltaTime * 1000 - clock.ElapsedMilliseconds);
+        if (ahead > 0)
+        {
+            Thread.Sleep(ahead);
+        }
+    }
+
+    static bool Run(string command)
+    {
+        if (command.Length == 0 || command.StartsWith("#"))
+        {
+            return true;
+        }
+        Console.WriteLine("> " + command);
+        string[] words = command.Split(new[] { ' ' }, 2);
+        string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+        switch (words[0])
+        {
+            case "click":
+                Act(rest, UICamera.Click);
+                break;
+            case "press":
+                int cut = rest.LastIndexOf(' ');
+                Act(rest.Substring(0, cut), go =>
+                {
+                    UICamera.Press(go, true);
+                    Wait(float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
+                    UICamera.Press(go, false);
+                });
+                break;
+            case "type":
+                string[] pathText = rest.Split(new[] { ' ' }, 2);
+                Act(pathText[0], go => UICamera.Type(go, pathText.Length > 1 ? pathText[1] : string.Empty));
+                break;
+            case "tap":
+                Engine.Tap(new Vector3(Engine.ScreenWidth / 2f, Engine.ScreenHeight / 2f, 0f));
+                break;
+            case "key":
+                Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "wait":
+                Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "show":
+                Show(rest);
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    static void Wait(float seconds)
+    {
+        for (float t = 0f; t < seconds && !Engine.QuitRequested; t += Engine.DeltaTime)
+        {
+            Frame();
+        }
+    }
+
+    /// <summary>
+    /// The active object whose hierarchy path ends with the given path
+    /// </summary>
+    static GameObject Find(string path)
+    {
+        return Active().LastOrDefault(go => ("/" + Engine.PathOf(go)).EndsWith("/" + path));
+    }
+
+    static void Act(string path, Action<GameObject> action)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("no active object " + path);
+            return;
+        }
+        action(go);
+    }
+
+    static GameObject[] Active()
+    {
+        return Engine.RootObjects().Where(go => go.activeSelf).SelectMany(go => Tree(go.transform)).ToArray();
+    }
+
+    static System.Collections.Generic.IEnumerable<GameObject> Tree(Transform t)
+    {
+        yield return t.gameObject;
+        foreach (Transform child in t.Cast<Transform>().ToArray())
+        {
+            if (child.gameObject.activeSelf)
+            {
+                foreach (GameObject go in Tree(child))
+                {
+                    yield return go;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Prints the active objects under the path: the screen
+    /// </summary>
+    static void Show(string path)
+    {
+        foreach (GameObject go in Active().Where(g => path.Length == 0 || ("/" + Engine.PathOf(g) + "/").Contains("/" + path + "/")))
+        {
+            StringBuilder line = new StringBuilder(Engine.PathOf(go));
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is UILabel)
+                {
+                    line.Append(" label=\"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"");
+                }
+                else if (c is UISprite)
+                {
+                    line.Append(" sprite=" + ((UISprite)c).spriteName);
+                }
+                else if (c is UIInput)
+                {
+                    line.Append(" input=\"" + ((UIInput)c).value + "\"");
+                }
+                else if (c is UIToggle)
+                {
+                    line.Append(" toggle=" + ((UIToggle)c).value);
+                }
+                else if (c is UIProgressBar)
+                {
+                    line.Append(" value=" + ((UIProgressBar)c).value.ToString("0.##", CultureInfo.InvariantCulture));
+                }
+            }
+            Console.WriteLine(line);
+        }
     }
 }
