@@ -1,5 +1,6 @@
 // The host's part: starts the game as Unity would (a boot object holding Game), runs its frames at real time and
-// reads the player's commands from standard input, acting as the game's screen and touch (see README.md).
+// reads the player's commands from standard input, acting as the game's screen and touch (see README.md). The tests drive
+// the game through the same commands: Boot(), then Run(command), unpaced (Paced = false), with Out captured.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -19,6 +20,16 @@ public static class Program
     static readonly Stopwatch clock = Stopwatch.StartNew();
     static long frames;
 
+    /// <summary>
+    /// Frames run at real time (the player); when false, `wait` runs its frames at once (the tests)
+    /// </summary>
+    public static bool Paced { get; set; } = true;
+
+    /// <summary>
+    /// Where the commands write (`show`, the echo of each command); the console when null
+    /// </summary>
+    public static TextWriter Out { get; set; }
+
     public static int Main(string[] args)
     {
         Console.OutputEncoding = new UTF8Encoding(false);
@@ -26,7 +37,7 @@ public static class Program
         Directory.CreateDirectory(Engine.PersistentDataPath);
         new Thread(ReadCommands) { IsBackground = true }.Start();
 
-        new GameObject("Game").AddComponent<Game>();
+        Boot();
         while (!Engine.QuitRequested)
         {
             string command;
@@ -39,7 +50,17 @@ public static class Program
             }
             Frame();
         }
+        // the app's process ends here, as a quitting Unity app's does (the game's network threads are foreground threads)
+        Environment.Exit(0);
         return 0;
+    }
+
+    /// <summary>
+    /// Starts the game as Unity would: the boot object holding the game's start class
+    /// </summary>
+    public static void Boot()
+    {
+        new GameObject("Game").AddComponent<Game>();
     }
 
     static void ReadCommands()
@@ -54,12 +75,16 @@ public static class Program
     }
 
     /// <summary>
-    /// One frame, paced at real time
+    /// One frame, paced at real time (when Paced)
     /// </summary>
-    static void Frame()
+    public static void Frame()
     {
         Engine.Frame();
         frames++;
+        if (!Paced)
+        {
+            return;
+        }
         int ahead = (int)(frames * Engine.DeltaTime * 1000 - clock.ElapsedMilliseconds);
         if (ahead > 0)
         {
@@ -67,13 +92,16 @@ public static class Program
         }
     }
 
-    static bool Run(string command)
+    /// <summary>
+    /// Runs one command (false for quit); only `wait` and `press` run frames
+    /// </summary>
+    public static bool Run(string command)
     {
         if (command.Length == 0 || command.StartsWith("#"))
         {
             return true;
         }
-        Console.WriteLine("> " + command);
+        Print("> " + command);
         string[] words = command.Split(new[] { ' ' }, 2);
         string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
         switch (words[0])
@@ -109,10 +137,15 @@ public static class Program
             case "quit":
                 return false;
             default:
-                Console.WriteLine("unknown command: " + words[0]);
+                Print("unknown command: " + words[0]);
                 break;
         }
         return true;
+    }
+
+    static void Print(string line)
+    {
+        (Out ?? Console.Out).WriteLine(line);
     }
 
     static void Wait(float seconds)
@@ -128,7 +161,15 @@ public static class Program
     /// </summary>
     static GameObject Find(string path)
     {
-        return Active().LastOrDefault(go => ("/" + Engine.PathOf(go)).EndsWith("/" + path));
+        return Active().LastOrDefault(go => ("/" + PathOf(go)).EndsWith("/" + path));
+    }
+
+    /// <summary>
+    /// The object's path as the commands name it: a panel by its prefab's name, without the "(Clone)" of its instance
+    /// </summary>
+    static string PathOf(GameObject go)
+    {
+        return Engine.PathOf(go).Replace("(Clone)", string.Empty);
     }
 
     static void Act(string path, Action<GameObject> action)
@@ -136,7 +177,7 @@ public static class Program
         GameObject go = Find(path);
         if (go == null)
         {
-            Console.WriteLine("no active object " + path);
+            Print("no active object " + path);
             return;
         }
         action(go);
@@ -167,9 +208,9 @@ public static class Program
     /// </summary>
     static void Show(string path)
     {
-        foreach (GameObject go in Active().Where(g => path.Length == 0 || ("/" + Engine.PathOf(g) + "/").Contains("/" + path + "/")))
+        foreach (GameObject go in Active().Where(g => path.Length == 0 || ("/" + PathOf(g) + "/").Contains("/" + path + "/")))
         {
-            StringBuilder line = new StringBuilder(Engine.PathOf(go));
+            StringBuilder line = new StringBuilder(PathOf(go));
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is UILabel)
@@ -193,7 +234,7 @@ public static class Program
                     line.Append(" value=" + ((UIProgressBar)c).value.ToString("0.##", CultureInfo.InvariantCulture));
                 }
             }
-            Console.WriteLine(line);
+            Print(line.ToString());
         }
     }
 }

@@ -50,6 +50,14 @@ public class MessageController : Singleton<MessageController>
     }
 
     /// <summary>
+    /// Removes every listener (Game.RestartGame); the protocol handlers stay.
+    /// </summary>
+    public void RemoveAllNotifications()
+    {
+        dicNotifications.Clear();
+    }
+
+    /// <summary>
     /// Sends a local notification.
     /// </summary>
     public void SendNotification(string name, object sender, object content)
@@ -85,6 +93,13 @@ public class MessageController : Singleton<MessageController>
         // listeners add and remove listeners while called: go over a copy
         foreach (ControllerHandler handler in handlers.ToArray())
         {
+            // the listener of a panel that was closed (its object destroyed) is gone with it
+            Object owner = handler.Target as Object;
+            if (!ReferenceEquals(owner, null) && owner == null)
+            {
+                handlers.Remove(handler);
+                continue;
+            }
             handler(notify);
         }
     }

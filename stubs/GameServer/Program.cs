@@ -14,19 +14,29 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
     /// <summary>
-    /// Server entry point: GameServer.exe [roles.json] [--port N]
+    /// Server entry point: GameServer.exe [roles.json] [--port N] [--notice TEXT]
     /// </summary>
     public static class Program
     {
+        /// <summary>How often the notice (--notice) goes to every role as the server's broadcast</summary>
+        public const int NoticeMilliseconds = 30000;
+
+        private static Timer noticeTimer;
+
         public static int Main(string[] args)
         {
             int port = 8282;
             string rolesPath = null;
+            string notice = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length)
                 {
                     port = int.Parse(args[++i]);
+                }
+                else if (args[i] == "--notice" && i + 1 < args.Length)
+                {
+                    notice = args[++i];
                 }
                 else if (rolesPath == null)
                 {
@@ -44,6 +54,10 @@ namespace GameServer
             listener.Start();
             Console.WriteLine("listening on 127.0.0.1:" + port);
             RoleServer server = new RoleServer(rolesPath);
+            if (notice != null)
+            {
+                noticeTimer = new Timer(_ => server.Push("broadcast", notice, null), null, NoticeMilliseconds, NoticeMilliseconds);
+            }
             while (true)
             {
                 Connection connection = new Connection(listener.AcceptTcpClient(), server);

@@ -67,11 +67,33 @@ public static class UICamera
     /// </summary>
     public static void Press(GameObject go, bool pressed)
     {
+        go = Hit(go);
         Notify(go, "OnPress", pressed);
         if (!pressed)
         {
             Notify(go, "OnClick", null);
         }
+    }
+
+    /// <summary>
+    /// The object that a touch on the object lands on: NGUI draws children over their parent, so an active child with an
+    /// enabled collider (a mask over a button) takes the touch, the last drawn and deepest one; else the object itself.
+    /// </summary>
+    static GameObject Hit(GameObject go)
+    {
+        for (int i = go.transform.childCount - 1; i >= 0; i--)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            if (child.activeSelf)
+            {
+                GameObject hit = Hit(child);
+                if (hit != child || System.Array.Exists(child.GetComponents<Collider>(), c => c.enabled))
+                {
+                    return hit;
+                }
+            }
+        }
+        return go;
     }
 
     /// <summary>

@@ -1,8 +1,10 @@
 // Stand-in for UnityEngine (Unity's engine API): Resources. A TextAsset is read from a real file under
-// <dataPath>/Resources; prefabs and art are not in the repo, so the rest are blank placeholders named after the path.
+// <dataPath>/Resources; prefabs and art are not in the repo, so the rest are blank placeholders named after the path
+// (a prefab with as much of its shape as a job needs where a "path.prefab.json" file gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -64,12 +66,35 @@ namespace UnityEngine
             cache.Clear();
         }
 
-        /// <summary>A blank prefab: an asset object outside the scene that makes any child asked of it.</summary>
+        /// <summary>
+        /// A blank prefab: an asset object outside the scene that makes any child asked of it. Where a job needs more of
+        /// the missing prefab, the file "path.prefab.json" beside the data files gives that much of it, as a tree of
+        /// {"name", "tag", "active" (false: hidden at first), "collider" (true: takes the touches), "children" (in order)}.
+        /// </summary>
         internal static GameObject Placeholder(string path)
         {
             var go = new GameObject(LastPart(path), true);
             go.placeholder = true;
+            string shape = Path.Combine(Path.Combine(Application.dataPath, "Resources"), path + ".prefab.json");
+            if (File.Exists(shape))
+            {
+                Shape(go, JObject.Parse(File.ReadAllText(shape)));
+            }
             return go;
+        }
+
+        static void Shape(GameObject go, JObject node)
+        {
+            go.tag = (string)node["tag"] ?? go.tag;
+            go.activeSelfValue = (bool?)node["active"] ?? true;
+            if ((bool?)node["collider"] == true)
+            {
+                go.AddComponent<BoxCollider>();
+            }
+            foreach (JObject child in node["children"] ?? new JArray())
+            {
+                Shape(go.transform.Find((string)child["name"]).gameObject, child);
+            }
         }
 
         static string LastPart(string path)

@@ -73,6 +73,11 @@ public class Game : MonoBehaviour
 
     void Update()
     {
+        // the phone's back key asks whether to quit (the quit tip takes the tip panel, unless a box holds it)
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            UIManager.Instance.OpenUI(EnumUIType.ui_tip_panel, typeof(UIQuitTip));
+        }
         callUpdateObjects(obj => obj.OnUpdate(Time.deltaTime));
     }
 
@@ -154,6 +159,8 @@ public class Game : MonoBehaviour
             updateObjects.Clear();
         }
         UIManager.Instance.CloseAllUI();
+        // what listened is gone (panels, modules, the station): the next login adds its listeners anew
+        MessageController.Instance.RemoveAllNotifications();
 
         CurrentScene = null;
         CurrentOpenedPanel = EnumOpenedPanel.None;
@@ -226,6 +233,10 @@ public class Game : MonoBehaviour
         {
             new GameObject("LoginScene").AddComponent<LoginScene>();
         }
+        else if (scene.name == "Load")
+        {
+            new GameObject("LoadScene").AddComponent<LoadScene>();
+        }
     }
 
     private void createNguiCamera()
@@ -235,6 +246,8 @@ public class Game : MonoBehaviour
         GameObject cameraObject = addChild(root, "Camera");
         cameraObject.tag = "UICamera";
         NguiCamera = cameraObject.AddComponent<Camera>();
+        // scaled as NGUI's UIRoot scales it: the screen's height is 2 world units (iTween speeds are in world units)
+        root.transform.localScale = Vector3.one * (2f / Screen.height);
     }
 
     /// <summary>

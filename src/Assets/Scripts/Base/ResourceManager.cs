@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -27,10 +29,40 @@ public class ResourceManager : Singleton<ResourceManager>
     }
 
     /// <summary>
-    /// Loads an asset and calls back with it.
+    /// Loads an asset by its file name and calls back with it (named without the extension, as Unity names assets):
+    /// a text table as a TextAsset, from the local resource folder or else as shipped (StreamingAssets, where the
+    /// resource update takes it from); anything else (prefabs and art, not in the repo) as a blank placeholder.
     /// </summary>
     public void AsynGetAsset(string name, Action<UnityEngine.Object> callback)
     {
+        Game.Instance.StartCoroutine(loadAsset(name, callback));
+    }
+
+    private IEnumerator loadAsset(string name, Action<UnityEngine.Object> callback)
+    {
+        string assetName = Path.GetFileNameWithoutExtension(name);
+        UnityEngine.Object asset = null;
+        if (name.EndsWith(".txt") || name.EndsWith(".json"))
+        {
+            string url = File.Exists(resPath + name) ? "file://" + resPath + name
+                : "jar:file://" + Application.dataPath + "!/assets/android/" + name;
+            WWW www = new WWW(url);
+            yield return www;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                asset = new TextAsset(www.text);
+            }
+            www.Dispose();
+        }
+        else
+        {
+            asset = Resources.Load(assetName);
+        }
+        if (asset != null)
+        {
+            asset.name = assetName;
+        }
+        callback(asset);
     }
 
     /// <summary>

@@ -6,7 +6,8 @@ using UnityEngine;
 public static class Utilities
 {
     /// <summary>
-    /// Sets again the shaders of an object loaded from an asset bundle.
+    /// Sets again the shaders of an object loaded from an asset bundle. Nothing is drawn here, so no shader is bound
+    /// and there is nothing to set again.
     /// </summary>
     public static void ResetShader(Object obj)
     {

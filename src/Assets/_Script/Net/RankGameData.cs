@@ -56,6 +56,12 @@ public class UIRankGame : BaseUI
 		AddBtnListener();
 	}
 
+	//each time the panel shows, the rank game is asked anew
+	void OnEnable()
+	{
+		ModuleManager.Instance.GetModule<RanklistModule>().GetGameRank();
+	}
+
 	private void AddBtnListener()
 	{
 		UIEventListener.Get(closerankgamebtn).onClick = CloseRankGamePanel;
@@ -448,7 +454,7 @@ public class UIRankGame : BaseUI
 			combatValue = ("金币");
 			break;
 		case "diamond":		/// 钻石
-			NetMessageStation.Instance.RoleDataTable.Diamond += count;
+			ModuleManager.Instance.GetModule<HeroModule>().Diamond += count;
 			combatValue = ("魔晶");
 			break;
 		case "debris_thunder":		/// 雷电碎片
@@ -472,7 +478,7 @@ public class UIRankGame : BaseUI
 			combatValue = ("冰雪碎片");
 			break;
 		case "power_crystal":		/// 力量结晶
-			NetMessageStation.Instance.RoleDataTable.PowerCrystal += count; 
+			ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal += count;
 			combatValue = ("力量结晶");
 			break;
 		case "reset_skill":		/// 重置技能

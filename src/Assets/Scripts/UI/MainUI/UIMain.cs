@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using BigIntegerLibrary;
 
@@ -6,6 +8,62 @@ using BigIntegerLibrary;
 /// </summary>
 public class UIMain : BaseUI
 {
+    /// <summary>
+    /// Round from which the castle opens (10 in debug), as the castle panel counts it.
+    /// </summary>
+    private const int castleRound = 150;
+    private const int castleRoundDebug = 10;
+
+    /// <summary>
+    /// The panel (and its class) that each button opens and closes, by the button's name.
+    /// </summary>
+    private static readonly Dictionary<string, KeyValuePair<EnumUIType, Type>> buttonPanels = new Dictionary<string, KeyValuePair<EnumUIType, Type>>
+    {
+        { "heroBtn", panel(EnumUIType.ui_hero_skill, typeof(UIHeroSkill)) },
+        { "equipmentBtn", panel(EnumUIType.ui_role_equipment, typeof(UIRoleEquipment)) },
+        { "maidBtn", panel(EnumUIType.maid_skill_panel, typeof(MaidDesUI)) },
+        { "miracleBtn", panel(EnumUIType.ui_miracle_panel, typeof(UIMiracle)) },
+        { "shopBtn", panel(EnumUIType.ui_shop_panel, typeof(UIShop)) },
+        { "signup_btn", panel(EnumUIType.ui_signup_panel, typeof(UISignUp)) },
+        { "castlebtn", panel(EnumUIType.ui_castle_panel, typeof(UICastle)) },
+        { "RankGameBtn", panel(EnumUIType.ui_rankgame_panel, typeof(UIRankGame)) },
+        { "offlineaward_btn", panel(EnumUIType.ui_offlineaward_panel, typeof(OffLineAward)) },
+        { "rank_btn", panel(EnumUIType.ui_rank_panel, typeof(UIRanklistView)) },
+        { "chat_btn", panel(EnumUIType.ui_chat_panel, typeof(UIChat)) },
+        { "mail_btn", panel(EnumUIType.ui_mail_panel, typeof(UIMail)) },
+        { "hook_btn", panel(EnumUIType.ui_hooktip_panel, typeof(UiHookTip)) },
+        { "activity_btn", panel(EnumUIType.ui_activity_panel, typeof(UIActiviy)) },
+        { "achieve_btn", panel(EnumUIType.ui_achieve_panel, typeof(UIAchieve)) },
+        { "statistics_btn", panel(EnumUIType.ui_statistics_panel, typeof(UiStatistics)) },
+        { "society_btn", panel(EnumUIType.ui_society_panel, typeof(UISociety)) },
+    };
+
+    /// <summary>
+    /// The bottom bar's panels: one open at a time.
+    /// </summary>
+    private static readonly string[] bottomButtons = { "heroBtn", "equipmentBtn", "maidBtn", "miracleBtn", "shopBtn" };
+
+    private UILabel goldLabel;
+    private UILabel atkLabel;
+    private UILabel tapAtkLabel;
+    private UILabel diamondLabel;
+    private UILabel crystalLabel;
+    private GameObject monthCard;
+    private UILabel monthCardLabel;
+    private GameObject point;
+    private UILabel pointLabel;
+    private GameObject bossMark;
+    private UILabel monsterCountLabel;
+    private UISprite bgFirstSprite;
+    private UISprite bgAfterSprite;
+    private GameObject challengeBtn;
+    private GameObject castleBtn;
+    private GameObject rankGameBtn;
+    private GameObject signUpTip;
+    private GameObject mailTip;
+    private GameObject achieveTip;
+    private GameObject equipmentNew;
+
     /// <summary>
     /// The current maid's element icon.
     /// </summary>
@@ -16,78 +74,215 @@ public class UIMain : BaseUI
         return EnumUIType.ui_main;
     }
 
+    protected override void OnLoad()
+    {
+        base.OnLoad();
+        goldLabel = transform.FindChild("Panel_Top/gold/Label").GetComponent<UILabel>();
+        atkLabel = transform.FindChild("Panel_Top/atk/Label").GetComponent<UILabel>();
+        tapAtkLabel = transform.FindChild("Panel_Top/tapatk/Label").GetComponent<UILabel>();
+        diamondLabel = transform.FindChild("Panel_Top/diamond/Label").GetComponent<UILabel>();
+        crystalLabel = transform.FindChild("Panel_Top/crystal/Label").GetComponent<UILabel>();
+        monthCard = transform.FindChild("Panel_Top/monthcard").gameObject;
+        monthCardLabel = transform.FindChild("Panel_Top/monthcard/Label").GetComponent<UILabel>();
+        point = transform.FindChild("Panel_Top/point").gameObject;
+        pointLabel = transform.FindChild("Panel_Top/point/Label").GetComponent<UILabel>();
+        bossMark = transform.FindChild("Panel_Top/point/boss").gameObject;
+        monsterCountLabel = transform.FindChild("Panel_Top/point/monstercount").GetComponent<UILabel>();
+        bgFirstSprite = transform.FindChild("Panel_Top/point/bgFirst").GetComponent<UISprite>();
+        bgAfterSprite = transform.FindChild("Panel_Top/point/bgAfter").GetComponent<UISprite>();
+        challengeBtn = transform.FindChild("Panel_Top/challenge_btn").gameObject;
+        ElementSprite = transform.FindChild("Panel_Top/element").GetComponent<UISprite>();
+        castleBtn = transform.FindChild("Grid1/castlebtn").gameObject;
+        rankGameBtn = transform.FindChild("Grid1/RankGameBtn").gameObject;
+        signUpTip = transform.FindChild("Grid1/signup_btn/tip").gameObject;
+        mailTip = transform.FindChild("Grid1/mail_btn/tip").gameObject;
+        achieveTip = transform.FindChild("Grid1/achieve_btn/tip").gameObject;
+        equipmentNew = transform.FindChild("Panel_Bottom/btnGroup/equipmentBtn/new").gameObject;
+
+        foreach (string name in buttonPanels.Keys)
+        {
+            string path = Array.IndexOf(bottomButtons, name) >= 0 ? "Panel_Bottom/btnGroup/" : "Grid1/";
+            UIEventListener.Get(transform.FindChild(path + name).gameObject).onClick = OnClick;
+        }
+        UIEventListener.Get(challengeBtn).onClick = OnClick;
+
+        HeroModule heroModule = ModuleManager.Instance.GetModule<HeroModule>();
+        UIAddGold(heroModule.HeroGold);
+        UIAddAtk(heroModule.HeroAttack);
+        UIAddTapAtk(ModuleManager.Instance.GetModule<SkillModule>().TapAtk);
+        UIAddDiamond(heroModule.Diamond);
+        UIAddPowerCrystal(heroModule.PowerCrystal);
+        CheckMonthCUpData();
+        CheckIsCaslebtn();
+        CheckIsRankGamebtn();
+        signUpTip.SetActive(ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSingUp == 1);
+        mailTip.SetActive(false);
+        achieveTip.SetActive(false);
+        equipmentNew.SetActive(false);
+    }
+
     /// <summary>
-    /// A click on a bottom-bar button: opens or closes its panel.
+    /// A click on a button of the main screen: opens its panel as a child of the main screen, or closes it when it
+    /// is open (panels close themselves through here with their button). The bottom bar's panels replace each other.
+    /// The challenge button goes on to the boss.
     /// </summary>
     public void OnClick(GameObject go)
     {
+        if (go.name == "challenge_btn")
+        {
+            MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_FightScene_ChallengeBtn.ToString(), this, null);
+            return;
+        }
+        KeyValuePair<EnumUIType, Type> target;
+        if (!buttonPanels.TryGetValue(go.name, out target))
+        {
+            return;
+        }
+        GameObject openPanel = UIManager.Instance.GetUIObject(target.Key);
+        if (openPanel != null && !openPanel.activeSelf)
+        {
+            // a panel hidden by its own close button shows again as it was
+            openPanel.SetActive(true);
+            return;
+        }
+        if (openPanel != null)
+        {
+            UIManager.Instance.CloseUI(target.Key);
+            return;
+        }
+        if (Array.IndexOf(bottomButtons, go.name) >= 0)
+        {
+            foreach (string name in bottomButtons)
+            {
+                UIManager.Instance.CloseUI(buttonPanels[name].Key);
+            }
+        }
+        UIManager.Instance.OpenUI(target.Key, target.Value);
+        GameObject panelObject = UIManager.Instance.GetUIObject(target.Key);
+        if (panelObject != null)
+        {
+            panelObject.transform.parent = transform;
+        }
     }
 
     public void UIAddGold(BigInteger gold)
     {
+        goldLabel.text = SpecialNumber.ToScientificNotation(gold);
     }
 
     public void UIAddAtk(BigInteger atk)
     {
+        atkLabel.text = SpecialNumber.ToScientificNotation(atk);
     }
 
     public void UIAddTapAtk(BigInteger tapAtk)
     {
+        tapAtkLabel.text = SpecialNumber.ToScientificNotation(tapAtk);
     }
 
     public void UIAddDiamond(int diamond)
     {
+        diamondLabel.text = diamond.ToString();
     }
 
     public void UIAddPowerCrystal(int crystal)
     {
-    }
-
-    public void UpdatePointui(int pointId)
-    {
-    }
-
-    public void UpdateMonsterCountUI()
-    {
-    }
-
-    public void UpdateBgFirstIDUI(int bgId)
-    {
-    }
-
-    public void UpdateBgAfterIDUI(int bgId)
-    {
+        crystalLabel.text = crystal.ToString();
     }
 
     /// <summary>
-    /// The background changes with the round.
+    /// The round: its number, the boss mark on every 5th, the monsters killed, the challenge button.
+    /// </summary>
+    public void UpdatePointui(int pointId)
+    {
+        pointLabel.text = pointId.ToString();
+        bossMark.SetActive(pointId % 5 == 0);
+        UpdateMonsterCountUI();
+        ShowChallengeBtn();
+    }
+
+    /// <summary>
+    /// Monsters killed of the round's monsters (none shown at a boss).
+    /// </summary>
+    public void UpdateMonsterCountUI()
+    {
+        RoundModule roundModule = ModuleManager.Instance.GetModule<RoundModule>();
+        bool isBoss = roundModule.CurrentPoint_Id % 5 == 0;
+        monsterCountLabel.gameObject.SetActive(!isBoss);
+        monsterCountLabel.text = ModuleManager.Instance.GetModule<MonsterModule>().DeadMonsterCount + "/" + roundModule.CRound_MonsterCount;
+    }
+
+    /// <summary>
+    /// The background of the first round, shown in the round strip.
+    /// </summary>
+    public void UpdateBgFirstIDUI(int bgId)
+    {
+        bgFirstSprite.spriteName = "bg_" + bgId;
+    }
+
+    /// <summary>
+    /// The background of the next round.
+    /// </summary>
+    public void UpdateBgAfterIDUI(int bgId)
+    {
+        bgAfterSprite.spriteName = "bg_" + bgId;
+    }
+
+    /// <summary>
+    /// The background changes with the round: the strip shows the current background first (b: back to the
+    /// previous round).
     /// </summary>
     public void change_Test(bool b, int a, int c)
     {
+        bgFirstSprite.spriteName = "bg_" + a;
+        bgAfterSprite.spriteName = "bg_" + c;
     }
 
+    /// <summary>
+    /// In a guard transcript the round strip is hidden.
+    /// </summary>
     public void ChangeUIByTranscript()
     {
+        point.SetActive(GlobalManager.currentTranscriptState != TranscriptState.GardTranscript);
     }
 
+    /// <summary>
+    /// The challenge button shows while the rounds go on before a boss that was lost to.
+    /// </summary>
     public void ShowChallengeBtn()
     {
+        challengeBtn.SetActive(GlobalManager.currentFightState == FightState.EndlessPoint);
     }
 
+    /// <summary>
+    /// The month card with its days left, while it lasts.
+    /// </summary>
     public void CheckMonthCUpData()
     {
+        float time = NetMessageStation.Instance.RoleDataTable.MonthCardOverTime;
+        monthCard.SetActive(time >= 1);
+        monthCardLabel.text = Mathf.CeilToInt(time / 86400f).ToString();
     }
 
     public void CheckIsShowPopList()
     {
     }
 
+    /// <summary>
+    /// The castle button shows from the round the castle opens.
+    /// </summary>
     public void CheckIsCaslebtn()
     {
+        int round = ChannelSDK.Instance.isDebug ? castleRoundDebug : castleRound;
+        castleBtn.SetActive(NetMessageStation.Instance.StatisticsDataTable.PassRoundId + 1 >= round);
     }
 
+    /// <summary>
+    /// The rank game button shows from the round reincarnation opens.
+    /// </summary>
     public void CheckIsRankGamebtn()
     {
+        rankGameBtn.SetActive(NetMessageStation.Instance.StatisticsDataTable.PassRoundId + 1 >= ModuleManager.Instance.GetModule<ReincarnModule>().GetReincarnRound());
     }
 
     public void CheckJinDuIsShow()
@@ -96,6 +291,7 @@ public class UIMain : BaseUI
 
     public void CheckEquipmentNew(bool isNew)
     {
+        equipmentNew.SetActive(isNew);
     }
 
     /// <summary>
@@ -103,6 +299,7 @@ public class UIMain : BaseUI
     /// </summary>
     public void MailTX(bool show)
     {
+        mailTip.SetActive(show);
     }
 
     /// <summary>
@@ -110,9 +307,16 @@ public class UIMain : BaseUI
     /// </summary>
     public void DesTx()
     {
+        achieveTip.SetActive(ModuleManager.Instance.GetModule<AchieveModule>().AchieveIsComplete());
     }
 
     public void HideSignUpTip()
     {
+        signUpTip.SetActive(false);
+    }
+
+    private static KeyValuePair<EnumUIType, Type> panel(EnumUIType uiType, Type type)
+    {
+        return new KeyValuePair<EnumUIType, Type>(uiType, type);
     }
 }

@@ -437,10 +437,10 @@ public class UIMiracleCallBook : BaseUI
 		RefreshMriacleIDs ();
         OnLoadMriacleBook();
         RegisteredEvents();
-		//判断是能量是否够神迹刷新消耗
-		CheckCrystalRefresh ();
 
 		ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal -= ModuleManager.Instance.GetModule<MiracleModule>().RefreshUsedCrystal();
+		//判断是能量是否够神迹刷新消耗
+		CheckCrystalRefresh ();
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic.Add("Type", "刷新奇迹");
 		dic.Add("CostPowerCrystal",ModuleManager.Instance.GetModule<MiracleModule> ().RefreshUsedCrystal().ToString ());

@@ -195,10 +195,11 @@ public class UIMiracleCall : BaseUI
 	{
 		AudioManager.Instance.PlayAudioEffect ("button", AudioEffectType.Common);
 		Debug.Log ("用力量结晶召唤!!!!!");
+		int price = ModuleManager.Instance.GetModule<MiracleModule>().CallMiracleUsedCrystal();
 		//发送神迹刷新相关通知
 		MessageController.Instance.SendNotification (MessageTypes.LocalMessageType.Miracle_Refresh.ToString(),this,stoneBtn.name);
         //召唤奇迹，扣除占神的力量结晶
-        ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal -= (ModuleManager.Instance.GetModule<MiracleModule>().CallMiracleUsedCrystal()-ModuleManager.Instance.GetModule<MiracleModule>().MiraclePropList[0].SummonUsedCrystal);
+        ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal -= price;
         //关闭召唤界面
         ClosePanel();
         //刷新奇迹界面上攻击
@@ -222,11 +223,12 @@ public class UIMiracleCall : BaseUI
 		string[] strArr=obj.name.Split(spearator);
 		string id=strArr[0];
 		Debug.Log ("用钻石召唤!!!!!+ID:"+id);
+		int price = ModuleManager.Instance.GetModule<MiracleModule>().CallMiracleUsedDiamond();
 		//发送神迹刷新相关通知
 		MessageController.Instance.SendNotification (MessageTypes.LocalMessageType.Miracle_Refresh.ToString(),this,id);
 
 		//召唤奇迹，扣除占神的钻石
-		ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(ModuleManager.Instance.GetModule<MiracleModule>().CallMiracleUsedDiamond()-ModuleManager.Instance.GetModule<MiracleModule>().MiraclePropList[0].SummonUsedDiamond);
+		ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(price);
 		//关闭召唤界面
 		ClosePanel();
 		//刷新奇迹界面上攻击

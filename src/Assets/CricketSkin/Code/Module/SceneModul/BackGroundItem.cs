@@ -5,6 +5,16 @@ using System.Collections.Generic;
 /// </summary>
 public class BackGroundItem
 {
+    public BackGroundItem()
+    {
+        BgNames = new List<string>();
+        MonsterNames = new List<string>();
+        BossNames = new List<string>();
+    }
+
+    /// <summary>
+    /// The background, then its three rooms.
+    /// </summary>
     public List<string> BgNames { get; set; }
 
     public List<string> MonsterNames { get; set; }

@@ -414,7 +414,7 @@ public class HeroModule : BaseObject
 	public void AddPowerCrystal(int PowereCrystal)
 	{
 		NetMessageStation.Instance.RoleDataTable.PowerCrystal += PowereCrystal;
-		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.PowerCrystal.ToString(), this, NetMessageStation.Instance.RoleDataTable.PowerCrystal);
+		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_Refresh_Crystal.ToString(), this, NetMessageStation.Instance.RoleDataTable.PowerCrystal);
 	}
 
 	public void AddOmnipotent_Debris(int omnipotent_Debris)

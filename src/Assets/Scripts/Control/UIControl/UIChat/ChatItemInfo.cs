@@ -19,7 +19,7 @@ public class ChatItemInfo : MonoBehaviour
 	{
 		chatData = chatDT;
 		//获取称号字符串
-		string titleStr = ModuleManager.Instance.GetModule<TitleModule>().GetPlayerTitleName(int.Parse(NetMessageStation.Instance.RoleDataTable.MaxRound.ToString()));
+		string titleStr = ModuleManager.Instance.GetModule<TitleModule>().GetPlayerTitleName(chatData.MaxRound);
 		if(titleStr != string.Empty)
 		{
 			nameLabel.text = "(" + titleStr + ")" + chatData.Nick_Name + ":";

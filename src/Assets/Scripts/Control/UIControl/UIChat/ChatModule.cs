@@ -85,6 +85,11 @@ public class ChatModule : BaseObject{
 			chatdata.Content = msg["msg"].ToString();
 		}
 
+		if(msg.Keys.Contains("max_round"))
+		{
+			chatdata.MaxRound = int.Parse(msg["max_round"].ToString());
+		}
+
 		AddChatInfo (chatdata);
 
 		UIChat chat = UIManager.Instance.GetUI<UIChat> (EnumUIType.ui_chat_panel);

@@ -56,6 +56,7 @@ public class UIChat : BaseUI {
 		InitChatData ();
 		Init ();
 		CheckBroakcast (30);
+		CheckDiamond ();
 	}
 
 	private void AddBtnListener()

@@ -52,6 +52,14 @@ public class UIRanklistView : BaseUI
         UIEventListener.Get(CloseBtn).onClick = OnClickClosePanel;
     }
 
+    /// <summary>
+    /// Each time the panel shows, the rank list is asked anew.
+    /// </summary>
+    void OnEnable()
+    {
+        ModuleManager.Instance.GetModule<RanklistModule>().GetRank();
+    }
+
     private void OnLanguageChanged(Notification notify)
     {
         spriteTitle.spriteName = Singleton<LanguageManager>.Instance.GetSpriteNameValue("sprite_rank_title");

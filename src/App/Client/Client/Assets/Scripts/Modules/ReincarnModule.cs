@@ -3,6 +3,11 @@
 /// </summary>
 public class ReincarnModule : BaseObject
 {
+    public ReincarnModule()
+    {
+        AutoRegisterToModuleManager = true;
+    }
+
     /// <summary>
     /// What a reincarnation gives.
     /// </summary>

@@ -132,4 +132,8 @@ public class ChatData
             isSelfSender = value;
         }
     }
+    /// <summary>
+    /// The sender's highest round (for the sender's title)
+    /// </summary>
+    public int MaxRound { get; set; }
 }

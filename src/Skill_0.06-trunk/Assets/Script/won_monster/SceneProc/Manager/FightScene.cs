@@ -1,16 +1,75 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The fight scene: it holds the assets of the current background, its monsters and bosses.
+/// The fight scene: it holds the assets of the current background, its monsters and bosses. Once its file is
+/// loaded it puts up what the scene holds (the main camera), opens the main screen and starts the hero and the round.
 /// </summary>
 public class FightScene : BaseScene
 {
+    /// <summary>
+    /// The current background's asset names: the background and its three rooms, its monsters, its bosses.
+    /// </summary>
+    private List<string> bgNames = new List<string>();
+    private List<string> monsterNames = new List<string>();
+    private List<string> bossNames = new List<string>();
+
+    public override void Load()
+    {
+        SceneManager.sceneLoaded += onSceneLoaded;
+        base.Load();
+    }
+
+    private void onSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name != SceneInfo.FileName)
+        {
+            return;
+        }
+        SceneManager.sceneLoaded -= onSceneLoaded;
+
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.transform.position = new Vector3(0, 0, -10);
+        mainCamera.AddComponent<Camera>();
+        mainCamera.AddComponent<CameraFllow>();
+
+        PreLoadAssets(true);
+        UIManager.Instance.OpenUI(EnumUIType.ui_main, typeof(UIMain));
+        ModuleManager.Instance.GetModule<MailModule>().CheckMailTX();
+        UIManager.Instance.OpenUI(EnumUIType.ui_main_auxskill, typeof(UIAuxeSkill));
+        UIManager.Instance.CloseUI(EnumUIType.ui_login_panel);
+        Game.Instance.LoadingObj.Visible = false;
+        ModuleManager.Instance.GetModule<HeroModule>().InitializeHero(null);
+
+        // The notice board is not among the panels preloaded from Resources: it comes from the bundles.
+        Singleton<PoolManager>.Instance.AyncLoadObj("ui_notice_panel.prefab", obj =>
+        {
+            UIManager.Instance.OpenUI(EnumUIType.ui_notice_panel, typeof(UINotice));
+        });
+    }
+
     /// <summary>
     /// Loads the assets of the next background (isPass) or of the previous one.
     /// </summary>
     public void PreLoadAssets(bool isPass)
     {
+        List<List<string>> names = ModuleManager.Instance.GetModule<BackGroundModule>().GetPreLoadAssetsNameList(isPass);
+        if (names == null)
+        {
+            return;
+        }
+        bgNames = names[0];
+        monsterNames = names[1];
+        bossNames = names[2];
+        foreach (List<string> list in names)
+        {
+            foreach (string name in list)
+            {
+                Singleton<PoolManager>.Instance.AyncLoadObj(name, null);
+            }
+        }
     }
 
     /// <summary>
@@ -18,7 +77,19 @@ public class FightScene : BaseScene
     /// </summary>
     public List<UnityEngine.Object> GetBackGroundGroup()
     {
-        return null;
+        List<UnityEngine.Object> group = new List<UnityEngine.Object>();
+        foreach (string name in bgNames)
+        {
+            group.Add(Singleton<PoolManager>.Instance.GetObj(name));
+        }
+        GameObject background = group.Count > 0 ? group[0] as GameObject : null;
+        if (background != null && background.GetComponent<BgController>() == null)
+        {
+            // What the background prefab holds (it is not in the repo): BgController, and the tag the hero finds it by.
+            background.AddComponent<BgController>();
+            background.tag = "BackGroundCamera";
+        }
+        return group;
     }
 
     /// <summary>
@@ -26,14 +97,21 @@ public class FightScene : BaseScene
     /// </summary>
     public GameObject GetMonster(bool isEndlessPoint)
     {
-        return null;
+        bool isBoss = !isEndlessPoint && ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Type == PointType.Boss;
+        List<string> names = isBoss ? bossNames : monsterNames;
+        GameObject monster = Singleton<PoolManager>.Instance.GetMonsterObj(names[Random.Range(0, names.Count)]);
+        // the tag that the prefab holds (it is not in the repo), by which monsters and bosses are found and cleared
+        monster.tag = isBoss ? "Boss" : "Monster";
+        return monster;
     }
 
     /// <summary>
-    /// A new instance of the boss of a guard transcript.
+    /// A new instance of the boss of a guard transcript: the monster gard_boss_&lt;id&gt; of the pool.
     /// </summary>
     public GameObject GetGardTranscriptBoss(int id)
     {
-        return null;
+        GameObject boss = Singleton<PoolManager>.Instance.GetMonsterObj("gard_boss_" + id);
+        boss.tag = "Boss";
+        return boss;
     }
 }

@@ -88,7 +88,7 @@ public class MailModule : BaseObject
         NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
         string strJson = json.ToJson();
         Notification notify = new Notification("get_mail", this, strJson, "tcp");
-        notify.Send();
+        notify.Send(true);
         MessageController.Instance.AddNotification("get_mail", OnGetMail);
     }
 
@@ -113,6 +113,10 @@ public class MailModule : BaseObject
         }
         JsonData jd = JsonMapper.ToObject(Json);
         Init(jd);
+        if (UIManager.Instance.GetUIObject(EnumUIType.ui_main) != null)
+        {
+            CheckMailTX();
+        }
     }
 
     public void Init(JsonData jds)
@@ -162,7 +166,7 @@ public class MailModule : BaseObject
         foreach (KeyValuePair<int, MailData> item in DicMailDatas)
         {
             int id = item.Key;
-            if (DicMailDatas[id].Mail_Dispose_State == 2)
+            if (DicMailDatas[id].Mail_Dispose_State != 2)
             {
                 UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).MailTX(true);
             }

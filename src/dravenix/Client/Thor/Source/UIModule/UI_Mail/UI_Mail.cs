@@ -197,7 +197,7 @@ public class UIMail : BaseUI
         NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
         string strJson = json.ToJson();
         Notification notify = new Notification("set_mail_all_state", this, strJson, "tcp");
-        notify.Send();
+        notify.Send(true);
     }
     JsonData makeAllMailDisposeRequestData()
     {
@@ -255,6 +255,8 @@ public class UIMail : BaseUI
             }
             RefershMailData(dicmailitemobj[id1], id1);
         }
+        UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).MailTX(false);
+        mailModule.CheckMailTX();
     }
      public void UpdataMail()
      {
@@ -291,7 +293,7 @@ public class UIMail : BaseUI
         NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
         string strJson = json.ToJson();
         Notification notify = new Notification("set_mail_dispose_state", this, strJson, "tcp");
-        notify.Send();
+        notify.Send(true);
     }
     void OnSingleMailDispose(Notification notify)
     {
@@ -307,5 +309,7 @@ public class UIMail : BaseUI
         if (jd.Keys.Contains("dispose_state")) disposestate = int.Parse(jd["dispose_state"].ToString());
         mailModule.SetDispose(id,disposestate);
         updatamailitem(dicmailitemobj[id],id);
+        UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).MailTX(false);
+        mailModule.CheckMailTX();
     }
 }
