@@ -157,10 +157,16 @@ public static class Program
     }
 
     /// <summary>
-    /// The active object whose hierarchy path ends with the given path
+    /// The active object whose hierarchy path ends with the given path; "PATH/..": the parent of the object at PATH (a row
+    /// among rows of the same name, by the child that tells it apart)
     /// </summary>
     static GameObject Find(string path)
     {
+        if (path.EndsWith("/.."))
+        {
+            GameObject child = Find(path.Substring(0, path.Length - 3));
+            return child == null || child.transform.parent == null ? null : child.transform.parent.gameObject;
+        }
         return Active().LastOrDefault(go => ("/" + PathOf(go)).EndsWith("/" + path));
     }
 
@@ -213,6 +219,11 @@ public static class Program
             StringBuilder line = new StringBuilder(PathOf(go));
             foreach (Component c in go.GetComponents<Component>())
             {
+                if (c is UIWidget && !((UIWidget)c).enabled)
+                {
+                    // a disabled widget is not drawn
+                    continue;
+                }
                 if (c is UILabel)
                 {
                     line.Append(" label=\"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"");

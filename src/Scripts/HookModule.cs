@@ -424,6 +424,7 @@ public class HookModule : BaseObject
         int needNum = GetCompleteNeedDiamond();
         if (currentNum > needNum)
         {
+            ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(needNum);
             completeHook((int)EnumClientCommand.Immediately);
         }
     }

@@ -112,12 +112,13 @@ public class UiHookTip : BaseUI
 
         if (currentDiamond >= needDiamond)
         {
+            ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(needDiamond);
             ModuleManager.Instance.GetModule<HookModule>().StarHook();
         }
         else
         {
             UIManager.Instance.CloseUI(EnumUIType.ui_hooktip_panel);
-            GameObject shopBtn = GameObject.Find("Panel_Bottom").gameObject.transform.FindChild("shopBtn").gameObject;
+            GameObject shopBtn = GameObject.Find("Panel_Bottom").gameObject.transform.FindChild("btnGroup/shopBtn").gameObject;
             UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).OnClick(shopBtn);
         }
     }

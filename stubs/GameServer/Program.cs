@@ -148,6 +148,12 @@ namespace GameServer
         /// <summary>Offline seconds measured at init, given once by offline_reward</summary>
         public long OfflineSeconds;
 
+        /// <summary>Time of the connection's last update (unix seconds, 0 before the first), for the role's online time</summary>
+        public long LastSeen;
+
+        /// <summary>The drop ratio (%) that role_limit last gave this connection</summary>
+        public int LimitRatio = 100;
+
         public Connection(TcpClient client, RoleServer server)
         {
             this.client = client;

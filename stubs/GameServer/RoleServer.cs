@@ -32,6 +32,37 @@ namespace GameServer
         /// <summary>Mailbox as get_mail gives it (made at the role's first get_mail)</summary>
         [JsonProperty("mail")]
         public JArray Mail;
+
+        /// <summary>Guard transcript stamina: {power, buy_power_count, power_time (start of the refill under way)}</summary>
+        [JsonProperty("transcript_power")]
+        public JObject TranscriptPower;
+
+        /// <summary>End of the role's month card (unix seconds), 0 when it never had one</summary>
+        [JsonProperty("month_card_end")]
+        public long MonthCardEnd;
+
+        /// <summary>Daily sign-up: {signup_day (days claimed this week), week_day, last_day (unix days: the week's first claim, the last claim)}</summary>
+        [JsonProperty("signup")]
+        public JObject SignUp;
+
+        /// <summary>End of each aux skill's cool-down by its id (unix seconds), from use_skill</summary>
+        [JsonProperty("skill_cd")]
+        public JObject SkillCd;
+
+        /// <summary>The day (UTC, yyyy-MM-dd) when the reincarnations left were last given, null before</summary>
+        [JsonProperty("reincarn_day")]
+        public string ReincarnDay;
+
+        /// <summary>Seconds online on the day OnlineDay (unix days), as the role's updates count them</summary>
+        [JsonProperty("online_time")]
+        public long OnlineTime;
+
+        [JsonProperty("online_day")]
+        public long OnlineDay;
+
+        /// <summary>The hook that runs: {start (round), arrive (round), time (seconds), start_time}, null when none runs</summary>
+        [JsonProperty("hook")]
+        public JObject Hook;
     }
 
     /// <summary>
@@ -71,6 +102,14 @@ namespace GameServer
                 { "set_mail_all_state", OnSetMailAllState },
                 { "chat", OnChat },
                 { "chat_broadcast", OnChatBroadcast },
+                { "change_transcript_power", OnChangeTranscriptPower },
+                { "buy_month_card", OnBuyMonthCard },
+                { "signup", OnSignUp },
+                { "use_skill", OnUseSkill },
+                { "reset_skill_cd", OnResetSkillCd },
+                { "reincarn", OnReincarn },
+                { "start_hook", OnStartHook },
+                { "complete_hook", OnCompleteHook },
             };
         }
 
@@ -174,17 +213,108 @@ namespace GameServer
             else
             {
                 role = new Role { CreateTime = now };
-                role.Tables["role"] = new JObject { ["round_id"] = 1, ["nick_name"] = uid };
+                role.Tables["role"] = new JObject { ["id"] = roles.Count + 1, ["round_id"] = 1, ["nick_name"] = uid };
                 // the tap skill (data/skill_list's InitiativeSkill) at level 1
                 role.Tables["skill"] = new JArray { new JObject { ["sid"] = 2001, ["lv"] = 1 } };
                 roles[uid] = role;
                 connection.OfflineSeconds = 0;
                 Save();
             }
+            GiveDayReincarns(role);
             JObject reply = (JObject)role.Tables.DeepClone();
+            AddSkillCd(role, reply);
             reply["user_create_time"] = role.CreateTime;
             reply["channel_user_id"] = uid;
+            reply["guard_transcript"] = TranscriptPowerReply(role, 0);
+            reply["signup"] = SignUpReply(role);
+            if (role.MonthCardEnd > 0 && reply["role"] is JObject roleTable)
+            {
+                roleTable["month_card_over_time"] = Math.Max(0, role.MonthCardEnd - now);
+            }
+            AddHook(role, reply);
             return reply;
+        }
+
+        /// <summary>Reincarnations that a role may make a day</summary>
+        private const int DayReincarns = 3;
+
+        /// <summary>
+        /// At the role's first init of a day, its reincarnations left today (role's day_reincarn_count) are DayReincarns
+        /// </summary>
+        private void GiveDayReincarns(Role role)
+        {
+            string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+            if (role.ReincarnDay != today && role.Tables["role"] is JObject table)
+            {
+                table["day_reincarn_count"] = DayReincarns;
+                role.ReincarnDay = today;
+                Save();
+            }
+        }
+
+        /// <summary>
+        /// Each skill of the init reply's skill table with the whole seconds left of its cool-down (remain_cd_time)
+        /// </summary>
+        private static void AddSkillCd(Role role, JObject reply)
+        {
+            if (role.SkillCd != null && reply["skill"] is JArray skills)
+            {
+                foreach (JObject skill in skills.OfType<JObject>())
+                {
+                    long end = (long?)role.SkillCd[skill["sid"]?.ToString() ?? string.Empty] ?? 0;
+                    skill["remain_cd_time"] = Math.Max(0, end - Now());
+                }
+            }
+        }
+
+        /// <summary>
+        /// use_skill {uid, sid, cd_time (seconds)}: the skill cools down for cd_time from now; empty data
+        /// </summary>
+        private JToken OnUseSkill(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            string sid = data?["sid"]?.ToString() ?? string.Empty;
+            (role.SkillCd ?? (role.SkillCd = new JObject()))[sid] = Now() + (long)Math.Ceiling((double?)data?["cd_time"] ?? 0);
+            Save();
+            return new JObject();
+        }
+
+        /// <summary>
+        /// reset_skill_cd {uid}: no skill cools down any more; empty data
+        /// </summary>
+        private JToken OnResetSkillCd(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            role.SkillCd = null;
+            Save();
+            return new JObject();
+        }
+
+        /// <summary>
+        /// reincarn {uid}: one reincarnation more (role's reincarn) and one fewer left today (day_reincarn_count);
+        /// {reincarn, day_reincarn_count}, none when no reincarnation is left today
+        /// </summary>
+        private JToken OnReincarn(Connection connection, JToken data)
+        {
+            JObject table = RoleOf(connection)?.Tables["role"] as JObject;
+            int left = (int?)table?["day_reincarn_count"] ?? 0;
+            if (left <= 0)
+            {
+                Console.WriteLine("no reincarnation left today");
+                return null;
+            }
+            table["reincarn"] = ((int?)table["reincarn"] ?? 0) + 1;
+            table["day_reincarn_count"] = left - 1;
+            Save();
+            return new JObject { ["reincarn"] = table["reincarn"], ["day_reincarn_count"] = table["day_reincarn_count"] };
         }
 
         /// <summary>
@@ -205,9 +335,44 @@ namespace GameServer
                 }
             }
             TrackRankGame(role);
+            TrackOnlineTime(connection, role);
             role.LastUpdate = Now();
             Save();
             return new JObject();
+        }
+
+        /// <summary>Online seconds a day from which the fight earns less, with its drop ratio (%), the longest first</summary>
+        private static readonly int[][] OnlineLimits = { new[] { 5 * 3600, 0 }, new[] { 3 * 3600, 50 } };
+
+        /// <summary>
+        /// The role's online time today grows by the time since the connection's last update; once it has passed a limit
+        /// of OnlineLimits, the connection gets the push role_limit {limit_online_time (s), limit_ratio (%)}, once a limit
+        /// </summary>
+        private static void TrackOnlineTime(Connection connection, Role role)
+        {
+            long now = Now();
+            if (role.OnlineDay != now / 86400)
+            {
+                role.OnlineDay = now / 86400;
+                role.OnlineTime = 0;
+            }
+            if (connection.LastSeen > 0)
+            {
+                role.OnlineTime += now - connection.LastSeen;
+            }
+            connection.LastSeen = now;
+            foreach (int[] limit in OnlineLimits)
+            {
+                if (role.OnlineTime >= limit[0])
+                {
+                    if (connection.LimitRatio != limit[1])
+                    {
+                        connection.LimitRatio = limit[1];
+                        connection.Send("role_limit", new JObject { ["limit_online_time"] = role.OnlineTime, ["limit_ratio"] = limit[1] });
+                    }
+                    return;
+                }
+            }
         }
 
         /// <summary>
@@ -232,6 +397,65 @@ namespace GameServer
             }
             connection.OfflineSeconds = 0;
             return new JObject { ["offline_reward"] = reward.ToString() };
+        }
+
+        /// <summary>Guard transcript stamina, as data/gard_list's GardTranscript gives it: the most that refills, a challenge's cost</summary>
+        private const int MaxPower = 80;
+        private const int ConsumePower = 10;
+
+        /// <summary>Seconds for one point of stamina to refill</summary>
+        private const int PowerRefillSeconds = 360;
+
+        /// <summary>
+        /// The role's stamina as it stands now (full at first): a point more each PowerRefillSeconds up to MaxPower, and
+        /// {power, remain_time (whole seconds to the next point, 0 when full), buy_power_count, change_type}
+        /// </summary>
+        private static JObject TranscriptPowerReply(Role role, int changeType)
+        {
+            long now = Now();
+            JObject state = role.TranscriptPower ?? (role.TranscriptPower = new JObject { ["power"] = MaxPower, ["buy_power_count"] = 0, ["power_time"] = now });
+            int power = (int)state["power"];
+            long since = (long)state["power_time"];
+            if (power < MaxPower)
+            {
+                int points = (int)Math.Min(MaxPower - power, (now - since) / PowerRefillSeconds);
+                power += points;
+                since += points * PowerRefillSeconds;
+            }
+            state["power"] = power;
+            state["power_time"] = power < MaxPower ? since : now;
+            return new JObject
+            {
+                ["power"] = power, ["remain_time"] = power < MaxPower ? PowerRefillSeconds - (now - since) : 0,
+                ["buy_power_count"] = state["buy_power_count"], ["change_type"] = changeType,
+            };
+        }
+
+        /// <summary>
+        /// change_transcript_power {change_type}: 1 a challenge's stamina spent (when there is enough), 2 stamina bought
+        /// (the client took the diamonds: MaxPower more, one purchase more), 3 a query; the stamina as it stands after
+        /// </summary>
+        private JToken OnChangeTranscriptPower(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            int changeType = (int?)data?["change_type"] ?? 3;
+            TranscriptPowerReply(role, changeType);
+            JObject state = role.TranscriptPower;
+            if (changeType == 1 && (int)state["power"] >= ConsumePower)
+            {
+                state["power"] = (int)state["power"] - ConsumePower;
+            }
+            else if (changeType == 2)
+            {
+                state["power"] = (int)state["power"] + MaxPower;
+                state["buy_power_count"] = (int)state["buy_power_count"] + 1;
+            }
+            Save();
+            return TranscriptPowerReply(role, changeType);
         }
 
         /// <summary>
@@ -607,6 +831,158 @@ namespace GameServer
                 ["msg"] = (string)data?["msg"] ?? string.Empty,
                 ["max_round"] = MaxRoundOf(role),
             };
+        }
+
+        /// <summary>
+        /// buy_month_card {uid, month_card_valid_time}: the card runs that many seconds (30 days when not said) more, from its
+        /// end or from now when it has run out; {month_card_over_time: seconds left}
+        /// </summary>
+        private JToken OnBuyMonthCard(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            long now = Now();
+            role.MonthCardEnd = Math.Max(role.MonthCardEnd, now) + ((long?)data?["month_card_valid_time"] ?? 2592000);
+            Save();
+            return new JObject { ["month_card_over_time"] = role.MonthCardEnd - now };
+        }
+
+        /// <summary>Days of a sign-up week (data/signup_reward_list's days)</summary>
+        private const int SignUpWeekDays = 7;
+
+        private static long Today()
+        {
+            return Now() / 86400;
+        }
+
+        /// <summary>
+        /// The role's sign-up as it stands today: a week that has had its days starts again at day 0
+        /// </summary>
+        private static JObject SignUpOf(Role role)
+        {
+            if (role.SignUp == null)
+            {
+                role.SignUp = new JObject { ["signup_day"] = 0, ["week_day"] = 0, ["last_day"] = 0 };
+            }
+            if (Today() >= (long)role.SignUp["week_day"] + SignUpWeekDays)
+            {
+                role.SignUp["signup_day"] = 0;
+            }
+            return role.SignUp;
+        }
+
+        /// <summary>
+        /// {signup_day, is_can_signup}: today can be claimed (1) when it was not and the week has days left
+        /// </summary>
+        private static JObject SignUpReply(Role role)
+        {
+            JObject signUp = SignUpOf(role);
+            bool can = (long)signUp["last_day"] != Today() && (int)signUp["signup_day"] < SignUpWeekDays;
+            return new JObject { ["signup_day"] = signUp["signup_day"], ["is_can_signup"] = can ? 1 : 0 };
+        }
+
+        /// <summary>
+        /// signup {}: today's claim, once a day: the sign-up day goes on by one (the first of a week starts it); the sign-up
+        /// as init gives it
+        /// </summary>
+        private JToken OnSignUp(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            if ((int)SignUpReply(role)["is_can_signup"] == 1)
+            {
+                JObject signUp = role.SignUp;
+                if ((int)signUp["signup_day"] == 0)
+                {
+                    signUp["week_day"] = Today();
+                }
+                signUp["signup_day"] = (int)signUp["signup_day"] + 1;
+                signUp["last_day"] = Today();
+                Save();
+            }
+            return SignUpReply(role);
+        }
+
+        /// <summary>Seconds that the hook takes a round</summary>
+        private const int HookRoundSeconds = 10;
+
+        /// <summary>
+        /// The round that the running hook has reached by now (its arrival round once its time is over)
+        /// </summary>
+        private static int HookRoundOf(JObject hook)
+        {
+            int start = (int)hook["start"], arrive = (int)hook["arrive"], time = (int)hook["time"];
+            long elapsed = Now() - (long)hook["start_time"];
+            return time <= 0 || elapsed >= time ? arrive : start + (int)(elapsed * (arrive - start) / time);
+        }
+
+        /// <summary>
+        /// While a hook runs, the init reply's role table holds it as it stands now: game state 1 (hook), its rounds,
+        /// its whole time, the seconds left and the round reached
+        /// </summary>
+        private static void AddHook(Role role, JObject reply)
+        {
+            if (role.Hook != null && reply["role"] is JObject table)
+            {
+                table["game_state"] = 1;
+                table["start_hook_id"] = role.Hook["start"];
+                table["hook_arrive_id"] = role.Hook["arrive"];
+                table["hook_consume_time"] = role.Hook["time"];
+                table["hook_remain_time"] = Math.Max(0, (long)role.Hook["start_time"] + (int)role.Hook["time"] - Now());
+                table["current_hook_id"] = HookRoundOf(role.Hook);
+            }
+        }
+
+        /// <summary>
+        /// start_hook: a hook from the role's round to its hook_arrive_id, HookRoundSeconds a round, kept in the role;
+        /// {hook_start_round_id, hook_around_round_id, hook_consume_time}; none while one runs or when the role's round is past its arrival
+        /// </summary>
+        private JToken OnStartHook(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null)
+            {
+                return null;
+            }
+            int start = Math.Max(1, (int?)role.Tables["role"]?["round_id"] ?? 1);
+            int arrive = (int?)role.Tables["role"]?["hook_arrive_id"] ?? 0;
+            if (role.Hook != null || arrive < start)
+            {
+                Console.WriteLine("no hook: one runs or round " + start + " is past " + arrive);
+                return null;
+            }
+            role.Hook = new JObject { ["start"] = start, ["arrive"] = arrive, ["time"] = (arrive - start) * HookRoundSeconds, ["start_time"] = Now() };
+            Save();
+            return new JObject { ["hook_start_round_id"] = start, ["hook_around_round_id"] = arrive, ["hook_consume_time"] = role.Hook["time"] };
+        }
+
+        /// <summary>
+        /// complete_hook {complete_state: 0 stopped by hand, 1 ran to its end, 2 finished at once}: the running hook ends, once;
+        /// {hook_current_round_id}: the round reached by now when stopped by hand, else its arrival round
+        /// </summary>
+        private JToken OnCompleteHook(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            if (role == null || role.Hook == null)
+            {
+                Console.WriteLine("no hook runs");
+                return null;
+            }
+            int round = ((int?)data?["complete_state"] ?? 0) == 0 ? HookRoundOf(role.Hook) : (int)role.Hook["arrive"];
+            role.Hook = null;
+            if (role.Tables["role"] is JObject table)
+            {
+                table["game_state"] = 0;
+                table["round_id"] = round;
+            }
+            Save();
+            return new JObject { ["hook_current_round_id"] = round };
         }
     }
 }

@@ -78,15 +78,30 @@ public static class UICamera
     /// <summary>
     /// The object that a touch on the object lands on: NGUI draws children over their parent, so an active child with an
     /// enabled collider (a mask over a button) takes the touch, the last drawn and deepest one; else the object itself.
+    /// Siblings drawn after the object are over it too: an active one with an enabled collider (a mask over its row) takes it.
     /// </summary>
     static GameObject Hit(GameObject go)
+    {
+        Transform parent = go.transform.parent;
+        for (int i = parent == null ? -1 : parent.childCount - 1; i > go.transform.GetSiblingIndex(); i--)
+        {
+            GameObject sibling = parent.GetChild(i).gameObject;
+            if (sibling.activeSelf && System.Array.Exists(sibling.GetComponents<Collider>(), c => c.enabled))
+            {
+                return sibling;
+            }
+        }
+        return Under(go);
+    }
+
+    static GameObject Under(GameObject go)
     {
         for (int i = go.transform.childCount - 1; i >= 0; i--)
         {
             GameObject child = go.transform.GetChild(i).gameObject;
             if (child.activeSelf)
             {
-                GameObject hit = Hit(child);
+                GameObject hit = Under(child);
                 if (hit != child || System.Array.Exists(child.GetComponents<Collider>(), c => c.enabled))
                 {
                     return hit;

@@ -69,7 +69,8 @@ namespace UnityEngine
         /// <summary>
         /// A blank prefab: an asset object outside the scene that makes any child asked of it. Where a job needs more of
         /// the missing prefab, the file "path.prefab.json" beside the data files gives that much of it, as a tree of
-        /// {"name", "tag", "active" (false: hidden at first), "collider" (true: takes the touches), "children" (in order)}.
+        /// {"name", "tag", "active" (false: hidden at first), "collider" (true: takes the touches), "components" (the names
+        /// of the game's scripts that it holds), "children" (in order)}.
         /// </summary>
         internal static GameObject Placeholder(string path)
         {
@@ -91,10 +92,28 @@ namespace UnityEngine
             {
                 go.AddComponent<BoxCollider>();
             }
+            foreach (JToken component in node["components"] ?? new JArray())
+            {
+                go.AddComponent(ScriptType((string)component));
+            }
             foreach (JObject child in node["children"] ?? new JArray())
             {
                 Shape(go.transform.Find((string)child["name"]).gameObject, child);
             }
+        }
+
+        /// <summary>A script's class by its name, from the loaded assemblies (the game's)</summary>
+        static Type ScriptType(string name)
+        {
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(name);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            throw new ArgumentException("no script " + name);
         }
 
         static string LastPart(string path)

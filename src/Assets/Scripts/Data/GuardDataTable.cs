@@ -212,6 +212,10 @@ public class GuardDataTable
         {
           guard.DuplicateSurplusNumber = int.Parse(jd["duplicate_surplus_number"].ToString());
         }
+        if (jd.Keys.Contains("buy_challenge_count"))
+        {
+          guard.BuyChallengeCount = int.Parse(jd["buy_challenge_count"].ToString());
+        }
 
         dictGuard.Add(guard.Gid, guard);
       }

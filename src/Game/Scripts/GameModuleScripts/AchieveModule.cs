@@ -163,7 +163,7 @@ public class AchieveModule : BaseObject
         AchieveData achData = GetAchieve(achieveId);
         if (achData != null)
         {
-            num = int.Parse(achData.AchConditionNums[achData.AchCurrentComplete].ToString());
+            num = int.Parse(achData.AchConditionNums[achData.AchCurrentComplete - 1].ToString());
         }
         return num;
     }

@@ -9,12 +9,6 @@ using BigIntegerLibrary;
 public class UIMain : BaseUI
 {
     /// <summary>
-    /// Round from which the castle opens (10 in debug), as the castle panel counts it.
-    /// </summary>
-    private const int castleRound = 150;
-    private const int castleRoundDebug = 10;
-
-    /// <summary>
     /// The panel (and its class) that each button opens and closes, by the button's name.
     /// </summary>
     private static readonly Dictionary<string, KeyValuePair<EnumUIType, Type>> buttonPanels = new Dictionary<string, KeyValuePair<EnumUIType, Type>>
@@ -63,6 +57,13 @@ public class UIMain : BaseUI
     private GameObject mailTip;
     private GameObject achieveTip;
     private GameObject equipmentNew;
+    private GameObject powerGauge;
+
+    /// <summary>
+    /// The second of the last tap and the taps in it.
+    /// </summary>
+    private int tapSecond;
+    private int tapsInSecond;
 
     /// <summary>
     /// The current maid's element icon.
@@ -98,6 +99,7 @@ public class UIMain : BaseUI
         mailTip = transform.FindChild("Grid1/mail_btn/tip").gameObject;
         achieveTip = transform.FindChild("Grid1/achieve_btn/tip").gameObject;
         equipmentNew = transform.FindChild("Panel_Bottom/btnGroup/equipmentBtn/new").gameObject;
+        powerGauge = transform.FindChild("jindu").gameObject;
 
         foreach (string name in buttonPanels.Keys)
         {
@@ -105,6 +107,7 @@ public class UIMain : BaseUI
             UIEventListener.Get(transform.FindChild(path + name).gameObject).onClick = OnClick;
         }
         UIEventListener.Get(challengeBtn).onClick = OnClick;
+        UIEventListener.Get(ElementSprite.gameObject).onClick = OnClick;
 
         HeroModule heroModule = ModuleManager.Instance.GetModule<HeroModule>();
         UIAddGold(heroModule.HeroGold);
@@ -117,17 +120,30 @@ public class UIMain : BaseUI
         CheckIsRankGamebtn();
         signUpTip.SetActive(ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSingUp == 1);
         mailTip.SetActive(false);
-        achieveTip.SetActive(false);
+        DesTx();
         equipmentNew.SetActive(false);
+        CheckJinDuIsShow();
+
+        // the maid that the role follows stands on the fight screen (maid ids 1..6: the maid panels in their order)
+        int maidId = NetMessageStation.Instance.RoleDataTable.CurrentMaidId;
+        if (maidId > 0)
+        {
+            UIManager.Instance.OpenUI(EnumUIType.female_start + maidId, typeof(MaidController));
+        }
     }
 
     /// <summary>
     /// A click on a button of the main screen: opens its panel as a child of the main screen, or closes it when it
     /// is open (panels close themselves through here with their button). The bottom bar's panels replace each other.
-    /// The challenge button goes on to the boss.
+    /// The challenge button goes on to the boss. The element icon opens the element picker.
     /// </summary>
     public void OnClick(GameObject go)
     {
+        if (go == ElementSprite.gameObject)
+        {
+            UIManager.Instance.OpenUI(EnumUIType.ui_choose_element, typeof(UIChooseElement));
+            return;
+        }
         if (go.name == "challenge_btn")
         {
             MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_FightScene_ChallengeBtn.ToString(), this, null);
@@ -162,6 +178,41 @@ public class UIMain : BaseUI
         if (panelObject != null)
         {
             panelObject.transform.parent = transform;
+        }
+    }
+
+    /// <summary>
+    /// A touch on the fight screen is the tap attack.
+    /// </summary>
+    protected override void OnUpdate(float deltaTime)
+    {
+        GlobalManager.IsClickScreen = Input.GetMouseButtonDown(0);
+        if (GlobalManager.IsClickScreen)
+        {
+            TapScreen(Input.mousePosition);
+        }
+    }
+
+    /// <summary>
+    /// The tap attack at the screen position: the tap effect of the current maid hits the monsters on screen, the rage
+    /// gauge fills while it may, and the statistics count the tap (taps, most taps in a second).
+    /// </summary>
+    public void TapScreen(Vector3 tapPos)
+    {
+        ModuleManager.Instance.GetModule<ClickSEffectModule>().InitializeTX(tapPos);
+        PowerGaugeController gauge = PowerGaugeController._instance;
+        if (gauge != null && gauge.IsRageValueAdd)
+        {
+            gauge.RageValue++;
+        }
+        StatisticsDataTable statistics = NetMessageStation.Instance.StatisticsDataTable;
+        statistics.TapCount++;
+        int second = (int)Time.time;
+        tapsInSecond = second == tapSecond ? tapsInSecond + 1 : 1;
+        tapSecond = second;
+        if (tapsInSecond > statistics.MaxPerSecondTap)
+        {
+            statistics.MaxPerSecondTap = tapsInSecond;
         }
     }
 
@@ -269,12 +320,12 @@ public class UIMain : BaseUI
     }
 
     /// <summary>
-    /// The castle button shows from the round the castle opens.
+    /// The castle button shows at every round: below the round that the castle opens at, the castle panel shows
+    /// itself locked (UICastle.Refersh).
     /// </summary>
     public void CheckIsCaslebtn()
     {
-        int round = ChannelSDK.Instance.isDebug ? castleRoundDebug : castleRound;
-        castleBtn.SetActive(NetMessageStation.Instance.StatisticsDataTable.PassRoundId + 1 >= round);
+        castleBtn.SetActive(true);
     }
 
     /// <summary>
@@ -285,8 +336,12 @@ public class UIMain : BaseUI
         rankGameBtn.SetActive(NetMessageStation.Instance.StatisticsDataTable.PassRoundId + 1 >= ModuleManager.Instance.GetModule<ReincarnModule>().GetReincarnRound());
     }
 
+    /// <summary>
+    /// The rage gauge shows while a maid follows.
+    /// </summary>
     public void CheckJinDuIsShow()
     {
+        powerGauge.SetActive(NetMessageStation.Instance.RoleDataTable.CurrentMaidId != 0);
     }
 
     public void CheckEquipmentNew(bool isNew)

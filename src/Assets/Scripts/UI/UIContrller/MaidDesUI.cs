@@ -76,6 +76,7 @@ public class MaidDesUI : BaseUI {
         MessageController.Instance.AddNotification(MessageTypes.LocalMessageType.Diamond.ToString(), UpdateUI);
 
         MessageController.Instance.AddNotification(MessageTypes.LocalMessageType.LanguageChanged.ToString(), OnLanguageChanged);
+        MessageController.Instance.AddNotification(MessageTypes.LocalMessageType.Maid_Icon_Change.ToString(), MaidIconSpriteChange);
 
         //组件绑定
         isCheckBtn = transform.Find("UIMaidEquipment/checkbox").GetComponent<UISprite>();
@@ -484,6 +485,7 @@ public class MaidDesUI : BaseUI {
                 RefreshMaidUI(obj.transform.parent.gameObject, ModuleManager.Instance.GetModule<MaidModule>().GetMaid(id));
             }
 
+            ModuleManager.Instance.GetModule<RoleEquipmentModule>().CaculateEquipToaltAtk();
             ModuleManager.Instance.GetModule<SkillModule>().CaculateTapAtk();
             ModuleManager.Instance.GetModule<HeroModule>().AddheroAtk(null);
             CheckIsLevelIsAll(obj.transform.parent.gameObject);
@@ -508,6 +510,7 @@ public class MaidDesUI : BaseUI {
                 RefreshMaidUIUseDia(obj.transform.parent.gameObject, ModuleManager.Instance.GetModule<MaidModule>().GetMaid(id));
             }
 
+            ModuleManager.Instance.GetModule<RoleEquipmentModule>().CaculateEquipToaltAtk();
             ModuleManager.Instance.GetModule<SkillModule>().CaculateTapAtk();
             ModuleManager.Instance.GetModule<HeroModule>().AddheroAtk(null);
             CheckIsLevelIsAll(obj.transform.parent.gameObject);

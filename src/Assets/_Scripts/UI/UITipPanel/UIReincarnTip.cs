@@ -91,7 +91,11 @@ public class UIReincarnTip :BaseUI
             case "ok_btn":
 
                 Debug.Log("reincarn ok btn");
-
+                UIManager.Instance.CloseUI(EnumUIType.ui_tip_panel);
+                if (action != null)
+                {
+                    action();
+                }
                 break;
 
             case "cancel_btn":

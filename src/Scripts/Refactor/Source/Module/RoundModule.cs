@@ -518,6 +518,7 @@ public class RoundModule : BaseObject
                 break;
             case PointType.Boss:
                 GlobalManager.currentFightState = FightState.BeatBossWin;
+                UIManager.Instance.CloseUI(EnumUIType.ui_boss_life_bar);
                 ModuleManager.Instance.GetModule<MonsterModule>().ResetBossValue();
                 UIManager.Instance.OpenUI(EnumUIType.ui_challenge_victory, typeof(UIChallengeVictory));
                 AudioManager.Instance.PlayAudioEffect("win", AudioEffectType.Pass, false);

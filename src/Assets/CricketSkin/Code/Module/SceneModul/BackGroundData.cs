@@ -35,6 +35,11 @@ public class BackGroundData
         for (int i = 0; i < bgList.Count; i++)
         {
             JsonData jd = bgList[i];
+            if (!jd.Keys.Contains("bg_name"))
+            {
+                // no background: an entry that only puts monsters in the pool (the guards' bosses)
+                continue;
+            }
             BackGroundItem item = new BackGroundItem();
             readNames(jd, "bg_name", item.BgNames);
             readNames(jd, "monster_name", item.MonsterNames);

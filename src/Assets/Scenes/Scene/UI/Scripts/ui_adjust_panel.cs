@@ -189,6 +189,8 @@ public class UIAdjust : BaseUI {
 	{
 		CurrentId= int.Parse(go.name);
 		selectguardidlist.Remove(CurrentId);
+		guardmodule.ReduceSelectData(CurrentId);
+		RefershData();
 		CreatSelectedGuard();
 		
 		if(ownedGuardIds.Contains (CurrentId))
@@ -312,6 +314,7 @@ public class UIAdjust : BaseUI {
 				{
 					UIManager.Instance.OpenUI(EnumUIType.ui_guard_info_cast_panel,typeof(UIGuardInfoCast));
 					UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel).gameObject.transform.parent = this.gameObject.transform.parent;
+					UIManager.Instance.GetUI<UIGuardInfoCast>(EnumUIType.ui_guard_info_cast_panel).InitData(id);
 				}
 				else
 				{
@@ -341,6 +344,7 @@ public class UIAdjust : BaseUI {
 				{
 					UIManager.Instance.OpenUI(EnumUIType.ui_guard_info_cast_panel,typeof(UIGuardInfoCast));
 					UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel).gameObject.transform.parent = this.gameObject.transform.parent;
+					UIManager.Instance.GetUI<UIGuardInfoCast>(EnumUIType.ui_guard_info_cast_panel).InitData(id);
 				}
 				else
 				{

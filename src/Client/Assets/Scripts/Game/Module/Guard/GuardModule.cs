@@ -400,7 +400,7 @@ public class GuardModule : BaseObject {
 		{
 			AddGuard(gids[i]);
 		}
-		SetGuardCastIds(0, gids);
+		SetGuardCastIds(0, new List<int>(gids));
 		SetGuardCastIds(1, gids);
 		GetArrayOurData (GetGuardCastIds (1));
 		ModuleManager.Instance.GetModule<AltarModule> ().SetMinuteOutput(type, Resource);
@@ -885,9 +885,9 @@ public class GuardModule : BaseObject {
 				getGuardDebrisReward(tLv - 1, guardId);
 				reduceChallengeCount(guardId);
 				reducePower();
+				GlobalManager.currentTranscriptType = TranscriptType.Sweep;
 				UIManager.Instance.OpenUI(EnumUIType.ui_guard_reward_panel, typeof(UIGardRewardInfo), guardId);
 				UIManager.Instance.GetUI<UIGardTranscript>(EnumUIType.ui_gard_transcript_panel).RefreshGuardItemUIInfo(guardId);
-				GlobalManager.currentTranscriptType = TranscriptType.Sweep;
 				GameObject mainObj = UIManager.Instance.GetUIObject (EnumUIType.ui_main);
 				GameObject rewardInfo = UIManager.Instance.GetUIObject (EnumUIType.ui_guard_reward_panel);
 				rewardInfo.transform.parent = mainObj.transform;

@@ -15,6 +15,15 @@ public class FightScene : BaseScene
     private List<string> monsterNames = new List<string>();
     private List<string> bossNames = new List<string>();
 
+    /// <summary>
+    /// The gold monster and the chest monster (the same on every background; the pool loads them by bg_list's
+    /// gold_monster_name and baoxiang_monster_name), and the chance that a monster is one of them.
+    /// </summary>
+    private const string goldMonsterName = "gold_monster";
+    private const string chestMonsterName = "baoxiang_monster";
+    public const float GoldMonsterChance = 0.05f;
+    public const float ChestMonsterChance = 0.05f;
+
     public override void Load()
     {
         SceneManager.sceneLoaded += onSceneLoaded;
@@ -39,9 +48,13 @@ public class FightScene : BaseScene
         UIManager.Instance.OpenUI(EnumUIType.ui_main, typeof(UIMain));
         ModuleManager.Instance.GetModule<MailModule>().CheckMailTX();
         UIManager.Instance.OpenUI(EnumUIType.ui_main_auxskill, typeof(UIAuxeSkill));
+        // the skills used before the login go on cooling down for what the server says is left
+        ModuleManager.Instance.GetModule<SkillModule>().JudgeAuxSkillContinueCd();
         UIManager.Instance.CloseUI(EnumUIType.ui_login_panel);
         Game.Instance.LoadingObj.Visible = false;
         ModuleManager.Instance.GetModule<HeroModule>().InitializeHero(null);
+        // a hook that ran at the login goes on (its panel with the time left), or ends when its time is over
+        ModuleManager.Instance.GetModule<HookModule>().CheckIsHookState();
 
         // The notice board is not among the panels preloaded from Resources: it comes from the bundles.
         Singleton<PoolManager>.Instance.AyncLoadObj("ui_notice_panel.prefab", obj =>
@@ -93,13 +106,29 @@ public class FightScene : BaseScene
     }
 
     /// <summary>
-    /// A new monster, or a new boss at a boss point.
+    /// A new monster, or a new boss at a boss point. A monster is now and then the gold monster (more gold) or the
+    /// chest monster (a chest drop), more often with the miracles that make them show more.
     /// </summary>
     public GameObject GetMonster(bool isEndlessPoint)
     {
         bool isBoss = !isEndlessPoint && ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Type == PointType.Boss;
         List<string> names = isBoss ? bossNames : monsterNames;
-        GameObject monster = Singleton<PoolManager>.Instance.GetMonsterObj(names[Random.Range(0, names.Count)]);
+        string name = names[Random.Range(0, names.Count)];
+        if (!isBoss)
+        {
+            MiracleModule miracle = ModuleManager.Instance.GetModule<MiracleModule>();
+            float goldChance = GoldMonsterChance * (1f + miracle.GlodMonsterShowValue());
+            float roll = Random.value;
+            if (roll < goldChance)
+            {
+                name = goldMonsterName;
+            }
+            else if (roll < goldChance + ChestMonsterChance * (1f + miracle.ChestMonsterShowValue()))
+            {
+                name = chestMonsterName;
+            }
+        }
+        GameObject monster = Singleton<PoolManager>.Instance.GetMonsterObj(name);
         // the tag that the prefab holds (it is not in the repo), by which monsters and bosses are found and cleared
         monster.tag = isBoss ? "Boss" : "Monster";
         return monster;

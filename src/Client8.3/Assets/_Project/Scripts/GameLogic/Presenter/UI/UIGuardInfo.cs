@@ -505,10 +505,12 @@ public class UIGuardInfo : BaseUI
         if (currentid <= 1)
         {
             left.SetActive(false);
+            rigth.SetActive(true);
         }
         else if (currentid >= 20)
         {
             rigth.SetActive(false);
+            left.SetActive(true);
         }
         else
         {
