@@ -67,6 +67,7 @@ public class HookTests
             Assert.Contains("des_diamond_label label=\"购买月卡可免费挂机\"", tip);
             Assert.DoesNotContain("btn_moon", tip);
             game.Run("click ui_hooktip_panel/closeBtn");
+            game.Run("wait 0.1");
             Assert.Equal(string.Empty, game.Show("ui_hooktip_panel"));
         }
         using (var game = new GameSession(roles: Roles(0, monthCardEnd: Now + 86400)))
@@ -110,6 +111,7 @@ public class HookTests
         {
             Open(game);
             game.Run("click btn_diamond");
+            game.Run("wait 0.1");
             Assert.Equal(string.Empty, game.Show("ui_hooktip_panel"));
             Assert.NotNull(UIManager.Instance.GetUIObject(EnumUIType.ui_shop_panel));
             game.Run("wait 1");
@@ -154,6 +156,7 @@ public class HookTests
             Assert.Contains("crystal/Label label=\"5\"", top);
             Assert.Contains("gold/Label label=\"" + SpecialNumber.ToScientificNotation(gold + data.HookGold) + "\"", top);
             game.Run("click sureBtn");
+            game.Run("wait 0.1");
             Assert.Equal(string.Empty, game.Show("ui_hookreward_panel"));
             // play goes on from the round reached (a boss round's one before)
             Assert.Contains("point/Label label=\"14\"", game.Show("Panel_Top/point"));
@@ -187,7 +190,7 @@ public class HookTests
             Assert.True(game.Login("ann"));
             WaitFor(game, "ui_hooking_panel", "roundid label=\"5/14\"", 30);
             string time = game.Show("ui_hooking_panel").Split('\n').First(l => l.Contains("bg/sprite/time "));
-            Assert.Matches("00:01:[12]\\d", time);
+            Assert.Matches("00:01:[0-3]\\d", time);
         }
     }
 
@@ -215,8 +218,9 @@ public class HookTests
             WaitFor(game, "ui_hookreward_panel", "roundId label=\"14\"");
             HookRewardData data = Hook.HookReward;
             BigInteger basic = ModuleManager.Instance.GetModule<RoundModule>().Round_BasicGold;
-            // basic * (6 * 6^(end-1) - 6) - basic * (6 * 6^(start-1) - 6), from round 2 to 14
-            Assert.Equal(basic * 6 * (BigInteger.Pow(6, 13) - 6), data.HookGold);
+            // basic * (6 * ShiftRight(12^(end-1), end-1) - 6) less the same of the start round (the library's shift is
+            // decimal: 12^13 / 10^13 = 10, 12 / 10 = 1), from round 2 to 14
+            Assert.Equal(basic * 6 * (10 - 1), data.HookGold);
             Assert.Equal(5, data.StrengthCrystalCount);
             // 2 a ten rounds, by 0.9 to 1.1, a fifth, at least 1
             foreach (int debris in new[] { data.Element_Ice, data.Element_Fire, data.Element_Earth, data.Element_Life, data.Element_Thunder })

@@ -29,7 +29,7 @@ public class RankTests
     }
 
     static readonly string Roles = "{" + string.Join(",", Role("ann", 150, "1234", OldGame(180)), Role("bob", 320, "98765432", OldGame(240)),
-        Role("cid", 60, "500"), Role("dan", 1200, "5000000000"), Role("eve", 130, "800")) + "}";
+        Role("cid", 80, "500"), Role("dan", 1200, "5000000000"), Role("eve", 130, "800")) + "}";
 
     /// <summary>
     /// Logs in, waits for the main screen and clicks one of its buttons

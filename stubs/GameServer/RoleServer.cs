@@ -110,6 +110,8 @@ namespace GameServer
                 { "reincarn", OnReincarn },
                 { "start_hook", OnStartHook },
                 { "complete_hook", OnCompleteHook },
+                { "get_altar_plunder_data", OnGetAltarPlunderData },
+                { "get_altar_plunder_result", OnGetAltarPlunderResult },
             };
         }
 
@@ -983,6 +985,71 @@ namespace GameServer
             }
             Save();
             return new JObject { ["hook_current_round_id"] = round };
+        }
+
+        /// <summary>
+        /// The role's crystal altar (type 1) as its updates keep it in altar_info, null when it has none
+        /// </summary>
+        private static JObject AltarOf(Role role)
+        {
+            return (role.Tables["altar_info"] as JArray)?.OfType<JObject>().FirstOrDefault(a => ((int?)a["type"] ?? 1) == 1);
+        }
+
+        /// <summary>
+        /// get_altar_plunder_data {type, altar_attack}: {enemy_array}, the other roles that have an altar, each with its
+        /// number among the roles (enemy_id), name, altar attack, energy and defending lineup (guard lineup 1)
+        /// </summary>
+        private JToken OnGetAltarPlunderData(Connection connection, JToken data)
+        {
+            var enemies = new JArray();
+            List<string> uids = roles.Keys.ToList();
+            for (int i = 0; i < uids.Count; i++)
+            {
+                JObject altar = AltarOf(roles[uids[i]]);
+                if (uids[i] == connection.Uid || altar == null)
+                {
+                    continue;
+                }
+                JToken lineup = (roles[uids[i]].Tables["guard"]?["guard_cast_ids"] as JArray)?.FirstOrDefault(c => (int?)c["type"] == 1);
+                enemies.Add(new JObject
+                {
+                    ["enemy_id"] = i,
+                    ["enemy_name"] = (string)roles[uids[i]].Tables["role"]?["nick_name"] ?? uids[i],
+                    ["altar_attack"] = (int?)altar["altar_attack"] ?? 0,
+                    ["energy_point"] = (string)altar["energy_point"] ?? "0",
+                    ["defend_array"] = lineup?["cast_ids"] ?? new JArray(),
+                });
+            }
+            return new JObject { ["enemy_array"] = enemies };
+        }
+
+        /// <summary>
+        /// get_altar_plunder_result {enemy_id}: {result (1 win: the role's altar attack above the enemy's, else 0),
+        /// plunder_number (on a win half the enemy's energy, taken from it), enemy_name}
+        /// </summary>
+        private JToken OnGetAltarPlunderResult(Connection connection, JToken data)
+        {
+            Role role = RoleOf(connection);
+            int id = (int?)data?["enemy_id"] ?? -1;
+            if (role == null || id < 0 || id >= roles.Count)
+            {
+                Console.WriteLine("no enemy " + id);
+                return null;
+            }
+            Role enemy = roles.Values.ElementAt(id);
+            JObject altar = AltarOf(enemy);
+            JObject own = AltarOf(role);
+            bool win = altar != null && own != null && ((int?)own["altar_attack"] ?? 0) > ((int?)altar["altar_attack"] ?? 0);
+            BigInteger plunder = BigInteger.Zero;
+            if (win)
+            {
+                BigInteger energy = BigInteger.Parse((string)altar["energy_point"] ?? "0");
+                plunder = energy / 2;
+                altar["energy_point"] = (energy - plunder).ToString();
+                Save();
+            }
+            string name = (string)enemy.Tables["role"]?["nick_name"] ?? roles.Keys.ElementAt(id);
+            return new JObject { ["result"] = win ? 1 : 0, ["plunder_number"] = plunder.ToString(), ["enemy_name"] = name };
         }
     }
 }

@@ -89,6 +89,12 @@ namespace UnityEngine
         /// <summary>Adds a component; Awake and OnEnable run at once if the object is active.</summary>
         public Component AddComponent(Type componentType)
         {
+            if (componentType == null)
+            {
+                // as Unity: an error in the log, nothing added (a panel opened without a class, such as ui_hookbuy_panel)
+                Debug.LogError("AddComponent asking for invalid type");
+                return null;
+            }
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (activeInHierarchy)

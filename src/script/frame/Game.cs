@@ -153,7 +153,6 @@ public class Game : MonoBehaviour
         TcpHandler.ReleaseTcpClient();
         TranslateData.Release();
         NetMessageStation.Instance.Release();
-        ModuleManager.Instance.UnRegisterAllModule();
         lock (updateObjects)
         {
             updateObjects.Clear();
@@ -231,6 +230,8 @@ public class Game : MonoBehaviour
     {
         if (scene.name == "Login")
         {
+            // the fight scene's monsters are gone with it: now its modules go too
+            ModuleManager.Instance.UnRegisterAllModule();
             new GameObject("LoginScene").AddComponent<LoginScene>();
         }
         else if (scene.name == "Load")

@@ -4,7 +4,7 @@ using System.Text;
 using BigIntegerLibrary;
 using UnityEngine;
 
-public class AltarModule : BaseObject
+public class AltarModule : BaseObject, IUpdate
 {
     public int type = 1;
     private Dictionary<int, AltarData> Altardatas = new Dictionary<int, AltarData>();
@@ -124,6 +124,33 @@ public class AltarModule : BaseObject
         {
             time = 60;
             SetEnergyPoint(type, (BigInteger)GetMinuteOutput(type));
+        }
+    }
+
+    /// <summary>
+    /// Each frame, once the altar exists: its energy grows by the minute's output every minute (UpDate).
+    /// </summary>
+    public void OnUpdate(float ElapsedSeconds)
+    {
+        if (Isunlock(type))
+        {
+            UpDate();
+        }
+    }
+
+    public void OnFixedUpdate(float ElapsedSeconds)
+    {
+    }
+
+    public void OnLateUpdate(float ElapsedSeconds)
+    {
+    }
+
+    public EnumUpdateOrder Order
+    {
+        get
+        {
+            return EnumUpdateOrder.First;
         }
     }
 

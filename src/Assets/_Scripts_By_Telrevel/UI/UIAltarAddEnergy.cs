@@ -42,7 +42,7 @@ public class UIAltarAddEnergy : BaseUI
         if (havecount >= needcount)
         {
             altarmodule.SetBuyMaxEnergyPointCount(type, altarmodule.GetBuyMaxEnergyPointCount(type)+1);
-            altarmodule.SetMaxEnergyPoint(type, altarmodule.GetMaxEnergy(type) + BigInteger.Parse("20000"));
+            altarmodule.SetMaxEnergyPoint(type, altarmodule.GetMaxEnergy(type));
             UIManager.Instance.GetUI<UIFortuneAlatr>(EnumUIType.ui_fortune_altar_panel).RefreshData();
             ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(needcount);
         }
