@@ -188,7 +188,8 @@ public sealed class GameSession : IDisposable
 
     /// <summary>
     /// Ends the game that runs: closes its connection (its threads), then sets every static of the game's classes back
-    /// to its start (as a new process would have them), Singleton&lt;T&gt; instances included
+    /// to its start (as a new process would have them), Singleton&lt;T&gt; instances included, and the pools' list
+    /// (PathologicalGames.PoolManager: the pools of the engine's objects gone)
     /// </summary>
     static void Shutdown()
     {
@@ -198,7 +199,7 @@ public sealed class GameSession : IDisposable
         {
             connection.Release();
         }
-        foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).Concat(new[] { typeof(PathologicalGames.PoolManager) }))
         {
             foreach (FieldInfo field in type.GetFields(statics).Where(f => !f.IsLiteral))
             {

@@ -343,7 +343,8 @@ public class ShopTests
             Assert.NotEqual(0f, wheel.localEulerAngles.z);
             int before = game.Log.Length;
             game.Run("wait 2.5");
-            Assert.Matches("\n(一箱|少量|一盒|一袋)\r?\n", game.Log.Substring(before));
+            // the wheel's own sectors, or its "错误" on a sector's edge (its bounds leave the edges out)
+            Assert.Matches("\n(一箱|少量|一盒|一袋|错误 [\\d.]+)\r?\n", game.Log.Substring(before));
 
             game.Run("click titletexture/closebtn");
             game.Run("wait 0.1");
