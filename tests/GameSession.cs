@@ -10,7 +10,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Test helper: the game booted as the player boots it, driven by the player's own commands (player/Program.cs),
 /// against the game server stand-in (stubs/GameServer, built, under mono) on 127.0.0.1:8282 with a fresh roles file.
-/// Each session starts from a fresh engine and fresh game statics, and a fresh persistentDataPath.
+/// Each session starts from a fresh engine and fresh game statics, and a fresh persistentDataPath: a device where the
+/// new-player guides were done (their flags saved), unless `guides: true` (a new device, where they show).
 /// <code>
 /// using (var game = new GameSession())        // new GameSession(server: false): no server; StartServer()/StopServer()
 ///                                             // new GameSession(roles: json): the server starts from that roles file
@@ -33,7 +34,8 @@ public sealed class GameSession : IDisposable
 
     /// <param name="roles">the server's roles file to start from (JSON, as the server stand-in keeps it), if any</param>
     /// <param name="serverOptions">more arguments of the server stand-in, such as "--notice TEXT"</param>
-    public GameSession(bool server = true, string roles = null, string serverOptions = "")
+    /// <param name="guides">a new device: the new-player guides show</param>
+    public GameSession(bool server = true, string roles = null, string serverOptions = "", bool guides = false)
     {
         this.serverOptions = serverOptions;
         output = TextWriter.Synchronized(log);
@@ -51,6 +53,12 @@ public sealed class GameSession : IDisposable
                 StartServer();
             }
             Boot();
+            if (!guides)
+            {
+                UserData done = Singleton<UserData>.Instance;
+                done.NeedMainUIGuide = done.NeedFightBossGuide = done.NeedMaidGuide = done.NeedSignUpGuide = false;
+                done.NeedMiracleGuide = done.NeedReincarnGuide = done.NeedCastleGuide = false;
+            }
         }
         catch
         {

@@ -285,7 +285,7 @@ public class MaidEquipmentTests
             game.Run("click " + Item + "3/3_chip");
             game.Run("click " + Item + "3/3");
             game.Run("click equipmentBtn");
-            game.Run("click 木剑/1");
+            game.Run("click 石中之剑/1");
             Assert.True(game.Until(() => Regex.IsMatch(game.StoredRoles, @"""current_maid_id"":\s*3,")
                 && Regex.IsMatch(game.StoredRoles, @"""mid"":\s*3,\s*""lv"":\s*1\s*}") && Regex.IsMatch(game.StoredRoles, @"""eid"":\s*1,\s*""lv"":\s*2\s*}")));
 
@@ -356,18 +356,18 @@ public class MaidEquipmentTests
             Start(game);
             game.Run("click equipmentBtn");
             string screen = game.Show("ui_role_equipment");
-            Assert.Contains("Grid/木剑/ItemNameLV label=\"LV1\"", screen);
-            Assert.Contains("Grid/木剑/ItemNeedGold label=\"11\"", screen);
-            Assert.Contains("Grid/木剑/ItemAttack_Label label=\"Atk 5\"", screen);
+            Assert.Contains("Grid/石中之剑/ItemNameLV label=\"LV1\"", screen);
+            Assert.Contains("Grid/石中之剑/ItemNeedGold label=\"11\"", screen);
+            Assert.Contains("Grid/石中之剑/ItemAttack_Label label=\"Atk 5\"", screen);
             Assert.Contains("Grid/铁盾/ItemNeedGold label=\"500\"", screen);
             Assert.Contains("Grid/铁盾/new", screen);
             Assert.DoesNotContain("Grid/法杖", screen);
 
             BigInteger gold = Hero.HeroGold;
-            game.Run("click 木剑/1");
+            game.Run("click 石中之剑/1");
             Assert.Equal(gold - 11, Hero.HeroGold);
             Assert.Equal(2, Equipment.GetEquipLv(1));
-            Assert.Contains("Grid/木剑/ItemAttack_Label label=\"Atk 10\"", game.Show("ui_role_equipment"));
+            Assert.Contains("Grid/石中之剑/ItemAttack_Label label=\"Atk 10\"", game.Show("ui_role_equipment"));
             Assert.Equal(AttackWithMaids(0), Hero.HeroAttack);
             Assert.Contains("Panel_Top/atk/Label label=\"" + SpecialNumber.ToScientificNotation(Hero.HeroAttack) + "\"", game.Show("Panel_Top/atk"));
             Assert.Contains("Panel_Top/gold/Label label=\"" + SpecialNumber.ToScientificNotation(Hero.HeroGold) + "\"", game.Show("Panel_Top/gold"));
@@ -375,7 +375,7 @@ public class MaidEquipmentTests
             game.Run("click beishu");
             Assert.Contains("beishu/Label label=\"X25\"", game.Show("ui_role_equipment"));
             gold = Hero.HeroGold;
-            game.Run("click 木剑/1");
+            game.Run("click 石中之剑/1");
             Assert.Equal(gold - 1189, Hero.HeroGold);
             Assert.Equal(27, Equipment.GetEquipLv(1));
 
@@ -413,7 +413,7 @@ public class MaidEquipmentTests
 
             game.Run("click equipmentBtn");
             game.Run("click beishu");
-            Assert.Contains("Grid/木剑/ItemNeedGold label=\"" + SpecialNumber.ToScientificNotation(Equipment.GetEquipmentPrice(1, 25)) + "\"",
+            Assert.Contains("Grid/石中之剑/ItemNeedGold label=\"" + SpecialNumber.ToScientificNotation(Equipment.GetEquipmentPrice(1, 25)) + "\"",
                 game.Show("ui_role_equipment"));
         }
     }
@@ -426,10 +426,10 @@ public class MaidEquipmentTests
             Start(game);
             game.Run("click equipmentBtn");
             string screen = game.Show("ui_role_equipment");
-            Assert.Contains("Grid/木剑/mask", screen);
+            Assert.Contains("Grid/石中之剑/mask", screen);
             Assert.Contains("Grid/铁盾/mask", screen);
             BigInteger gold = Hero.HeroGold;
-            game.Run("click 木剑/1");
+            game.Run("click 石中之剑/1");
             game.Run("click 铁盾/2");
 
             Assert.Equal(gold, Hero.HeroGold);
@@ -462,9 +462,9 @@ public class MaidEquipmentTests
         {
             Start(game);
             game.Run("click equipmentBtn");
-            game.Run("click Grid/木剑");
+            game.Run("click Grid/石中之剑");
             string[] rows = game.Show("ui_equipment_inof").Split('\n');
-            Assert.Contains(rows, l => l.EndsWith("bg/NameLabel label=\"木剑\""));
+            Assert.Contains(rows, l => l.EndsWith("bg/NameLabel label=\"石中之剑\""));
             Assert.Contains(rows, l => l.EndsWith("bg/quantaoSprite sprite=equip_sword"));
             string[] levels = rows.Where(l => l.Contains("/tiaojianlabel ")).Select(l => l.Substring(l.IndexOf("label="))).ToArray();
             Assert.Equal(new[] { "label=\"10\"", "label=\"25\"", "label=\"200\"", "label=\"1000\"" }, levels);

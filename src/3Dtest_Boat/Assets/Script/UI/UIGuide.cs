@@ -161,6 +161,7 @@ public class GuideMiracle_6 : BaseUI
         {
             //直接调用原代码
             UIManager.Instance.GetUI<UIMiracle>(EnumUIType.ui_miracle_panel).OnClickCloseBtn(oldTarget.gameObject);
+            UIManager.Instance.CloseUI(EnumUIType.panel_guide_miracle_6);
 
 
             Game.Instance.IsGuideState = false;

@@ -37,6 +37,7 @@ public class GuideMiracle_3 : BaseUI {
         }
         if (oldTarget != null)
         {
+            UIManager.Instance.GetUI<UIMiracleCall>(EnumUIType.ui_miracle_call_panel).OnClickCallStoneBtn(oldTarget.gameObject);
             UIManager.Instance.CloseUI(EnumUIType.panel_guide_miracle_3);
             UIManager.Instance.OpenUI(EnumUIType.panel_guide_miracle_4, typeof(GuideMiracle_4));
             

@@ -37,6 +37,20 @@ public class UIMain : BaseUI
     /// </summary>
     private static readonly string[] bottomButtons = { "heroBtn", "equipmentBtn", "maidBtn", "miracleBtn", "shopBtn" };
 
+    /// <summary>
+    /// The guides' first steps that point at a button: button, first step, and the step (and its class) that follows
+    /// once the button's panel is open.
+    /// </summary>
+    private static readonly object[][] guideSteps =
+    {
+        new object[] { "heroBtn", EnumUIType.panel_guide_skill, EnumUIType.panel_guide_skill_1, typeof(GuideSkill_1) },
+        new object[] { "heroBtn", EnumUIType.panel_guide_reincarn, EnumUIType.panel_guide_reincarn_1, typeof(GuideReincarn_1) },
+        new object[] { "equipmentBtn", EnumUIType.panel_guide_equip, EnumUIType.panel_guide_equip_1, typeof(GuideEquip_1) },
+        new object[] { "maidBtn", EnumUIType.panel_guide_maid, EnumUIType.panel_guide_maid_1, typeof(GuideMaid_1) },
+        new object[] { "signup_btn", EnumUIType.panel_guide_signup, EnumUIType.panel_guide_signup_1, typeof(GuideSignup_1) },
+        new object[] { "miracleBtn", EnumUIType.panel_guide_miracle, EnumUIType.panel_guide_miracle_1, typeof(GuideMiracle_1) },
+    };
+
     private UILabel goldLabel;
     private UILabel atkLabel;
     private UILabel tapAtkLabel;
@@ -135,6 +149,7 @@ public class UIMain : BaseUI
     /// <summary>
     /// A click on a button of the main screen: opens its panel as a child of the main screen, or closes it when it
     /// is open (panels close themselves through here with their button). The bottom bar's panels replace each other.
+    /// A guide pointing at the button goes on to its next step.
     /// The challenge button goes on to the boss. The element icon opens the element picker.
     /// </summary>
     public void OnClick(GameObject go)
@@ -178,6 +193,14 @@ public class UIMain : BaseUI
         if (panelObject != null)
         {
             panelObject.transform.parent = transform;
+        }
+        foreach (object[] step in guideSteps)
+        {
+            if ((string)step[0] == go.name && UIManager.Instance.GetUIObject((EnumUIType)step[1]) != null)
+            {
+                UIManager.Instance.CloseUI((EnumUIType)step[1]);
+                UIManager.Instance.OpenUI((EnumUIType)step[2], (Type)step[3]);
+            }
         }
     }
 

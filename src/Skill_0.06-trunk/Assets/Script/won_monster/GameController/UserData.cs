@@ -1,29 +1,81 @@
+using UnityEngine;
+
 /// <summary>
-/// Local settings (Singleton&lt;UserData&gt;.Instance): the language and which guides are still to show.
+/// Local settings (Singleton&lt;UserData&gt;.Instance): the language and which guides are still to show. They are kept on
+/// this device across runs (PlayerPrefs): read once here, saved at each change. A new device shows every guide.
 /// </summary>
 public class UserData
 {
-    public UserData()
-    {
-        CurrentLanguage = "zh-hans";
-    }
+    private string currentLanguage = PlayerPrefs.GetString("CurrentLanguage", "zh-hans");
+    private bool needMainUIGuide = flag("NeedMainUIGuide");
+    private bool needFightBossGuide = flag("NeedFightBossGuide");
+    private bool needMaidGuide = flag("NeedMaidGuide");
+    private bool needSignUpGuide = flag("NeedSignUpGuide");
+    private bool needMiracleGuide = flag("NeedMiracleGuide");
+    private bool needReincarnGuide = flag("NeedReincarnGuide");
+    private bool needCastleGuide = flag("NeedCastleGuide");
 
     /// <summary>
     /// "zh-hans" or "zh-hant" (LanguageManager).
     /// </summary>
-    public string CurrentLanguage { get; set; }
+    public string CurrentLanguage
+    {
+        get { return currentLanguage; }
+        set { currentLanguage = value; PlayerPrefs.SetString("CurrentLanguage", value); }
+    }
 
-    public bool NeedMainUIGuide { get; set; }
+    /// <summary>
+    /// The main screen's guide, and the skill and equipment guides that follow it.
+    /// </summary>
+    public bool NeedMainUIGuide
+    {
+        get { return needMainUIGuide; }
+        set { needMainUIGuide = value; setFlag("NeedMainUIGuide", value); }
+    }
 
-    public bool NeedFightBossGuide { get; set; }
+    public bool NeedFightBossGuide
+    {
+        get { return needFightBossGuide; }
+        set { needFightBossGuide = value; setFlag("NeedFightBossGuide", value); }
+    }
 
-    public bool NeedMaidGuide { get; set; }
+    public bool NeedMaidGuide
+    {
+        get { return needMaidGuide; }
+        set { needMaidGuide = value; setFlag("NeedMaidGuide", value); }
+    }
 
-    public bool NeedSignUpGuide { get; set; }
+    public bool NeedSignUpGuide
+    {
+        get { return needSignUpGuide; }
+        set { needSignUpGuide = value; setFlag("NeedSignUpGuide", value); }
+    }
 
-    public bool NeedMiracleGuide { get; set; }
+    public bool NeedMiracleGuide
+    {
+        get { return needMiracleGuide; }
+        set { needMiracleGuide = value; setFlag("NeedMiracleGuide", value); }
+    }
 
-    public bool NeedReincarnGuide { get; set; }
+    public bool NeedReincarnGuide
+    {
+        get { return needReincarnGuide; }
+        set { needReincarnGuide = value; setFlag("NeedReincarnGuide", value); }
+    }
 
-    public bool NeedCastleGuide { get; set; }
+    public bool NeedCastleGuide
+    {
+        get { return needCastleGuide; }
+        set { needCastleGuide = value; setFlag("NeedCastleGuide", value); }
+    }
+
+    private static bool flag(string key)
+    {
+        return PlayerPrefs.GetInt(key, 1) == 1;
+    }
+
+    private static void setFlag(string key, bool value)
+    {
+        PlayerPrefs.SetInt(key, value ? 1 : 0);
+    }
 }

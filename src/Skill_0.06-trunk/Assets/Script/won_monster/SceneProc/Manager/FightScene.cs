@@ -53,6 +53,8 @@ public class FightScene : BaseScene
         UIManager.Instance.CloseUI(EnumUIType.ui_login_panel);
         Game.Instance.LoadingObj.Visible = false;
         ModuleManager.Instance.GetModule<HeroModule>().InitializeHero(null);
+        // a new player's first steps: the main screen's guide (the hero waits on round 1 until it ends)
+        ModuleManager.Instance.GetModule<GuideModule>().ShowMainUIGuide();
         // a hook that ran at the login goes on (its panel with the time left), or ends when its time is over
         ModuleManager.Instance.GetModule<HookModule>().CheckIsHookState();
 
