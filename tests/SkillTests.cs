@@ -261,8 +261,7 @@ public class SkillTests
     [Fact]
     public void ReincarnationStaysLockedWithNoneLeftToday()
     {
-        string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
-        using (var game = Start("\"round_id\":80,\"day_reincarn_count\":0", more: ",\"reincarn_day\":\"" + today + "\""))
+        using (var game = Start("\"round_id\":80,\"day_reincarn_count\":0", more: ",\"reincarn_day\":" + Now / 86400))
         {
             game.Run("click heroBtn");
             string rows = game.Show(Panel);

@@ -49,9 +49,9 @@ namespace GameServer
         [JsonProperty("skill_cd")]
         public JObject SkillCd;
 
-        /// <summary>The day (UTC, yyyy-MM-dd) when the reincarnations left were last given, null before</summary>
+        /// <summary>The day (unix days) when the reincarnations left were last given, 0 before</summary>
         [JsonProperty("reincarn_day")]
-        public string ReincarnDay;
+        public long ReincarnDay;
 
         /// <summary>Seconds online on the day OnlineDay (unix days), as the role's updates count them</summary>
         [JsonProperty("online_time")]
@@ -177,6 +177,12 @@ namespace GameServer
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
+        /// <summary>Today in unix days (UTC)</summary>
+        private static long Today()
+        {
+            return Now() / 86400;
+        }
+
         private void Save()
         {
             if (rolesPath != null)
@@ -245,7 +251,7 @@ namespace GameServer
         /// </summary>
         private void GiveDayReincarns(Role role)
         {
-            string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+            long today = Today();
             if (role.ReincarnDay != today && role.Tables["role"] is JObject table)
             {
                 table["day_reincarn_count"] = DayReincarns;
@@ -353,9 +359,9 @@ namespace GameServer
         private static void TrackOnlineTime(Connection connection, Role role)
         {
             long now = Now();
-            if (role.OnlineDay != now / 86400)
+            if (role.OnlineDay != Today())
             {
-                role.OnlineDay = now / 86400;
+                role.OnlineDay = Today();
                 role.OnlineTime = 0;
             }
             if (connection.LastSeen > 0)
@@ -854,11 +860,6 @@ namespace GameServer
 
         /// <summary>Days of a sign-up week (data/signup_reward_list's days)</summary>
         private const int SignUpWeekDays = 7;
-
-        private static long Today()
-        {
-            return Now() / 86400;
-        }
 
         /// <summary>
         /// The role's sign-up as it stands today: a week that has had its days starts again at day 0
