@@ -158,7 +158,8 @@ public static class Program
 
     /// <summary>
     /// The active object whose hierarchy path ends with the given path; "PATH/..": the parent of the object at PATH (a row
-    /// among rows of the same name, by the child that tells it apart)
+    /// among rows of the same name, by the child that tells it apart); "PATH[N]": the Nth (from 1, in the order of `show`)
+    /// of the objects at PATH (rows that no child tells apart, such as tabs)
     /// </summary>
     static GameObject Find(string path)
     {
@@ -166,6 +167,12 @@ public static class Program
         {
             GameObject child = Find(path.Substring(0, path.Length - 3));
             return child == null || child.transform.parent == null ? null : child.transform.parent.gameObject;
+        }
+        int index = path.LastIndexOf('[');
+        if (index > 0 && path.EndsWith("]"))
+        {
+            string at = path.Substring(0, index);
+            return Active().Where(go => ("/" + PathOf(go)).EndsWith("/" + at)).ElementAtOrDefault(int.Parse(path.Substring(index + 1, path.Length - index - 2)) - 1);
         }
         return Active().LastOrDefault(go => ("/" + PathOf(go)).EndsWith("/" + path));
     }

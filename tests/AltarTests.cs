@@ -186,6 +186,28 @@ public class AltarTests
     }
 
     [Fact]
+    public void BuyingPlundersTakesFiftyDiamondsForFiveAndTooFewOpenTheShop()
+    {
+        using (var game = new GameSession(roles: Roles(Role("bob", 99, 3, 0, 0, 500, 0))))
+        {
+            OpenAltar(game, "bob");
+            game.Run("click plunderBtn/mask");
+            Assert.Contains("bg_sprite/tip label=\"是否花费50魔晶购买5挑战次数\"", game.Show("ui_tip_panel"));
+            game.Run("click bg_sprite/ok_btn");
+            Assert.Equal(49, NetMessageStation.Instance.RoleDataTable.Diamond);
+            Assert.Contains("plunderBtn/countLabel label=\"剩余挑战次数：5\"", game.Show("ui_fortune_altar_panel"));
+
+            Altar.SetPlunderCount(0);
+            UIManager.Instance.GetUI<UIFortuneAlatr>(EnumUIType.ui_fortune_altar_panel).RefreshData();
+            game.Run("click plunderBtn/mask");
+            game.Run("click bg_sprite/ok_btn");
+            Assert.NotNull(UIManager.Instance.GetUIObject(EnumUIType.ui_shop_info));
+            Assert.Equal(49, NetMessageStation.Instance.RoleDataTable.Diamond);
+            Assert.Equal(0, Altar.GetPlunderCount());
+        }
+    }
+
+    [Fact]
     public void PlunderOfAStrongerAltarIsLostAndAddsNothing()
     {
         using (var game = new GameSession(roles: Roles(Role("bob", 0, 3, 0, 0, 500, 2), Role("dan", 0, 5, 0, 9000, 900, 1, "[4]"))))

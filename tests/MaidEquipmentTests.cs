@@ -255,6 +255,23 @@ public class MaidEquipmentTests
     }
 
     [Fact]
+    public void ALockedMaidsFollowButtonIsMaskedAndTheClickChangesNothing()
+    {
+        using (var game = new GameSession(roles: Roles("", "[{\"mid\":1,\"lv\":1}]")))
+        {
+            Start(game);
+            game.Run("click maidBtn");
+            Assert.Contains(Item + "4/followBtnMask", game.Show(Item + "4"));
+            game.Run("click " + Item + "4/4");
+            game.Run("wait 0.1");
+            Assert.Equal(0, Role.CurrentMaidId);
+            Assert.Null(UIManager.Instance.GetUIObject(EnumUIType.ui_spine_maid_ailisi));
+            game.Run("click " + Item + "1/1");
+            Assert.Equal(1, Role.CurrentMaidId);
+        }
+    }
+
+    [Fact]
     public void TheArrowsMoveTheHighlightOverTheMaidsHeads()
     {
         using (var game = new GameSession(roles: Roles("")))

@@ -162,9 +162,11 @@ public class RankTests
         {
             LoginAndClick(game, "cid", "RankGameBtn");
             WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/myranklb label=\"我的排名：0\"");
+            int round = ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id;
             game.Run("click startgame");
-            Assert.True(game.Until(() => game.Log.Contains("server: start_game_rank cid")));
             game.Run("wait 1");
+            Assert.DoesNotContain("server: start_game_rank cid", game.Log);
+            Assert.Equal(round, ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id);
 
             string screen = game.Show("ui_rankgame_panel");
             Assert.Contains("ui_rankgame_panel/weikaiqizheban", screen);
@@ -176,7 +178,7 @@ public class RankTests
     }
 
     [Fact]
-    public void ARunningGameScoresTheHighestRoundTheUpdatesBring()
+    public void StartingAGameReincarnatesAndTheHighestRoundTheUpdatesBringIsItsScore()
     {
         using (var game = new GameSession(roles: Roles))
         {
@@ -184,6 +186,9 @@ public class RankTests
             WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/myranklb label=\"我的排名：0\"");
             game.Run("click startgame");
             WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/myranklb label=\"我的排名：3\"");
+            Assert.Contains("point/Label label=\"1\"", game.Show("ui_main/Panel_Top/point"));
+            Assert.Equal(new[] { 0, 3 }, new[] { Me.PowerCrystal, Me.DayReincarnCount });
+            Assert.DoesNotContain("server: reincarn eve", game.Log);
             Me.RoundId = 260;
             Assert.True(game.Until(() => game.StoredRoles.Contains("\"round_id\": 260")));
             ModuleManager.Instance.GetModule<RanklistModule>().GetGameRank();

@@ -324,17 +324,33 @@ public class ShopTests
     }
 
     [Fact]
-    public void ActivityButtonOpensATabPerActivityAndTheLuckyWheelSpins()
+    public void ActivityButtonOpensATabPerActivityEachShowingItsPageAloneAndTheLuckyWheelSpins()
     {
         using (var game = Start(Ann("\"diamond\":0")))
         {
             game.Run("click activity_btn");
+            game.Run("wait 0.1");
             string panel = game.Show("ui_activity_panel");
             Assert.Equal(3, Regex.Matches(panel, "btnGrid/ui_activity_btn sprite=huodong_btn").Count);
             foreach (string line in new[] { "ui_activity_btn/btnsprite sprite=huodong_lunpan_zi", "ui_activity_btn/btnsprite sprite=huodong_shuangbei_zi",
-                "ui_activity_btn/btnsprite sprite=huodong_fanli_zi", "diban/houdong_lunpan/luckbtn", "diban/houdong_shuangbei", "diban/houdong_fanli/Scroll View/Grid" })
+                "ui_activity_btn/btnsprite sprite=huodong_fanli_zi", "diban/houdong_fanli" })
             {
                 Assert.Contains(line, panel);
+            }
+            // each tab starts active, the last one started stays (NGUI's toggle group)
+            Assert.DoesNotContain("diban/houdong_lunpan", panel);
+            Assert.DoesNotContain("diban/houdong_shuangbei", panel);
+
+            // a tab shows its page alone; a click on the shown tab keeps it
+            string[] pages = { "", "houdong_lunpan", "houdong_shuangbei", "houdong_fanli/Scroll View/Grid" };
+            foreach (int tab in new[] { 2, 3, 3, 1 })
+            {
+                game.Run("click btnGrid/ui_activity_btn[" + tab + "]");
+                string diban = game.Show("ui_activity_panel/diban");
+                for (int page = 1; page <= 3; page++)
+                {
+                    Assert.Equal(page == tab, diban.Contains("diban/" + pages[page]));
+                }
             }
 
             UnityEngine.Transform wheel = UIManager.Instance.GetUIObject(EnumUIType.ui_activity_panel).transform.Find("diban/houdong_lunpan(Clone)/lunpan");

@@ -174,6 +174,32 @@ public class SkillTests
     }
 
     [Fact]
+    public void MerlinStrikesTheMonstersDuringItsTimeThenCoolsDown()
+    {
+        using (var game = Start("\"round_id\":12", "{\"sid\":2001,\"lv\":60},{\"sid\":4002,\"lv\":1}", Sword))
+        {
+            game.Run("click ui_main_auxskill/4002");
+            Assert.True(game.Until(() => game.Show("BloodPool").Contains("tapatk_blood_tx label=")));
+            game.Run("wait 30");
+            Assert.Equal("冷却", Label(game, "4002/timing/state"));
+        }
+    }
+
+    [Fact]
+    public void WhileAnUpgradeIsTooDearItsButtonIsMaskedAndTheRowStillOpensTheInfoPage()
+    {
+        using (var game = Start("\"round_id\":12,\"gold\":\"10\"", "{\"sid\":2001,\"lv\":60},{\"sid\":4002,\"lv\":1}"))
+        {
+            game.Run("click heroBtn");
+            string gold = Label(game, "ui_main/Panel_Top/gold/Label");
+            game.Run("click skill_item_des_ui/4002");
+            Assert.Equal(new[] { "1", gold }, new[] { Skills.GetSkill(4002).Lv.ToString(), Label(game, "ui_main/Panel_Top/gold/Label") });
+            game.Run("click skill_item_des_ui/4002/..");
+            Assert.Contains("ui_auxskill_info/bg/SkillIcon sprite=skill_4002", game.Show("ui_auxskill_info"));
+        }
+    }
+
+    [Fact]
     public void TheTimePropLengthensTheBossFightAtABossOnly()
     {
         using (var game = Start("\"round_id\":14,\"fight_boss_lengthen_time_count\":1"))

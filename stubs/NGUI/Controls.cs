@@ -38,11 +38,16 @@ public class UIButton : UIButtonColor
 }
 
 /// <summary>
-/// A check box: a click flips its value.
+/// A check box: a click flips its value. Toggles of the same non-zero group are exclusive (tabs): setting one on sets the
+/// others of that group off, and a click does not set it off. Before it starts, value is startsActive, the state that it
+/// takes (and tells) when it starts.
 /// </summary>
 public class UIToggle : UIWidgetContainer
 {
-    bool mValue;
+    public int group;
+    public bool startsActive;
+    bool mValue = true;
+    bool mStarted;
 
     /// <summary>
     /// Told of each change of value (UIToggledObjects listens here).
@@ -51,16 +56,45 @@ public class UIToggle : UIWidgetContainer
 
     public bool value
     {
-        get { return mValue; }
+        get { return mStarted ? mValue : startsActive; }
         set
         {
-            if (value != mValue)
+            if (!mStarted)
             {
-                mValue = value;
-                if (changed != null)
+                startsActive = value;
+            }
+            else if (group == 0 || value)
+            {
+                Set(value);
+            }
+        }
+    }
+
+    void Start()
+    {
+        mValue = !startsActive;
+        mStarted = true;
+        Set(startsActive);
+    }
+
+    void Set(bool state)
+    {
+        if (state != mValue)
+        {
+            if (group != 0 && state)
+            {
+                foreach (UIToggle other in FindObjectsOfType<UIToggle>())
                 {
-                    changed(value);
+                    if (other != this && other.group == group)
+                    {
+                        other.Set(false);
+                    }
                 }
+            }
+            mValue = state;
+            if (changed != null)
+            {
+                changed(state);
             }
         }
     }

@@ -78,7 +78,8 @@ public static class UICamera
     /// <summary>
     /// The object that a touch on the object lands on: NGUI draws children over their parent, so an active child with an
     /// enabled collider (a mask over a button) takes the touch, the last drawn and deepest one; else the object itself.
-    /// Siblings drawn after the object are over it too: an active one with an enabled collider (a mask over its row) takes it.
+    /// Siblings drawn after the object are over it too: an active one with an enabled collider (a mask over its row, or
+    /// over this object alone) takes it.
     /// </summary>
     static GameObject Hit(GameObject go)
     {
@@ -86,7 +87,7 @@ public static class UICamera
         for (int i = parent == null ? -1 : parent.childCount - 1; i > go.transform.GetSiblingIndex(); i--)
         {
             GameObject sibling = parent.GetChild(i).gameObject;
-            if (sibling.activeSelf && System.Array.Exists(sibling.GetComponents<Collider>(), c => c.enabled))
+            if (sibling.activeSelf && System.Array.Exists(sibling.GetComponents<Collider>(), c => c.enabled && (c.over == null || c.over == go)))
             {
                 return sibling;
             }
@@ -102,7 +103,7 @@ public static class UICamera
             if (child.activeSelf)
             {
                 GameObject hit = Under(child);
-                if (hit != child || System.Array.Exists(child.GetComponents<Collider>(), c => c.enabled))
+                if (hit != child || System.Array.Exists(child.GetComponents<Collider>(), c => c.enabled && c.over == null))
                 {
                     return hit;
                 }

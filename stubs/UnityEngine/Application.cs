@@ -48,7 +48,11 @@ namespace UnityEngine
 
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        /// <summary>The device's network: the NetworkReachability named by the environment variable NETWORK, else the local network.</summary>
+        public static NetworkReachability internetReachability
+        {
+            get { return (NetworkReachability)Enum.Parse(typeof(NetworkReachability), Environment.GetEnvironmentVariable("NETWORK") ?? "ReachableViaLocalAreaNetwork"); }
+        }
 
         /// <summary>Asks the player to stop (Engine.QuitRequested).</summary>
         public static void Quit() { Engine.QuitRequested = true; }

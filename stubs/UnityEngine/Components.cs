@@ -59,6 +59,9 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
 
         public bool isTrigger { get; set; }
+
+        /// <summary>Stand-in: the sibling that the collider lies over alone (null: over its whole parent), for the touch rule</summary>
+        internal GameObject over;
     }
 
     /// <summary>A box collider.</summary>

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -69,8 +70,9 @@ namespace UnityEngine
         /// <summary>
         /// A blank prefab: an asset object outside the scene that makes any child asked of it. Where a job needs more of
         /// the missing prefab, the file "path.prefab.json" beside the data files gives that much of it, as a tree of
-        /// {"name", "tag", "active" (false: hidden at first), "collider" (true: takes the touches), "components" (the names
-        /// of the game's scripts that it holds), "children" (in order)}.
+        /// {"name", "tag", "active" (false: hidden at first), "collider" (true: takes the touches), "over" (the sibling that
+        /// the collider lies over alone, a mask over a button), "components" (the names of the game's scripts that it holds, or
+        /// {name: {field: value, ...}}: a script or control with the fields that the prefab sets), "children" (in order)}.
         /// </summary>
         internal static GameObject Placeholder(string path)
         {
@@ -90,11 +92,16 @@ namespace UnityEngine
             go.activeSelfValue = (bool?)node["active"] ?? true;
             if ((bool?)node["collider"] == true)
             {
-                go.AddComponent<BoxCollider>();
+                go.AddComponent<BoxCollider>().over = node["over"] == null ? null : go.transform.parent.Find((string)node["over"]).gameObject;
             }
             foreach (JToken component in node["components"] ?? new JArray())
             {
-                go.AddComponent(ScriptType((string)component));
+                JProperty fields = component is JObject ? (JProperty)component.First : null;
+                Component added = go.AddComponent(ScriptType(fields == null ? (string)component : fields.Name));
+                if (fields != null)
+                {
+                    JsonConvert.PopulateObject(fields.Value.ToString(), added);
+                }
             }
             foreach (JObject child in node["children"] ?? new JArray())
             {

@@ -232,6 +232,8 @@ public class Game : MonoBehaviour
         {
             // the fight scene's monsters are gone with it: now its modules go too
             ModuleManager.Instance.UnRegisterAllModule();
+            UnRegisterUpdateObject(NetMessageStation.Instance);
+            NetMessageStation.Instance.Release();
             new GameObject("LoginScene").AddComponent<LoginScene>();
         }
         else if (scene.name == "Load")

@@ -147,6 +147,7 @@ public class UIGuardShopInfo : BaseUI {
         int haveDiamond = ModuleManager.Instance.GetModule<HeroModule>().Diamond;
         if (haveDiamond >= usedDiamond)
         {
+            ModuleManager.Instance.GetModule<HeroModule>().Diamond -= usedDiamond;
             ModuleManager.Instance.GetModule<AltarModule>().SetPlunderCount(5);
             int count = ModuleManager.Instance.GetModule<AltarModule>().GetRestPlunderCount();
             ModuleManager.Instance.GetModule<AltarModule>().SetRestPlunderCount(count - 1);

@@ -30,10 +30,13 @@ public class ReincarnModule : BaseObject
     }
 
     /// <summary>
-    /// Reincarnation when the rank game starts.
+    /// Reincarnation when the rank game starts: the round back to its start as in Reincarn, but it gives no crystals (the
+    /// rank game gives its awards by the rank) and is none of the day's reincarnations; the server learns of it from
+    /// start_game_rank.
     /// </summary>
     public void RankGameOnReincarnStart()
     {
+        StartAgain(0);
     }
 
     /// <summary>
@@ -48,32 +51,42 @@ public class ReincarnModule : BaseObject
     }
 
     /// <summary>
-    /// Reincarnates (the OK of the reincarnation tip): the gold is gone, the round's crystals are given, one reincarnation
-    /// more and one fewer left today; the modules reset on OnReincarn (monsters, hero and its crystals, equipment, the round
-    /// back to its start), the skills reset (closing their panels: the skill bar opens anew), the round starts again and
-    /// the server is told.
+    /// Reincarnates (the OK of the reincarnation tip): the round's crystals are given, one reincarnation more and one fewer
+    /// left today, the game starts again (StartAgain) and the server is told.
     /// </summary>
     public void Reincarn()
+    {
+        HeroModule heroModule = ModuleManager.Instance.GetModule<HeroModule>();
+
+        heroModule.ReincarnCount++;
+        NetMessageStation.Instance.RoleDataTable.DayReincarnCount--;
+        StartAgain(GetReincarnCrystal(ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id));
+
+        NetMessageBuilder builder = new NetMessageBuilder(NetDefine.GetRequestType(EnumNetRequstType.ROLE),
+            NetDefine.GetRoleAction(EnumRoleAction.REINCARN), makeReincarnData());
+        Notification notify = new Notification("reincarn", this, builder.ToJson(), "tcp");
+        notify.Send(true);
+    }
+
+    /// <summary>
+    /// The game starts again with the crystals given: the gold is gone; the modules reset on OnReincarn (monsters, hero and
+    /// its crystals, equipment, the round back to its start), the skills reset (closing their panels: the skill bar opens
+    /// anew) and the round starts again.
+    /// </summary>
+    private void StartAgain(int crystals)
     {
         HeroModule heroModule = ModuleManager.Instance.GetModule<HeroModule>();
         RoundModule roundModule = ModuleManager.Instance.GetModule<RoundModule>();
 
         GlobalManager.currentReincarnState = ReincarnState.Normal;
-        heroModule.ObtainPowerCrystalCountByReincarn = GetReincarnCrystal(roundModule.CurrentPoint_Id);
+        heroModule.ObtainPowerCrystalCountByReincarn = crystals;
         heroModule.HeroGold = 0;
-        heroModule.ReincarnCount++;
-        NetMessageStation.Instance.RoleDataTable.DayReincarnCount--;
 
         MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.OnReincarn.ToString(), this, null);
         ModuleManager.Instance.GetModule<SkillModule>().OnReincarn();
         UIManager.Instance.OpenUI(EnumUIType.ui_main_auxskill, typeof(UIAuxeSkill));
         roundModule.LoadRoundAfterReincarn();
         UIManager.Instance.CloseUI(EnumUIType.ui_reincarn_reward_panel);
-
-        NetMessageBuilder builder = new NetMessageBuilder(NetDefine.GetRequestType(EnumNetRequstType.ROLE),
-            NetDefine.GetRoleAction(EnumRoleAction.REINCARN), makeReincarnData());
-        Notification notify = new Notification("reincarn", this, builder.ToJson(), "tcp");
-        notify.Send(true);
     }
 
     private JsonData makeReincarnData()
