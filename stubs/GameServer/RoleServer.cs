@@ -187,7 +187,16 @@ namespace GameServer
         {
             if (rolesPath != null)
             {
-                File.WriteAllText(rolesPath, JsonConvert.SerializeObject(roles, Formatting.Indented));
+                // written aside, then put in its place at once: a server stopped while saving leaves the file whole
+                File.WriteAllText(rolesPath + ".new", JsonConvert.SerializeObject(roles, Formatting.Indented));
+                if (File.Exists(rolesPath))
+                {
+                    File.Replace(rolesPath + ".new", rolesPath, null);
+                }
+                else
+                {
+                    File.Move(rolesPath + ".new", rolesPath);
+                }
             }
         }
 
