@@ -124,23 +124,29 @@ public class StartTests
         Environment.SetEnvironmentVariable("NETWORK", "ReachableViaCarrierDataNetwork");
         string serverInfo = "{\"is_open\":1,\"is_local_resource\":0,\"resource_url\":\"file://" + Application.streamingAssetsPath
             + "/android\",\"server_list\":[{\"id\":1,\"name\":\"local\",\"ip\":\"127.0.0.1\",\"port\":8282}]}";
-        using (var game = new GameSession())
+        try
         {
-            GlobalManager.serverInfoData = new ServerInfoData(JsonMapper.ToObject(serverInfo));
-            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_tip_panel) != null));
-            Assert.Contains("bg_sprite/tip label=\"WLAN未连接，是否继续下载更新?\"", game.Show("ui_tip_panel"));
-            game.Run("click cancel_btn");
-            Assert.True(Engine.QuitRequested);
+            using (var game = new GameSession())
+            {
+                GlobalManager.serverInfoData = new ServerInfoData(JsonMapper.ToObject(serverInfo));
+                Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_tip_panel) != null));
+                Assert.Contains("bg_sprite/tip label=\"WLAN未连接，是否继续下载更新?\"", game.Show("ui_tip_panel"));
+                game.Run("click cancel_btn");
+                Assert.True(Engine.QuitRequested);
 
-            game.Reboot();
-            GlobalManager.serverInfoData = new ServerInfoData(JsonMapper.ToObject(serverInfo));
-            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_tip_panel) != null));
-            game.Run("click ok_btn");
-            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
-            Assert.True(File.Exists(Path.Combine(game.DataFolder, "res/bg_list.txt")));
-            Assert.Contains("ui_login_panel/version label=\"当前版本号：1.2.1.1\"", game.Show("ui_login_panel"));
+                game.Reboot();
+                GlobalManager.serverInfoData = new ServerInfoData(JsonMapper.ToObject(serverInfo));
+                Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_tip_panel) != null));
+                game.Run("click ok_btn");
+                Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+                Assert.True(File.Exists(Path.Combine(game.DataFolder, "res/bg_list.txt")));
+                Assert.Contains("ui_login_panel/version label=\"当前版本号：1.2.1.1\"", game.Show("ui_login_panel"));
+            }
         }
-        Environment.SetEnvironmentVariable("NETWORK", null);
+        finally
+        {
+            Environment.SetEnvironmentVariable("NETWORK", null);
+        }
     }
 
     [Fact]

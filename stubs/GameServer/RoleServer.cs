@@ -188,14 +188,15 @@ namespace GameServer
             if (rolesPath != null)
             {
                 // written aside, then put in its place at once: a server stopped while saving leaves the file whole
-                File.WriteAllText(rolesPath + ".new", JsonConvert.SerializeObject(roles, Formatting.Indented));
+                string written = rolesPath + ".new";
+                File.WriteAllText(written, JsonConvert.SerializeObject(roles, Formatting.Indented));
                 if (File.Exists(rolesPath))
                 {
-                    File.Replace(rolesPath + ".new", rolesPath, null);
+                    File.Replace(written, rolesPath, null);
                 }
                 else
                 {
-                    File.Move(rolesPath + ".new", rolesPath);
+                    File.Move(written, rolesPath);
                 }
             }
         }

@@ -46,7 +46,7 @@ public class UIToggle : UIWidgetContainer
 {
     public int group;
     public bool startsActive;
-    bool mValue = true;
+    bool mValue;
     bool mStarted;
 
     /// <summary>
