@@ -8,9 +8,10 @@ done
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 mkdir -p tests/bin
+rm -f tests/bin/results.xml
 status=0
 mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow -xml tests/bin/results.xml "$@" || status=$?
-python3 - tests/bin/results.xml <<'PY' || true
+[ -f tests/bin/results.xml ] && python3 - tests/bin/results.xml <<'PY' || true
 import sys, xml.etree.ElementTree as ET
 a = ET.parse(sys.argv[1]).getroot().find("assembly")
 print(f"{a.get('passed')} passed, {a.get('failed')} failed, {a.get('skipped')} skipped")

@@ -195,9 +195,11 @@ public sealed class GameSession : IDisposable
     }
 
     /// <summary>
-    /// Ends the game that runs: closes its connection (its threads), then sets every static of the game's classes back
-    /// to its start (as a new process would have them), Singleton&lt;T&gt; instances included, and the pools' list
-    /// (PathologicalGames.PoolManager: the pools of the engine's objects gone)
+    /// Ends the game that runs: closes its connection's socket, so that the receive thread ends itself, waits for it, then
+    /// releases the connection and waits for the send thread (Release's aborts meet a finished thread and one waiting for
+    /// its queue: this Mono may crash when an abort meets a thread in a receive); then sets every static of the game's
+    /// classes back to its start (as a new process would have them), Singleton&lt;T&gt; instances included, and the pools'
+    /// list (PathologicalGames.PoolManager: the pools of the engine's objects gone)
     /// </summary>
     static void Shutdown()
     {
@@ -205,7 +207,16 @@ public sealed class GameSession : IDisposable
         TcpClientThread connection = (TcpClientThread)typeof(TcpHandler).GetField("tcpClient", statics).GetValue(null);
         if (connection != null)
         {
+            if (connection.ClientSocket != null)
+            {
+                connection.ClientSocket.Close();
+                connection.TcpReceiveThread.Join();
+            }
             connection.Release();
+            if (connection.TcpSendThread != null)
+            {
+                connection.TcpSendThread.Join();
+            }
         }
         foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).Concat(new[] { typeof(PathologicalGames.PoolManager) }))
         {
