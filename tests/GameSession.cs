@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -195,11 +196,12 @@ public sealed class GameSession : IDisposable
     }
 
     /// <summary>
-    /// Ends the game that runs: closes its connection's socket, so that the receive thread ends itself, waits for it, then
-    /// releases the connection and waits for the send thread (Release's aborts meet a finished thread and one waiting for
-    /// its queue: this Mono may crash when an abort meets a thread in a receive); then sets every static of the game's
-    /// classes back to its start (as a new process would have them), Singleton&lt;T&gt; instances included, and the pools'
-    /// list (PathologicalGames.PoolManager: the pools of the engine's objects gone)
+    /// Ends the game that runs, with no Abort (this Mono may crash or hang when an abort meets a thread in a socket call or
+    /// one that ends itself): stops its connection's loops (isRunning false), wakes the send thread with an empty item and
+    /// waits for it, shuts the socket down where it is connected, so that the receive thread's Receive returns 0, waits for
+    /// that thread, then closes the socket; then sets every static of the game's classes back to its start (as a new process
+    /// would have them), Singleton&lt;T&gt; instances included, and the pools' list (PathologicalGames.PoolManager: the pools
+    /// of the engine's objects gone)
     /// </summary>
     static void Shutdown()
     {
@@ -207,15 +209,20 @@ public sealed class GameSession : IDisposable
         TcpClientThread connection = (TcpClientThread)typeof(TcpHandler).GetField("tcpClient", statics).GetValue(null);
         if (connection != null)
         {
-            if (connection.ClientSocket != null)
-            {
-                connection.ClientSocket.Close();
-                connection.TcpReceiveThread.Join();
-            }
-            connection.Release();
+            typeof(TcpClientThread).GetField("isRunning", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connection, false);
             if (connection.TcpSendThread != null)
             {
+                connection.SendAsync(null);
                 connection.TcpSendThread.Join();
+            }
+            if (connection.ClientSocket != null)
+            {
+                if (connection.ClientSocket.Connected)
+                {
+                    connection.ClientSocket.Shutdown(SocketShutdown.Both);
+                }
+                connection.TcpReceiveThread.Join();
+                connection.ClientSocket.Close();
             }
         }
         foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).Concat(new[] { typeof(PathologicalGames.PoolManager) }))
