@@ -207,23 +207,17 @@ public sealed class GameSession : IDisposable
     {
         const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         TcpClientThread connection = (TcpClientThread)typeof(TcpHandler).GetField("tcpClient", statics).GetValue(null);
-        if (connection != null)
+        if (connection != null && connection.ClientSocket != null)
         {
             typeof(TcpClientThread).GetField("isRunning", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(connection, false);
-            if (connection.TcpSendThread != null)
+            connection.SendAsync(null);
+            connection.TcpSendThread.Join();
+            if (connection.ClientSocket.Connected)
             {
-                connection.SendAsync(null);
-                connection.TcpSendThread.Join();
+                connection.ClientSocket.Shutdown(SocketShutdown.Both);
             }
-            if (connection.ClientSocket != null)
-            {
-                if (connection.ClientSocket.Connected)
-                {
-                    connection.ClientSocket.Shutdown(SocketShutdown.Both);
-                }
-                connection.TcpReceiveThread.Join();
-                connection.ClientSocket.Close();
-            }
+            connection.TcpReceiveThread.Join();
+            connection.ClientSocket.Close();
         }
         foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).Concat(new[] { typeof(PathologicalGames.PoolManager) }))
         {
