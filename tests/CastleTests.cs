@@ -440,6 +440,47 @@ public class CastleTests
         }
     }
 
+    /// <summary>The filled stars in the show lines of a guard's panel</summary>
+    static int FilledStars(string screen)
+    {
+        return screen.Split('\n').Count(line => line.EndsWith("starlevel/Grid/ui_star_item/star"));
+    }
+
+    [Fact]
+    public void AGuardsFilledStarsDoNotFallAsItsLevelRisesOnItsInfoAndItsCard()
+    {
+        // guards 1 to 5 and 13 (in both lineups) at levels 12 to 29, where four stars show
+        int[] ids = { 1, 2, 3, 4, 5, 13 };
+        int[] levels = { 12, 14, 15, 20, 25, 29 };
+        string guards = "[" + string.Join(",", ids.Select((id, i) => "{\"gid\":" + id + ",\"lv\":" + levels[i] + "}")) + "]";
+        using (var game = new GameSession(roles: Roles(guards: guards)))
+        {
+            OpenCastle(game);
+            game.Run("click ui_castle_panel/bg/guardinfo");
+            var info = new List<int> { FilledStars(game.Show("ui_guard_info_panel")) };
+            for (int i = 1; i < 5; i++)
+            {
+                game.Run("click ui_guard_info_panel/bg/rigth");
+                info.Add(FilledStars(game.Show("ui_guard_info_panel")));
+            }
+            game.Run("click ui_guard_info_panel/closebtn");
+            game.Run("click ui_castle_panel/bg/fortunealtar");
+            game.Run("click bg2/setguardcast");
+            var card = new List<int>();
+            foreach (int id in ids)
+            {
+                game.Run("press Grid2/" + id + " 0.6");
+                card.Add(FilledStars(game.Show("ui_guard_info_cast_panel")));
+            }
+
+            // levels 12 and 14: two and four of the four stars
+            Assert.Equal(new[] { 2, 4 }, info.Take(2));
+            Assert.Equal(info.OrderBy(n => n), info);
+            Assert.Equal(info, card.Take(5));
+            Assert.Equal(card.OrderBy(n => n), card);
+        }
+    }
+
     /// <summary>Opens the altar's lineup panel</summary>
     static void OpenLineup(GameSession game)
     {

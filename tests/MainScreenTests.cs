@@ -203,6 +203,24 @@ public class MainScreenTests
         }
     }
 
+    [Fact]
+    public void RoundAndAttackUpdatesWhileTheMainScreenIsClosedStillKeepTheRoundAndTheAttack()
+    {
+        using (var game = Start("bob", "\"round_id\":4"))
+        {
+            UIManager.Instance.CloseUI(EnumUIType.ui_main);
+            game.Run("wait 0.1");
+            Assert.Null(UIManager.Instance.GetUIObject(EnumUIType.ui_main));
+
+            ModuleManager.Instance.GetModule<RoundModule>().LoadNextRound();
+            ModuleManager.Instance.GetModule<HeroModule>().AddheroAtk(null);
+
+            MainUIModule mainUI = ModuleManager.Instance.GetModule<MainUIModule>();
+            Assert.Equal(5, mainUI.CurrentPointId);
+            Assert.Equal(ModuleManager.Instance.GetModule<HeroModule>().HeroAttack, mainUI.Atk);
+        }
+    }
+
     /// <summary>
     /// A role kept by the server stand-in (its role table's fields, away for the seconds given) logged in, with the
     /// main screen up

@@ -45,7 +45,10 @@ public class MainUIModule : BaseObject
     {
         CurrentPointId = ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id;
         uiMainTo();
-        uiMain.UpdatePointui(CurrentPointId);
+        if (uiMain != null)
+        {
+            uiMain.UpdatePointui(CurrentPointId);
+        }
         checkUIByGardTranscript();
         checkGuide();
     }
@@ -81,7 +84,10 @@ public class MainUIModule : BaseObject
         {
             Atk = (BigInteger)notify.Content;
             uiMainTo();
-            uiMain.UIAddAtk(Atk);
+            if (uiMain != null)
+            {
+                uiMain.UIAddAtk(Atk);
+            }
         }
     }
 
@@ -128,13 +134,19 @@ public class MainUIModule : BaseObject
     public void BgFirst(int first)
     {
         uiMainTo();
-        uiMain.UpdateBgFirstIDUI(first);
+        if (uiMain != null)
+        {
+            uiMain.UpdateBgFirstIDUI(first);
+        }
     }
 
     public void BgAfter(int after)
     {
         uiMainTo();
-        uiMain.UpdateBgAfterIDUI(after);
+        if (uiMain != null)
+        {
+            uiMain.UpdateBgAfterIDUI(after);
+        }
     }
     /// <summary>
     /// 更新背景
@@ -142,16 +154,22 @@ public class MainUIModule : BaseObject
     public void Bgchange(bool isPrevPoint, int prevId, int currId)
     {
         uiMainTo();
-        uiMain.change_Test(isPrevPoint, prevId, currId);
-        uiMain.CheckIsShowPopList();
-        uiMain.CheckIsCaslebtn();
-        uiMain.CheckIsRankGamebtn();
+        if (uiMain != null)
+        {
+            uiMain.change_Test(isPrevPoint, prevId, currId);
+            uiMain.CheckIsShowPopList();
+            uiMain.CheckIsCaslebtn();
+            uiMain.CheckIsRankGamebtn();
+        }
     }
 
     private void checkUIByGardTranscript()
     {
         uiMainTo();
-        uiMain.ChangeUIByTranscript();
+        if (uiMain != null)
+        {
+            uiMain.ChangeUIByTranscript();
+        }
     }
 
     /// <summary>

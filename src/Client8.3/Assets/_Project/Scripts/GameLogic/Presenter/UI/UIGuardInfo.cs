@@ -210,7 +210,7 @@ public class UIGuardInfo : BaseUI
         {
             pos = -75;
             numstar = 4;
-            numhavestar = lv % 5;
+            numhavestar = Mathf.Min(lv - 10, 4);
         }
         else if (lv >= 30)
         {

@@ -161,7 +161,7 @@ public class UIGuardInfoCast : BaseUI
         {
             pos = -75;
             numstar = 4;
-            numhavestar = lv % 5;
+            numhavestar = Mathf.Min(lv - 10, 4);
         }
         else if (lv >= 30)
         {
