@@ -48,6 +48,11 @@ public class UiStatistics : BaseUI
         }
     }
 
+    void OnDestroy()
+    {
+        MessageController.Instance.RemoveNotification(MessageTypes.LocalMessageType.GoldUIAdd.ToString(), UpdateUI);
+    }
+
     private void Initiative()
     {
         for (int i = 0; i < StatisticsM.DicStatisticsData.Count; i++)

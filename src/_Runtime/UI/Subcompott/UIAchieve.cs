@@ -409,7 +409,7 @@ public class UIAchieve : BaseUI
 	float DisposeData(BigInteger bValue)
 	{
 		float temp = 0.0f;
-		if((bValue/100) > 1)
+		if((bValue/100) >= 1)
 		{
 			temp = 1.0f;
 		}

@@ -716,7 +716,10 @@ public class MaidDesUI : BaseUI {
             }
 
             CheckIsLevelIsAll(maid);
-            maid.transform.GetChild(1).FindChild("elementNeedLabel").GetComponent<UILabel>().text = ModuleManager.Instance.GetModule<MaidModule>().GetMaidUpNum(i + 1).ToString();
+            if (id != 6)
+            {
+                maid.transform.GetChild(1).FindChild("elementNeedLabel").GetComponent<UILabel>().text = ModuleManager.Instance.GetModule<MaidModule>().GetMaidUpNum(id).ToString();
+            }
         }
     }
 

@@ -124,6 +124,11 @@ public class UIBossLifeBar : BaseUI
     {
         SetBossName();
     }
+
+    void OnDestroy()
+    {
+        MessageController.Instance.RemoveNotification(MessageTypes.LocalMessageType.LanguageChanged.ToString(), OnLanguageChanged);
+    }
     public void ChangeValue(float bloodPercent, BigInteger currentBossBlood)
     {
         _currentValue = _BossbloodSlider.value;

@@ -103,7 +103,6 @@ public class UIMessgeTip :BaseUI
 
     private void CloseUI()
     {
-        AudioManager.Instance.PlayAudioEffect("button", AudioEffectType.Common, false);
         Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.None;
         UIManager.Instance.CloseUI(EnumUIType.ui_tip_panel);
     }

@@ -275,7 +275,7 @@ public class UIChat : BaseUI {
 		ModuleManager.Instance.GetModule<HeroModule> ().ReduceHeroDiamond (30);
 		CheckBroakcast (30);
 
-		TalkingDataSDK.OnPurchase("聊天花费",1,1);
+		TalkingDataSDK.OnPurchase("聊天花费",1,30);
 	}
 
 	public void RefershData()

@@ -340,7 +340,15 @@ public class UIMiracle : BaseUI
     }
     public void RefAtkLabel()
     {
-        miracleAddAllAtkLabel.text = "增加总攻击力" + ModuleManager.Instance.GetModule<MiracleModule>().ComputeAllMiracleAddition().ToString() + "%";
+        int allAtk = ModuleManager.Instance.GetModule<MiracleModule>().ComputeAllMiracleAddition();
+        if (allAtk <= 1000)
+        {
+            miracleAddAllAtkLabel.text = Singleton<LanguageManager>.Instance.GetValue("增加总攻击力{0}%", miracleAddAllAtkLabel,allAtk);
+        }
+        else
+        {
+            miracleAddAllAtkLabel.text = Singleton<LanguageManager>.Instance.GetValue("增加总攻击力{0}倍", miracleAddAllAtkLabel,allAtk / 100);
+        }
     }
     private void RefreshMiracleUI(GameObject go, MiracleData miracle)
     {
@@ -353,7 +361,7 @@ public class UIMiracle : BaseUI
             describe.text = Singleton<LanguageManager>.Instance.GetValue(miracle.MiracleDe,describe,ModuleManager.Instance.GetModule<MiracleModule>().GetMiracleOrigionValue(miracle.MiracleID).ToString());
             cost.text = ModuleManager.Instance.GetModule<MiracleModule>().GetMiracleUpNum(miracle.MiracleID).ToString();
         }
-        miracleAddAllAtkLabel.text = "增加总攻击力" + ModuleManager.Instance.GetModule<MiracleModule>().ComputeAllMiracleAddition().ToString() + "%";
+        RefAtkLabel();
     }
     private void RefreshMiracleDiamondUI(GameObject go, MiracleData miracle)
     {
@@ -366,7 +374,7 @@ public class UIMiracle : BaseUI
             describe.text = Singleton<LanguageManager>.Instance.GetValue(miracle.MiracleDe,describe,ModuleManager.Instance.GetModule<MiracleModule>().GetMiracleOrigionValue(miracle.MiracleID).ToString());
             cost.text = ModuleManager.Instance.GetModule<MiracleModule>().GetMiracleUpNeedDiamondNum(miracle.MiracleID).ToString();
         }
-        miracleAddAllAtkLabel.text = "增加总攻击力" + ModuleManager.Instance.GetModule<MiracleModule>().ComputeAllMiracleAddition().ToString() + "%";
+        RefAtkLabel();
     }
     private void CheckIsLevelIsAll(GameObject miracle)
     {

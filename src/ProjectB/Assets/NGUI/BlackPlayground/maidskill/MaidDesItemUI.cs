@@ -21,7 +21,7 @@ public class MaidDesItemUI : MonoBehaviour
         this.maidDesItem = maidDesItem;
 
         maidTexture.material = Resources.Load("Texture/" + maidDesItem.MaidTextureName) as Material;
-        maidNameLableDown.text = maidDesItem.MaidName;
-        maidDesLable.text = maidDesItem.MaidDescription;
+        maidNameLableDown.text = Singleton<LanguageManager>.Instance.GetValue(maidDesItem.MaidName, maidNameLableDown);
+        maidDesLable.text = Singleton<LanguageManager>.Instance.GetValue(maidDesItem.MaidDescription, maidDesLable);
     }
 }

@@ -363,7 +363,7 @@ public class UIGuardInfo : BaseUI
                         upgreadmask.SetActive(false);
                         magnaslider.value = (float)(reduce - count) / omnipotentdebris;
                         magnadebrislb.text = (reduce - count) + "/" + omnipotentdebris;
-                        guarddebrisslider.value = (float)(reduce - count) / reduce;
+                        guarddebrisslider.value = (float)count / reduce;
                         debrislb.text = reduce + " /" + reduce;
                     }
                 }
