@@ -127,6 +127,8 @@ public class HookTests
             Start(game);
             game.Run("click cancelbtn");
             Assert.Contains("deslabel label=\"您确定要就此中断挂机？\"", game.Show("ui_hookbuy_panel"));
+            // the buy panel has no class of its own: it opens with none added
+            Assert.DoesNotContain("AddComponent asking for invalid type", game.Log);
             game.Run("click ui_hookbuy_panel/surebtn");
             WaitFor(game, "ui_hookreward_panel", "roundLabel/roundId label=\"2\"");
             Assert.Equal(string.Empty, game.Show("ui_hooking_panel"));

@@ -129,6 +129,11 @@ public class MainScreenTests
             Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_notice_panel) != null, 30));
 
             Assert.Contains("Table/Label label=\"         欢迎来到游戏！", game.Show("ui_notice_panel"));
+            // loaded once, the panel's prefab is handed from the pool
+            UnityEngine.Object loaded = null;
+            Singleton<PoolManager>.Instance.AyncLoadObj("ui_notice_panel.prefab", obj => loaded = obj);
+            Assert.NotNull(loaded);
+            Assert.Same(Singleton<PoolManager>.Instance.GetObj("ui_notice_panel.prefab"), loaded);
             game.Run("click ui_notice_panel/surebtn");
             game.Run("wait 0.1");
             Assert.DoesNotContain("ui_notice_panel", game.Show());
@@ -149,6 +154,7 @@ public class MainScreenTests
 
             Assert.DoesNotContain("\nmonster_slime\n", "\n" + game.Show() + "\n");
             Assert.DoesNotContain("Exception", game.Log);
+            Assert.Same(Game.Instance.CurrentScene, MySceneManager.Instance.GetScene((int)SceneTypes.SceneEnum.Fight));
         }
     }
 

@@ -36,6 +36,28 @@ public class StartTests
     }
 
     [Fact]
+    public void AResourceThatCouldNotBeWrittenIsCopiedAgainAtTheNextStart()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+            string res = Path.Combine(game.DataFolder, "res");
+            File.Delete(Path.Combine(res, "resource_version"));
+            File.Delete(Path.Combine(res, "bg_list.txt"));
+            // a folder where the file goes: writing it fails (as on a full disk)
+            Directory.CreateDirectory(Path.Combine(res, "bg_list.txt"));
+            game.Reboot();
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+
+            Directory.Delete(Path.Combine(res, "bg_list.txt"));
+            game.Reboot();
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+            Assert.Equal(File.ReadAllText(Path.Combine(Application.dataPath, "StreamingAssets/android/bg_list.txt")),
+                File.ReadAllText(Path.Combine(res, "bg_list.txt")));
+        }
+    }
+
+    [Fact]
     public void LoginFillsTheTablesFromTheServerAndLoadsSceneLoad()
     {
         using (var game = new GameSession())

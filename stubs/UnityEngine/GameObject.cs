@@ -91,7 +91,7 @@ namespace UnityEngine
         {
             if (componentType == null)
             {
-                // as Unity: an error in the log, nothing added (a panel opened without a class, such as ui_hookbuy_panel)
+                // as Unity: an error in the log, nothing added
                 Debug.LogError("AddComponent asking for invalid type");
                 return null;
             }

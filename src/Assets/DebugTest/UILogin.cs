@@ -84,6 +84,8 @@ public class UILogin : BaseUI
 
         if (isChannelLogin && isClickLogin)
         {
+            if (ChannelSDK.Instance.isDebug)
+                channel_uid = inputUsername.value;
             onLoginSucceed(uid);
         }
     }

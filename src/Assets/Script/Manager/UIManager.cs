@@ -462,7 +462,10 @@ public class UIManager
 
                     Utilities.ResetShader(uiObject);
 
-                    uiObject.AddComponent(type);
+                    if (type != null)
+                    {
+                        uiObject.AddComponent(type);
+                    }
                     BaseUI bui = uiObject.GetComponent<BaseUI>();
                     if (bui != null)
                     {
@@ -524,6 +527,10 @@ public class UIManager
         foreach (EnumUIType uiType in uiTypes)
         {
             GameObject uiObject = dicAllOpenUI[uiType];
+            if (uiObject == null)
+            {
+                continue;
+            }
 
             BaseUI bui = uiObject.GetComponent<BaseUI>();
             if (bui != null)

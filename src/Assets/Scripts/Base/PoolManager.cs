@@ -223,7 +223,7 @@ public class PoolManager  : Singleton<PoolManager>
         Debug.Log("1 name is " + name);
         if (pool.ContainsKey(name))
         {
-            if (act != null) act(null);
+            if (act != null) act(pool[name]);
             return;
         }
         ResourceManager.Instance.AsynGetAsset(name, (UnityEngine.Object obj) =>

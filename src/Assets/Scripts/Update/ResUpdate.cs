@@ -68,6 +68,8 @@ public class ResUpdate : MonoBehaviour
         {
             Debug.Log("SERVER_RES_URL + VERSION_FILE is " + (SERVER_RES_URL + VERSION_FILE));
             ParseVersionFile(serverVersion.text, ServerResVersion, 1);
+            if (jdServerFile == null && !string.IsNullOrEmpty(serverVersion.text))
+                return;
             CompareVersion();
             if (NeedUpdateLocalVersionFile)
             {
@@ -142,6 +144,7 @@ public class ResUpdate : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log("e is " + e.Message);
+            NeedUpdateLocalVersionFile = false;
         }
     }
 
@@ -180,11 +183,13 @@ public class ResUpdate : MonoBehaviour
 
             StringBuilder contentBuilder = new StringBuilder(jdServerFile.ToJson());
 
-            System.IO.FileStream fs = new System.IO.FileStream(LOCAL_RES_PATH + VERSION_FILE, System.IO.FileMode.Create);
-            byte[] gbkBuffer = Encoding.UTF8.GetBytes(contentBuilder.ToString());
-            fs.Write(gbkBuffer, 0, gbkBuffer.Length);
-            fs.Flush();
-            fs.Close();
+            using (System.IO.FileStream fs = new System.IO.FileStream(LOCAL_RES_PATH + VERSION_FILE, System.IO.FileMode.Create))
+            {
+                byte[] gbkBuffer = Encoding.UTF8.GetBytes(contentBuilder.ToString());
+                fs.Write(gbkBuffer, 0, gbkBuffer.Length);
+                fs.Flush();
+                fs.Close();
+            }
 
             #endregion
         }
@@ -308,6 +313,7 @@ public class ResUpdate : MonoBehaviour
             Debug.Log("url is " + url);
             System.Action action = errorCallback;
             Game.Instance.OnMsgBox("网络连接失败", action);
+            www.Dispose();
             yield break;
         }
         if (finishFun != null)

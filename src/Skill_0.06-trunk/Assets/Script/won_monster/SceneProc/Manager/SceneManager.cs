@@ -74,9 +74,7 @@ public class MySceneManager : Singleton<MySceneManager>{
 	public void ChangeScene(int sceneId){
 		BaseScene newScene = GetBaseScene(sceneId);		
 		
-		if(!dictLoadedScenes.ContainsKey(sceneId)){
-			dictLoadedScenes.Add(sceneId, newScene);
-		}
+		dictLoadedScenes[sceneId] = newScene;
 		
 		newScene.Load();
 	}
