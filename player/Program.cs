@@ -111,10 +111,16 @@ public static class Program
                 break;
             case "press":
                 int cut = rest.LastIndexOf(' ');
+                float held;
+                if (cut < 0 || !float.TryParse(rest.Substring(cut + 1), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out held))
+                {
+                    Print("bad command: " + command);
+                    break;
+                }
                 Act(rest.Substring(0, cut), go =>
                 {
                     UICamera.Press(go, true);
-                    Wait(float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
+                    Wait(held);
                     UICamera.Press(go, false);
                 });
                 break;
@@ -126,10 +132,22 @@ public static class Program
                 Engine.Tap(new Vector3(Engine.ScreenWidth / 2f, Engine.ScreenHeight / 2f, 0f));
                 break;
             case "key":
-                Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                KeyCode key;
+                if (!Enum.TryParse(rest, true, out key))
+                {
+                    Print("bad command: " + command);
+                    break;
+                }
+                Engine.PressKey(key);
                 break;
             case "wait":
-                Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                float seconds;
+                if (!float.TryParse(rest, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds))
+                {
+                    Print("bad command: " + command);
+                    break;
+                }
+                Wait(seconds);
                 break;
             case "show":
                 Show(rest);
@@ -169,10 +187,11 @@ public static class Program
             return child == null || child.transform.parent == null ? null : child.transform.parent.gameObject;
         }
         int index = path.LastIndexOf('[');
-        if (index > 0 && path.EndsWith("]"))
+        int nth;
+        if (index > 0 && path.EndsWith("]") && int.TryParse(path.Substring(index + 1, path.Length - index - 2), out nth))
         {
             string at = path.Substring(0, index);
-            return Active().Where(go => ("/" + PathOf(go)).EndsWith("/" + at)).ElementAtOrDefault(int.Parse(path.Substring(index + 1, path.Length - index - 2)) - 1);
+            return Active().Where(go => ("/" + PathOf(go)).EndsWith("/" + at)).ElementAtOrDefault(nth - 1);
         }
         return Active().LastOrDefault(go => ("/" + PathOf(go)).EndsWith("/" + path));
     }
