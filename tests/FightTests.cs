@@ -94,6 +94,33 @@ public class FightTests
     }
 
     [Fact]
+    public void BloodGrowsNineteenAndGoldTwentyPercentARoundFromTheFirstRound()
+    {
+        // data/point_list: a round's blood 30 (boss 150) times 1.19 a round, its gold 10 (boss 50) times 1.2, then cut off
+        using (var game = Start(Roles(4)))
+        {
+            RoundModule round = ModuleManager.Instance.GetModule<RoundModule>();
+            Assert.Equal("51", round.Current_TotalBlood.ToString());
+            Assert.Equal("17", round.CurrentRound_TotalGold.ToString());
+
+            // a tap of 1 takes a fifth of a monster's blood (51 for ten)
+            string blood = string.Empty;
+            Assert.True(game.Until(() =>
+            {
+                game.Run("tap");
+                game.Run("wait 0.1");
+                blood = game.Show("blood");
+                return blood.Contains("tapatk_blood_tx") || blood.Contains("tapcrit");
+            }));
+            Assert.True(blood.Contains("life_bar value=0.8\n") || blood.Contains("tapcrit"), blood);
+
+            game.Run("click challenge_btn");
+            Assert.Equal("301", round.Current_TotalBlood.ToString());
+            Assert.Equal("103", round.CurrentRound_TotalGold.ToString());
+        }
+    }
+
+    [Fact]
     public void TapHitsTheMonstersOnScreenWithTheCurrentMaidsTapEffect()
     {
         using (var game = Start(Roles(1)))

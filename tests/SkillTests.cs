@@ -174,6 +174,19 @@ public class SkillTests
     }
 
     [Fact]
+    public void TheGoldSkillAtLevelTwoGivesTwoPointOneTimesTheGold()
+    {
+        // round 14: 10 gold a monster (30 a gold monster); the gold skill 2 (data/skill_list) and 0.1 a level after the first
+        using (var game = Start("\"round_id\":14", "{\"sid\":2001,\"lv\":100},{\"sid\":4005,\"lv\":2}", Sword))
+        {
+            Assert.Equal("0", Label(game, "ui_main/Panel_Top/gold/Label"));
+            game.Run("click ui_main_auxskill/4005");
+            Assert.True(game.Until(() => Label(game, "ui_main/Panel_Top/gold/Label") != "0", 20));
+            Assert.Contains(Label(game, "ui_main/Panel_Top/gold/Label"), new[] { "21", "63" });
+        }
+    }
+
+    [Fact]
     public void MerlinStrikesTheMonstersDuringItsTimeThenCoolsDown()
     {
         using (var game = Start("\"round_id\":12", "{\"sid\":2001,\"lv\":60},{\"sid\":4002,\"lv\":1}", Sword))

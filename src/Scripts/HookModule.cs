@@ -422,7 +422,7 @@ public class HookModule : BaseObject
     {
         int currentNum = ModuleManager.Instance.GetModule<HeroModule>().Diamond;
         int needNum = GetCompleteNeedDiamond();
-        if (currentNum > needNum)
+        if (currentNum >= needNum)
         {
             ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroDiamond(needNum);
             completeHook((int)EnumClientCommand.Immediately);

@@ -342,7 +342,7 @@ public class SkillModule : BaseObject {
 					}
 					if(subiniEJson.Keys.Contains("effectValue"))
 					{
-						effectData.EffectValue = int.Parse(subiniEJson["effectValue"].ToString())/10000;
+						effectData.EffectValue = int.Parse(subiniEJson["effectValue"].ToString())/10000.0f;
 					}
 					
 					initiativeSkill.EffectList.Add(effectData);
@@ -1162,7 +1162,7 @@ public class SkillModule : BaseObject {
 			if(lv > effectData.Lv)
 			{
 				BigInteger temp = tmpvalue;
-				temp *= (int)effectData.EffectValue * 10 ;
+				temp *= (int)(effectData.EffectValue * 10) ;
 				tmpvalue =temp/ 10;
 				
 			}

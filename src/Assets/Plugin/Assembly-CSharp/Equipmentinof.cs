@@ -576,7 +576,7 @@ public class RoleEquipmentModule : BaseObject, IUpdate
             }
             if (lv >= efff.Lv)
             {
-                result = (result * ((int)efff.EffectValue * 10)) / 10;
+                result = (result * ((int)(efff.EffectValue * 10))) / 10;
             }
             if (efff.Lv == 200)
             {

@@ -160,7 +160,7 @@ public class ShopModule : BaseObject
             }
             else
             {
-                id = 1;
+                this.id = 1;
                 UIManager.Instance.GetUIObject(EnumUIType.ui_shop_panel).GetComponent<UIShop>().OpenShopinfo();
             }
         }

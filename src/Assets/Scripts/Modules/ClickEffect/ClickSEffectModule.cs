@@ -685,8 +685,8 @@ public class ClickSEffectModule : BaseObject
 
             //取世界坐标
             Vector3 worldPos = UnityEngine.Camera.main.ScreenToWorldPoint(temp);
-            float angle = 57.29578f * Mathf.Atan((pos1.y - temp.y) / (temp.x - pos1.x));
-            angle = (temp.x - pos1.x) < 0 ? angle - 90 : angle + 10;
+            float angle = 57.29578f * Mathf.Atan((pos1.y - worldPos.y) / (worldPos.x - pos1.x));
+            angle = (worldPos.x - pos1.x) < 0 ? angle - 90 : angle + 10;
             //飞出去射击球
             GameObject txshoot = Object.Instantiate(Resources.Load("skill/zhml/fire")) as GameObject;
             txshoot.transform.parent = hero.transform;

@@ -310,7 +310,7 @@ public class RoundModule : BaseObject
         if (type == PointType.Monster)
         {
             float ratio = 0.19f;
-            monsterBlood = (BigInteger)basicPointData.BasicMonsterBlood * upgradeMonsterBloodFormula(id, 1 + ratio);
+            monsterBlood = upgradeMonsterBloodFormula(id, 1 + ratio, basicPointData.BasicMonsterBlood);
 
 
             if (isSeckill)
@@ -323,7 +323,7 @@ public class RoundModule : BaseObject
         else if (type == PointType.Boss)
         {
             float ratio = 0.19f;
-            monsterBlood = (BigInteger)basicPointData.BasicBossBlood * upgradeMonsterBloodFormula(id, 1 + ratio);
+            monsterBlood = upgradeMonsterBloodFormula(id, 1 + ratio, basicPointData.BasicBossBlood);
 
             if (isSeckill)
             {
@@ -341,11 +341,11 @@ public class RoundModule : BaseObject
         return 0;
     }
 
-    private BigInteger upgradeMonsterBloodFormula(int id, float ratio)
+    private BigInteger upgradeMonsterBloodFormula(int id, float ratio, BigInteger basicBlood)
     {
         int ratioTemp = (int)(ratio * 100);
         int count = id - 1;
-        BigInteger upgradeRatio = BigInteger.Pow(ratioTemp, count);
+        BigInteger upgradeRatio = basicBlood * BigInteger.Pow(ratioTemp, count);
         StringBuilder sb = new StringBuilder(count);
         sb.Append("1");
         for (int i = 0; i < count; i++)
@@ -369,12 +369,12 @@ public class RoundModule : BaseObject
         if (type == PointType.Monster)
         {
             BigInteger basicmoney = basicPointData.BasicMonsterPrice;
-            initMoney = basicmoney * (BigInteger.ShiftRight(BigInteger.Pow(120, (id - 1)), ((id - 1) * 2)));
+            initMoney = BigInteger.ShiftRight(basicmoney * BigInteger.Pow(120, (id - 1)), ((id - 1) * 2));
         }
         else if (type == PointType.Boss)
         {
             BigInteger basicBossPrice = basicPointData.BasicBossPrice;
-            initMoney = basicBossPrice * (BigInteger.ShiftRight(BigInteger.Pow(120, (id - 1)), ((id - 1) * 2)));
+            initMoney = BigInteger.ShiftRight(basicBossPrice * BigInteger.Pow(120, (id - 1)), ((id - 1) * 2));
         }
         return initMoney;
     }

@@ -373,9 +373,9 @@ public class HeroModule : BaseObject
 
 	public void AddHeroGold(BigInteger golds)
 	{
-        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (BigInteger)((((int)(skill_MultipleGold + Equip_Addbuff) * 100)+altar_addbuff) )/ (BigInteger)100;
+        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (BigInteger)(((Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100))+altar_addbuff) )/ (BigInteger)100;
 
-        statisticsDataTable.SetTotalGold(golds * (BigInteger)((int)(skill_MultipleGold + Equip_Addbuff) * 100 + altar_addbuff) / (BigInteger)100);
+        statisticsDataTable.SetTotalGold(golds * (BigInteger)(Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100) + altar_addbuff) / (BigInteger)100);
 
 
         MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.GoldUIAdd.ToString(), this, NetMessageStation.Instance.RoleDataTable.Gold);
