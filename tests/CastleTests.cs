@@ -213,6 +213,28 @@ public class CastleTests
     }
 
     [Fact]
+    public void TheKillPropKillsTheGuardAtOnceEvenOnALowRoll()
+    {
+        // maid 1 (thunder) follows
+        string roles = Roles().Replace("\"diamond\":500", "\"diamond\":500,\"sec_kill_count\":1,\"current_maid_id\":1")
+            .Replace("\"skill\":[{\"sid\":2001,\"lv\":100}]", "\"skill\":[{\"sid\":2001,\"lv\":100}],\"maid\":[{\"mid\":1,\"lv\":1}]");
+        using (var game = new GameSession(roles: roles))
+        {
+            OpenDungeon(game, "80/80");
+            game.Run("click 13_challengeBtn");
+            // the guard comes to the hero
+            Assert.True(game.Until(() => GlobalManager.currentFightState == FightState.FightingBoss && GlobalManager.currentHeroState == HeroState.Atk, 20));
+            // the prop's damage rolls 90-110% of the blood: seeded so that the rolls come out below 98%
+            UnityEngine.Random.InitState(26506);
+            game.Run("click ui_abilities_item/9");
+
+            Assert.Equal(FightState.BeatBossWin, GlobalManager.currentFightState);
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_guard_reward_panel) != null, 5));
+            Assert.Contains("sprite_title sprite=sprite_title_guard_win", game.Show("ui_guard_reward_panel"));
+        }
+    }
+
+    [Fact]
     public void WithoutStaminaOrAChallengeLeftTheButtonsAreMaskedAndDoNothing()
     {
         using (var game = new GameSession(roles: Roles(power: 5, refilling: 10)))

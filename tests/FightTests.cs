@@ -220,6 +220,24 @@ public class FightTests
     }
 
     [Fact]
+    public void FromRound150EveryChestGuardDropGivesAGuardDebris()
+    {
+        // data/gard_list's drop pool from round 150: one drop, its ranks' weights covering 1-99
+        using (var game = Start(Roles(1).Replace("\"round_id\":1", "\"round_id\":1,\"max_round\":150")))
+        {
+            GameObject chest = Living()[0].gameObject;
+            Func<int> debris = () => NetMessageStation.Instance.GuardDataTable.DictGuard.Values.Sum(g => g.GuardDebrisCount);
+            int before = debris();
+            for (int i = 0; i < 50; i++)
+            {
+                ModuleManager.Instance.GetModule<GuardModule>().GuardDebrisDropByChest(chest);
+            }
+
+            Assert.Equal(before + 50, debris());
+        }
+    }
+
+    [Fact]
     public void OnlineTimeLimitLowersTheDropRatioAndSaysSo()
     {
         using (var game = Start(Roles(2, more: ",\"online_time\":10795,\"online_day\":" + Now / 86400)))

@@ -179,6 +179,28 @@ public class MailTests
     }
 
     [Fact]
+    public void ASecondMailboxFromTheServerRebuildsTheListsWithTheSameNotice()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.True(game.Login("ann"));
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_main) != null
+                && ModuleManager.Instance.GetModule<MailModule>().DicMailDatas.Count > 0, 30));
+            // the server sends the mailbox again, the notice with a new mail, as the connection hands a message on
+            TranslateData.Instance.DispatchMessage("{\"type\":\"role\",\"message\":{\"action\":\"get_mail\",\"code\":0,\"data\":{\"mail\":["
+                + "{\"mail_id\":1,\"mail_type\":3,\"mail_title\":\"Welcome\",\"mail_info\":\"Tap.\",\"mail_dispose_state\":1,\"mail_award_state\":1,\"mail_award\":[]},"
+                + "{\"mail_id\":4,\"mail_type\":1,\"mail_title\":\"More news\",\"mail_info\":\"\",\"mail_dispose_state\":1,\"mail_award_state\":1,\"mail_award\":[]}]}}}");
+            game.Run("wait 0.5");
+            game.Run("click mail_btn");
+
+            string panel = game.Show("ui_mail_panel");
+            Assert.Contains(Notices + "/1 label=\"[u][09607f]Welcome[/u]\"", panel);
+            Assert.Contains(Mails + "/4/titlelabel label=\"More news\"", panel);
+            Assert.DoesNotContain(Mails + "/2", panel);
+        }
+    }
+
+    [Fact]
     public void TheMailboxIsKeptAcrossLoginsAndThePanelShowsAgainAfterItsCloseButton()
     {
         using (var game = new GameSession())

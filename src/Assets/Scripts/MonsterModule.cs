@@ -1107,7 +1107,7 @@ public class MonsterModule : BaseObject
             tAtk =  ModuleManager.Instance.GetModule<RoundModule>().Current_TotalBlood *2;
             if (GlobalManager.currentTranscriptState == TranscriptState.GardTranscript)
             {
-                tAtk = ModuleManager.Instance.GetModule<GuardModule>().GetTranscriptGardBlood(ModuleManager.Instance.GetModule<GuardModule>().CurrentGuardId);
+                tAtk = ModuleManager.Instance.GetModule<GuardModule>().GetTranscriptGardBlood(ModuleManager.Instance.GetModule<GuardModule>().CurrentGuardId) *2;
             }
 
             int random = Random.Range(90, 110);
@@ -1218,7 +1218,7 @@ public class MonsterModule : BaseObject
                         attack += 3 * attack / 10;
                     }
 
-                    if (monster.CurrentBlood >= attack)
+                    if (monster.CurrentBlood > attack)
                     {
                         monster.CurrentBlood -= attack;
                         ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);

@@ -40,13 +40,14 @@ public class PowerGaugeController : MonoBehaviour
     bool isAutoAttack;                                      // 判断该角色是否能自动点击
     float autoAttackCount = 1.0f;                           // 自动点击时间间隔
     bool isAutoPlayCrit = true;                             // 是否每次怒气值满后自动播放暴击动画
-    Vector3 tapPos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);    // 九宫格中点
+    Vector3 tapPos;                                         // 九宫格中点
 
     UISprite releaseBtn;                                    // 按键精灵
 
     void Awake()
     {
         _instance = this;
+        tapPos = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         elementSprite = transform.Find("elementSprite").GetComponent<UISprite>();
         rageLable = transform.Find("rageForground/Label").GetComponent<UILabel>();
         rageSlider = transform.Find("rageForground").GetComponent<UISlider>();

@@ -993,10 +993,10 @@ public class GuardModule : BaseObject {
 				int randProb = UnityEngine.Random.Range(1, 100);
 				if(randProb <= pool.Probability)
 				{
+					int randWeight = UnityEngine.Random.Range(1, 100);
 					for(int j=0; j<pool.DropList.Count; j++)
 					{
 						DropData d = pool.DropList[j];
-						int randWeight = UnityEngine.Random.Range(1, 100);
 						if(randWeight <= d.WeightMax && randWeight >= d.WeightMin)
 						{
 							addGuardDebris(d.Rank, obj);
@@ -1015,10 +1015,10 @@ public class GuardModule : BaseObject {
 		{
 			for(int i=0; i<pool.MaxNum; i++)
 			{
+				int randWeight = UnityEngine.Random.Range(1, 100);
 				for(int j=0; j<pool.DropList.Count; j++)
 				{
 					DropData d = pool.DropList[j];
-					int randWeight = UnityEngine.Random.Range(1, 100);
 					if(randWeight <= d.WeightMax && randWeight >= d.WeightMin)
 					{
 						addGuardDebris(d.Rank, obj);

@@ -121,7 +121,8 @@ public class MailModule : BaseObject
 
     public void Init(JsonData jds)
     {
-        dicmaildatas = new Dictionary<int, MailData>();
+        dicmaildatas.Clear();
+        dicmailnoticedatas.Clear();
         JsonData temp = null;
         JsonData jds2 = null;
         if (jds.Keys.Contains("mail") == true)
