@@ -237,7 +237,7 @@ public class GuardDataTable
           JsonData cidi = cid["cast_ids"];
           if (cidi == null)
           {
-            return;
+            continue;
           }
           for (int k = 0; k < cidi.Count; k++)
           {

@@ -27,7 +27,7 @@ public class Maid : MonoBehaviour {
 
     public void PlayAnimation(int index, string animationName, bool isTrue, int Timer)
     {
-        maidAnimation.state.AddAnimation(index,animationName,isTrue,0);
+        maidAnimation.state.AddAnimation(index,animationName,isTrue,Timer);
     }
 
     public void PlayAnimation(int index, string animationName, bool isTrue, Spine.AnimationState.CompleteDelegate e)

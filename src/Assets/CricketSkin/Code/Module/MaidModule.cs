@@ -293,7 +293,7 @@ public class MaidModule : BaseObject
             {
                 maidDataList[i].MaidLevel++;
                 NetMessageStation.Instance.MaidDataTable.SetMaidLv(maidid, maidDataList[i].MaidLevel);
-                if (maidDataList[i].MaidLevel > 0)
+                if (maidDataList[i].MaidLevel == 1)
                 {
                     notlockedMaidID.Remove(maidid);
                     NetMessageStation.Instance.MaidDataTable.OwnedMaidIds.Add(maidid);

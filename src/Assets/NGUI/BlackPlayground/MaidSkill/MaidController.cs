@@ -56,7 +56,7 @@ public class MaidController : MonoBehaviour
             string name = nameList[Random.Range(0, count)];
             AudioManager.Instance.PlayAudioEffect(name, false);
 
-            yield return new WaitForSeconds(Random.Range(5, 6));
+            yield return new WaitForSeconds(Random.Range(5, 7));
         } 
     }
 }

@@ -281,7 +281,8 @@ public class HeroController : MonoBehaviour
             "ya"
         };
 
-        AudioManager.Instance.PlayAudioEffect(hero_touch[UnityEngine.Random.Range(0,4)], AudioEffectType.Role);
+        if (ModuleManager.Instance.GetModule<HeroModule>().AnimationNameList.Contains(state.GetCurrent(trackIndex).animation.name))
+            AudioManager.Instance.PlayAudioEffect(hero_touch[UnityEngine.Random.Range(0,4)], AudioEffectType.Role);
 
         if (state.GetCurrent(trackIndex).animation.name == "attack-tuci")
         {
@@ -395,6 +396,7 @@ public class HeroController : MonoBehaviour
     void OnDestroy()
     {
         heroAnimation.state.Event -= HandleEvent;
+        MessageController.Instance.RemoveNotification(MessageTypes.LocalMessageType.OnReincarn.ToString(), OnReincarn);
     }
 
     /// <summary>
