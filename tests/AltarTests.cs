@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -182,6 +183,33 @@ public class AltarTests
             Assert.Contains("plunderBtn/mask", screen);
             game.Run("click plunderBtn/mask");
             Assert.NotNull(UIManager.Instance.GetUI<UIGuardShopInfo>(EnumUIType.ui_tip_panel));
+        }
+    }
+
+    [Fact]
+    public void ThePlunderLineupButtonTappedAgainListsEachGuardOnceAndItsTapsStillWork()
+    {
+        using (var game = new GameSession(roles: Roles(Role("bob", 0, 3, 0, 0, 500, 1, "[1,2,13]"), Role("carl", 0, 2, 0, 4000, 100, 1, "[3]"))))
+        {
+            OpenAltar(game, "bob");
+            game.Run("click bg/plunderBtn");
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_altar_plunder_panel) != null));
+            game.Run("click bg/bg1/changeBtn");
+            game.Run("click bg/bg1/changeBtn");
+            game.Run("wait 0.1");
+            string screen = game.Show("ui_adjust_panel");
+            foreach (int id in new[] { 1, 2, 13 })
+            {
+                Assert.Single(Regex.Matches(screen, "Grid2/" + id + "( |$)", RegexOptions.Multiline));
+                Assert.Single(Regex.Matches(screen, "Grid1/" + id + "( |$)", RegexOptions.Multiline));
+            }
+
+            // a guard taken out of the lineup by its row in the list of owned guards
+            game.Run("click Grid2/13");
+            Assert.DoesNotContain("Grid1/13", game.Show("ui_adjust_panel"));
+            Assert.DoesNotContain("Grid2/13/statemask", game.Show("ui_adjust_panel"));
+            Assert.Equal(new[] { 1, 2 }, NetMessageStation.Instance.GuardDataTable.GetGuardCastIds(0));
+            Assert.DoesNotContain("Exception", game.Log);
         }
     }
 

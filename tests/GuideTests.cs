@@ -180,6 +180,24 @@ public class GuideTests
         }
     }
 
+    [Fact]
+    public void AReincarnationGuideTappedTheMomentItShowsOpensTheHeroPanel()
+    {
+        using (var game = new GameSession(roles: Roles(Role("bob", 70)), guides: true))
+        {
+            Device.NeedMainUIGuide = Device.NeedFightBossGuide = Device.NeedMaidGuide = Device.NeedSignUpGuide = false;
+            Device.NeedMiracleGuide = false;
+            Enter(game, "bob");
+            // tapped in the frame that opened it, before the guide has looked for its button
+            Assert.True(game.Until(() => Open(EnumUIType.panel_guide_reincarn)));
+            game.Run("click panel_guide_reincarn/mask");
+            Assert.True(Open(EnumUIType.ui_hero_skill));
+            Tap(game, EnumUIType.panel_guide_reincarn_1);
+            Assert.False(Open(EnumUIType.ui_hero_skill));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
     static void WalkCastle(GameSession game)
     {
         Tap(game, EnumUIType.panel_guide_castle);

@@ -202,6 +202,24 @@ public class MiracleTests
     }
 
     [Fact]
+    public void AfterALanguageChangeEachCandidateStillShowsAndSummonsItsOwnMiracle()
+    {
+        using (var game = new GameSession(roles: Roles(40, 30, OwnsTwo)))
+        {
+            OpenMiracles(game);
+            game.Run("click callnewbookbtn");
+            Singleton<LanguageManager>.Instance.ChangeLanguage("zh-hant");
+
+            Assert.Equal(new[] { 3, 4, 5, 6 }, Candidates(game));
+            string[] names = Regex.Matches(game.Show("ui_miracle_callnew_panel/bg/Grid"), "ui_callnewmiracale_item/miracleName label=\"([^\"]*)\"")
+                .Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { 3, 4, 5, 6 }.Select(id => Module.MiracleDataDic[id].MiracleName), names);
+            game.Run("click ui_callnewmiracale_item/5");
+            Assert.Contains("bg/Container/miracleName label=\"自爆奇迹\"", game.Show("ui_miracle_call_panel"));
+        }
+    }
+
+    [Fact]
     public void WithFourOrFewerMiraclesLeftTheReRollGivesWayToTheHint()
     {
         string owned = "[" + string.Join(",", Enumerable.Range(1, 4).Select(id => "{\"mid\":" + id + ",\"lv\":1}")) + "]";

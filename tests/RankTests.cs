@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using Xunit;
 
 /// <summary>
@@ -46,6 +49,20 @@ public class RankTests
         Assert.True(game.Until(() => game.Show(path).Contains(line)), line + " not in\n" + game.Show(path));
     }
 
+    /// <summary>
+    /// A new player's first login on the server (its init under a new uid, by a bare client): a new role at round 1
+    /// </summary>
+    static void NewRole(GameSession game, string uid)
+    {
+        using (var tcp = new TcpClient("127.0.0.1", 8282))
+        {
+            var writer = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { NewLine = "\n", AutoFlush = true };
+            writer.WriteLine(RC4Crypt.Encrypt("{\"type\":\"role\",\"message\":{\"action\":\"init\",\"time\":0,\"data\":{\"channel_uid\":\"" + uid + "\"}}}",
+                "CRYPT_KEY_PLACEHOLDER"));
+            Assert.True(game.Until(() => game.Log.Contains("server: init " + uid)));
+        }
+    }
+
     static RoleDataTable Me
     {
         get { return NetMessageStation.Instance.RoleDataTable; }
@@ -74,6 +91,25 @@ public class RankTests
             Assert.Equal(string.Empty, game.Show("ui_rank_panel"));
             game.Run("click rank_btn");
             Assert.True(game.Until(() => game.Log.Split('\n').Count(line => line.Contains("server: rank ann")) == 2));
+        }
+    }
+
+    [Fact]
+    public void ShownAgainTheRankListHasARowForEachRoleOfTheNewList()
+    {
+        using (var game = new GameSession(roles: Roles))
+        {
+            LoginAndClick(game, "ann", "rank_btn");
+            WaitFor(game, "ui_rank_panel", "Grid/cid/playnamelabel");
+            game.Run("click ui_rank_panel/closeBtn");
+            NewRole(game, "fay");
+
+            game.Run("click rank_btn");
+            WaitFor(game, "ui_rank_panel", "Grid/fay/playnamelabel label=\"fay\"");
+            string screen = game.Show("ui_rank_panel");
+            Assert.Contains("Grid/fay/titlesprite/ranklabel label=\"6\"", screen);
+            Assert.Contains("Grid/cid/titlesprite/ranklabel label=\"5\"", screen);
+            Assert.Equal(6, UIManager.Instance.GetUIObject(EnumUIType.ui_rank_panel).transform.Find("Scroll View/Grid").childCount);
         }
     }
 
@@ -152,6 +188,34 @@ public class RankTests
             UIManager.Instance.GetUI<UIRankGame>(EnumUIType.ui_rankgame_panel).GetRankGameAward(null);
             game.Run("wait 1");
             Assert.Equal(new[] { diamonds + 30, crystals + 6 }, new[] { Me.Diamond, Me.PowerCrystal });
+        }
+    }
+
+    [Fact]
+    public void AfterAShorterListTheRankGameShowsEachRowOfALongerOne()
+    {
+        string running = "{\"state\":1,\"start_time\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ",\"round_group\":1000,\"max_round\":750}";
+        string roles = "{" + string.Join(",", Role("ann", 150, "1234", OldGame(180)), Role("bob", 320, "98765432", OldGame(240)),
+            Role("fay", 700, "100", OldGame(300)), Role("gus", 800, "100", running)) + "}";
+        using (var game = new GameSession(roles: roles))
+        {
+            // fay's game of group 500 is over: three rows; claimed, her group is that of round 700, where gus plays alone
+            LoginAndClick(game, "fay", "RankGameBtn");
+            WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/myranklb label=\"我的排名：1\"");
+            Assert.Contains("namelb label=\"ann\"", game.Show("ui_rankgame_panel"));
+            game.Run("click receiveawardbtn");
+            game.Run("click ui_check_award_panel/receivebtn");
+            WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/startgame");
+            string screen = game.Show("ui_rankgame_panel");
+            Assert.Contains("namelb label=\"gus\"", screen);
+            Assert.DoesNotContain("namelb label=\"bob\"", screen);
+
+            // her new game joins gus's: two rows
+            game.Run("click startgame");
+            WaitFor(game, "ui_rankgame_panel", "ui_rankgame_panel/myranklb label=\"我的排名：2\"");
+            screen = game.Show("ui_rankgame_panel");
+            Assert.Contains("namelb label=\"gus\"", screen);
+            Assert.Contains("namelb label=\"fay\"", screen);
         }
     }
 

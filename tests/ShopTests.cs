@@ -359,12 +359,36 @@ public class ShopTests
             Assert.NotEqual(0f, wheel.localEulerAngles.z);
             int before = game.Log.Length;
             game.Run("wait 2.5");
-            // the wheel's own sectors, or its "错误" on a sector's edge (its bounds leave the edges out)
-            Assert.Matches("\n(一箱|少量|一盒|一袋|错误 [\\d.]+)\r?\n", game.Log.Substring(before));
+            // one of the wheel's own sectors
+            Assert.Matches("\n(一箱|少量|一盒|一袋)\r?\n", game.Log.Substring(before));
 
             game.Run("click titletexture/closebtn");
             game.Run("wait 0.1");
             Assert.DoesNotContain("ui_activity_panel", game.Show());
+        }
+    }
+
+    [Fact]
+    public void SpinAfterSpinTheLuckyWheelStopsInsideASectorAndNamesItsPrize()
+    {
+        using (var game = Start(Ann("\"diamond\":0")))
+        {
+            game.Run("click activity_btn");
+            game.Run("wait 0.1");
+            game.Run("click btnGrid/ui_activity_btn[1]");
+            UnityEngine.Transform wheel = UIManager.Instance.GetUIObject(EnumUIType.ui_activity_panel).transform.Find("diban/houdong_lunpan(Clone)/lunpan");
+            for (int spin = 0; spin < 30; spin++)
+            {
+                // the spins' random turns made repeatable
+                UnityEngine.Random.InitState(spin);
+                int before = game.Log.Length;
+                game.Run("click houdong_lunpan/luckbtn");
+                game.Run("wait 3.1");
+                // ten sectors of 36 degrees, their edges at 18 + 36k
+                float angle = wheel.localEulerAngles.z;
+                Assert.True(Math.Abs(angle % 36f - 18f) > 0.5f, "spin " + spin + " stopped on an edge: " + angle);
+                Assert.Matches("\n(一箱|少量|一盒|一袋)\r?\n", game.Log.Substring(before));
+            }
         }
     }
 }

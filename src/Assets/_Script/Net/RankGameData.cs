@@ -302,6 +302,7 @@ public class UIRankGame : BaseUI
 		string rankinfo = string.Empty;
 		switch (num)
 		{
+		case 0:
 		case 1:
 			rankinfo = ("初出茅庐");
 			break;
@@ -398,6 +399,7 @@ public class UIRankGame : BaseUI
 		myranklb.text = Singleton<LanguageManager>.Instance.GetValue("我的排名：{0}", myranklb, rankgamedatas[0].My_rank == null ? "未参加游戏" : rankgamedatas[0].My_rank.Rank.ToString());
 		for (int i = 0; i < rankgamedatas[0].Rank_list.Count; i++)
 		{
+			rankgameobjlist[i].SetActive(true);
 			ReferenceInitData(rankgameobjlist[i], i);
 		}
 	}

@@ -124,8 +124,8 @@ public class UIActiviy : BaseUI
     {
         float addAngle = 1;
         addAngle = UnityEngine.Random.Range(720, 1080); //在一定范围内随机生成一个数
-        float newAngle = LuckGo.transform.localEulerAngles.z;
-        if ((newAngle + addAngle - 18) % 36 == 0 || (newAngle + addAngle + 18) % 36 == 0)
+        float newAngle = Mathf.Round(LuckGo.transform.localEulerAngles.z);
+        if ((newAngle - addAngle - 18) % 36 == 0 || (newAngle - addAngle + 18) % 36 == 0)
         {
             addAngle += 3;
         }
@@ -135,7 +135,7 @@ public class UIActiviy : BaseUI
     private void CreatHT(float _temp)
     {
         float _angle = _temp / 360;
-        float _newangle = Round(_angle);
+        float _newangle = _angle;
         Debug.Log(_newangle);
         Hashtable ht = new Hashtable();
         ht.Add("z", -_newangle);  //沿着z轴旋转 为负是顺时针旋转

@@ -230,8 +230,16 @@ public class GuideReincarn : BaseUI
 
     void OnClick(GameObject go)
     {
-        //模拟触发按钮
-        UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).OnClick(oldTarget.gameObject);
+        if (oldTarget == null)
+        {
+            OnSetTargetPos();
+        }
+
+        if (oldTarget != null)
+        {
+            //模拟触发按钮
+            UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).OnClick(oldTarget.gameObject);
+        }
     }
 
 }

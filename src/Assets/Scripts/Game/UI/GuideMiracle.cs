@@ -35,7 +35,7 @@ public class GuideMiracle : BaseUI {
         {
             OnSetTargetPos();
         }
-        else
+        if (oldTarget != null)
         {
             UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).OnClick(oldTarget.gameObject);
         }

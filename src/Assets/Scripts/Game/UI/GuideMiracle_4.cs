@@ -23,6 +23,10 @@ public class GuideMiracle_4 : BaseUI {
     {
         oldTarget = Game.Instance.NguiCamera.gameObject.transform.FindChild(oldBtnPath);
         newTarget = transform.FindChild("1");
+        if (oldTarget != null && newTarget != null)
+        {
+            newTarget.position = oldTarget.position;
+        }
     }
 
     private void OnClick(GameObject go)

@@ -355,7 +355,7 @@ public class UIMiracleCallBook : BaseUI
     /// <param name="index">Index.</param>
     public void RefreshData(GameObject obj, int index)
     {
-        GameObject callMiracleObj = obj.transform.FindChild("callBtn").gameObject;
+        GameObject callMiracleObj = obj.transform.GetChild(0).gameObject;
         UISprite miracleSprite = obj.transform.FindChild("miracleSprite").GetComponent<UISprite>();
         UILabel miracleName = obj.transform.FindChild("miracleName").GetComponent<UILabel>();
         UILabel miracleDes = obj.transform.FindChild("miracleDes").GetComponent<UILabel>();
@@ -372,7 +372,7 @@ public class UIMiracleCallBook : BaseUI
     {
         for (int i = 0; i < maracleItems.Count; i++)
         {
-            RefreshData(maracleItems[i], i);
+            RefreshData(maracleItems[i], mircaleIndex[i]);
         }
     }
 

@@ -80,6 +80,7 @@ public class UIAdjust : BaseUI {
 	private void IntiData()
 	{
 		guardidlist = new List<int>();
+		dicselectObj = new Dictionary<int, GameObject>();
 		NGUITools.DestroyChildren (grid1.transform);//清空已选护卫列表
 		NGUITools.DestroyChildren (grid2.transform);//清空可选护卫列表
 		

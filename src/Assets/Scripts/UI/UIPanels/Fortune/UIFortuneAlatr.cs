@@ -303,7 +303,7 @@ public class UIFortuneAlatr : BaseUI
             scene = Game.Instance.CurrentScene as FightScene;
         }
 
-        for (int i = 0; i < spinelistids.Count; i++)
+        for (int i = 0; scene != null && i < spinelistids.Count; i++)
         {
             xiao = scene.GetGardTranscriptBoss(spinelistids[i]);
             xiao.transform.parent = pos.transform;

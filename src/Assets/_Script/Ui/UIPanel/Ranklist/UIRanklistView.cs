@@ -157,8 +157,10 @@ public class UIRanklistView : BaseUI
         int num = rankDatas[0].Myrank;
 
         myrank.text = Singleton<LanguageManager>.Instance.GetValue("我的排行：{0}", myrank, rankDatas[0].Myrank);
-        if (mygrid.transform.childCount <= 0)
+        if (mygrid.transform.childCount != rankDatas.Count - 1)
         {
+            NGUITools.DestroyChildren(mygrid.transform);
+            rankitems.Clear();
             for (int i = 1; i < rankDatas.Count; i++)
             {
                 GameObject ranklist = UnityEngine.Object.Instantiate(ranklistmodule.Ranklistitem) as GameObject;
@@ -195,7 +197,7 @@ public class UIRanklistView : BaseUI
         {
             if (Game.Instance.CurrentOpenedPanel == EnumOpenedPanel.PlayerInfo)
             {
-                Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.None;
+                Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.PlayerInfo;
             }
             else
             {
