@@ -45,6 +45,7 @@ public class Notification : IEnumerable<KeyValuePair<string, object>>
         this.Name = notify.Name;
         this.Sender = notify.Sender;
         this.Content = notify.Content;
+        this.Protocol = notify.Protocol;
         foreach (KeyValuePair<string, object> kvp in notify)
         {
             this[kvp.Key] = kvp.Value;

@@ -64,6 +64,7 @@ public class TcpClientThread
         catch (System.Exception)
         {
             isRunning = false;
+            clientSocket.Close();
             System.Action handler = errorCallback;
             Game.Instance.OnMsgBox("无法连接网络", handler);
         }
@@ -162,6 +163,12 @@ public class TcpClientThread
                             continue;
                         }
                     }
+                    else
+                    {
+                        //服务器关闭了连接
+                        this.Release();
+                        return;
+                    }
                     break;
 
                 }
@@ -235,12 +242,13 @@ public class TcpClientThread
         try
         {
             isRunning = false;
-            if (receiveThread != null)
+            //出错的线程自己调用时不abort自己（它随后自行退出），只abort另一个线程
+            if (receiveThread != null && receiveThread != Thread.CurrentThread)
             {
                 //如果线程发送 阻塞的化 abort线程，避免线程长期挂起          
                 receiveThread.Abort();
             }
-            if (sendThread != null)
+            if (sendThread != null && sendThread != Thread.CurrentThread)
             {
 
                 sendThread.Abort();

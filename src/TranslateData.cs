@@ -53,9 +53,16 @@ public class TranslateData : IUpdate
             Game.Instance.OnMsgBox("无法连接网络", null);
         }
 
-        if (qData.Count > 0)
+        Notification notify = null;
+        lock (qData)
         {
-            Notification notify = qData.Dequeue();
+            if (qData.Count > 0)
+            {
+                notify = qData.Dequeue();
+            }
+        }
+        if (notify != null)
+        {
             sendTcpResultNotify(notify);
         }
     }
@@ -106,6 +113,7 @@ public class TranslateData : IUpdate
             {
                 receivedString = System.Text.Encoding.UTF8.GetString(data);
             }
+            notify.Content = receivedString;
         }
 
         lock (qData)
@@ -123,9 +131,9 @@ public class TranslateData : IUpdate
             //反序列化  
             jd = JsonMapper.ToObject(Msg);
         }
-        catch
+        catch (System.Exception ejson)
         {
-
+            Debug.LogError("json parse error : " + ejson.Message);
         }
         if (jd == null)
         {

@@ -1,8 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Text;
+using System.Threading;
 using LitJson;
 using Xunit;
 
 /// <summary>
-/// The wire envelope and the server list, through the game's own classes on the LitJson stand-in
+/// The wire envelope and the server list, through the game's own classes on the LitJson stand-in; the replies' queue
+/// (TranslateData) in a game against the server stand-in
 /// </summary>
 public class NetMessageTests
 {
@@ -33,5 +39,61 @@ public class NetMessageTests
         Assert.Single(info.ServerList);
         Assert.Equal(9100, info.Server.port);
         Assert.Equal("127.0.0.1", info.Server.ip);
+    }
+
+    [Fact]
+    public void AnHttpReplyReachesItsListenerWithItsBody()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+            var received = new List<object>();
+            MessageController.Instance.AddNotification("notice", n => received.Add(n.Content));
+            TranslateData.Instance.Dispatcher("notice", Encoding.UTF8.GetBytes("{\"text\":\"维护\"}"), null, null, null);
+
+            Assert.True(game.Until(() => received.Count > 0));
+            Assert.Equal("{\"text\":\"维护\"}", received[0]);
+        }
+    }
+
+    [Fact]
+    public void RepliesQueuedByTheReceiveThreadWhileTheGameDispatchesAreEachDeliveredOnce()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+            const int sent = 100000;
+            var received = new List<object>();
+            Exception failure = null;
+            MessageController.Instance.AddNotification("get_mail", n => received.Add(n.Content));
+            Thread receiving = new Thread(() =>
+            {
+                try
+                {
+                    for (int i = 0; i < sent; i++)
+                    {
+                        TranslateData.Instance.DispatchMessage("{\"type\":\"role\",\"message\":{\"action\":\"get_mail\",\"code\":0,\"data\":" + i + "}}");
+                    }
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            receiving.Start();
+            Stopwatch clock = Stopwatch.StartNew();
+            while ((receiving.IsAlive || received.Count < sent) && clock.Elapsed.TotalSeconds < 30)
+            {
+                TranslateData.Instance.OnUpdate(0);
+            }
+            receiving.Join();
+
+            Assert.Null(failure);
+            Assert.Equal(sent, received.Count);
+            for (int i = 0; i < sent; i++)
+            {
+                Assert.Equal(i, (int)(JsonData)received[i]);
+            }
+        }
     }
 }

@@ -192,6 +192,23 @@ public class StartTests
     }
 
     [Fact]
+    public void TheServerClosingTheConnectionEndsItsThreadsAndShowsCannotConnect()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_login_panel) != null));
+            TcpClientThread connection = TcpHandler.TcpClient;
+            game.StopServer();
+
+            Assert.True(game.Until(() => UIManager.Instance.GetUIObject(EnumUIType.ui_caution_panel) != null));
+            Assert.Contains("descridelabel label=\"无法连接网络\"", game.Show("ui_caution_panel"));
+            Assert.False(connection.IsRunning);
+            Assert.True(connection.TcpReceiveThread.Join(5000));
+            Assert.True(connection.TcpSendThread.Join(5000));
+        }
+    }
+
+    [Fact]
     public void ARestartFromTheFightSendsNoUpdateBeforeTheNextLogin()
     {
         using (var game = new GameSession())

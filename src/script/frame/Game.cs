@@ -74,7 +74,7 @@ public class Game : MonoBehaviour
     void Update()
     {
         // the phone's back key asks whether to quit (the quit tip takes the tip panel, unless a box holds it)
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && !isMsgBoxOpen())
         {
             UIManager.Instance.OpenUI(EnumUIType.ui_tip_panel, typeof(UIQuitTip));
         }
