@@ -58,15 +58,7 @@ public class UIMiracle : BaseUI
         mirIntroducePanel = transform.FindChild("introduce").GetComponent<UIPanel>();
         mirTexture = transform.FindChild("miraclebg").GetComponent<UITexture>();
         miracleAddAllAtkLabel = transform.FindChild("miracleAllAtkLabel").GetComponent<UILabel>();
-        int allAtk = ModuleManager.Instance.GetModule<MiracleModule>().ComputeAllMiracleAddition();
-        if (allAtk <= 1000)
-        {
-            miracleAddAllAtkLabel.text = Singleton<LanguageManager>.Instance.GetValue("增加总攻击力{0}%", miracleAddAllAtkLabel,allAtk);
-        }
-        else
-        {
-            miracleAddAllAtkLabel.text = Singleton<LanguageManager>.Instance.GetValue("增加总攻击力{0}倍", miracleAddAllAtkLabel,allAtk / 100);
-        }
+        RefAtkLabel();
         crystalLabel = transform.Find("crystal/Label").GetComponent<UILabel>();
         crystalLabel.text = ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal.ToString();
         labelUseCrystalText = transform.FindChild("checkbox/Label").GetComponent<UILabel>();
