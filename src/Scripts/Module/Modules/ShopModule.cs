@@ -4,7 +4,6 @@ using System.Text;
 using LitJson;
 using UnityEngine;
 using BigIntegerLibrary;
-using DeviceWrapper;
 
 
 public class ShopModule : BaseObject

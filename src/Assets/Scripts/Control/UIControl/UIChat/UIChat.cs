@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 using System.Text;
-using SignalEventBridge;
 using System;
 using System.Collections.Generic;
 
