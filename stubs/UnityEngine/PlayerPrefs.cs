@@ -30,21 +30,21 @@ namespace UnityEngine
             Store(key, value);
         }
 
-        static string File
+        static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
         }
 
         static JObject Load()
         {
-            return System.IO.File.Exists(File) ? JObject.Parse(System.IO.File.ReadAllText(File)) : new JObject();
+            return File.Exists(FilePath) ? JObject.Parse(File.ReadAllText(FilePath)) : new JObject();
         }
 
         static void Store(string key, JToken value)
         {
             JObject prefs = Load();
             prefs[key] = value;
-            System.IO.File.WriteAllText(File, prefs.ToString());
+            File.WriteAllText(FilePath, prefs.ToString());
         }
     }
 }
