@@ -137,15 +137,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs frames for the given game seconds.</summary>
-        public static void Run(float seconds)
-        {
-            for (int i = 0, n = (int)Math.Ceiling(seconds / DeltaTime - 1e-3); i < n; i++)
-            {
-                Frame();
-            }
-        }
-
         /// <summary>Clears everything: objects (without callbacks), coroutines, invokes, time, input, scene handlers, loaded resources.</summary>
         public static void Reset()
         {
