@@ -103,55 +103,14 @@ namespace UnityEngine
         Mouse0 = 323
     }
 
-    /// <summary>The stage of a touch.</summary>
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
-    /// <summary>A finger on the screen.</summary>
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-
-        public Vector2 position { get; set; }
-
-        public TouchPhase phase { get; set; }
-
-        public int tapCount { get; set; }
-    }
-
-    /// <summary>Keys, mouse and touch of this frame, as the player set them (Engine.PressKey, Engine.Tap).</summary>
+    /// <summary>Keys and mouse of this frame, as the player set them (Engine.PressKey, Engine.Tap).</summary>
     public sealed class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
 
-        public static bool GetKey(KeyCode key) { return Engine.keysDown.Contains(key); }
-
-        public static bool GetKeyUp(KeyCode key) { return Engine.keysUp.Contains(key); }
-
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.mouseDown; }
 
-        public static bool GetMouseButton(int button) { return button == 0 && Engine.mouseDown; }
-
-        public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mouseUp; }
-
         public static Vector3 mousePosition { get { return Engine.mousePosition; } }
-
-        public static int touchCount { get { return Engine.mouseDown || Engine.mouseUp ? 1 : 0; } }
-
-        public static Touch GetTouch(int index)
-        {
-            if (index >= touchCount)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            return new Touch { fingerId = 0, position = Engine.mousePosition, phase = Engine.mouseDown ? TouchPhase.Began : TouchPhase.Ended, tapCount = 1 };
-        }
     }
 }
 

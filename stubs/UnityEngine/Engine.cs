@@ -36,9 +36,9 @@ namespace UnityEngine
         internal static float realTime;
         internal static int frameCount;
         internal static string activeScene = "";
-        internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
-        internal static bool mouseDown, mouseUp;
+        internal static bool mouseDown;
         internal static Vector3 mousePosition;
         static bool nextTap;
         static Vector3 nextTapPosition;
@@ -91,10 +91,8 @@ namespace UnityEngine
         /// <summary>Runs one frame of the main loop.</summary>
         public static void Frame()
         {
-            keysUp = keysDown;
             keysDown = nextKeys;
             nextKeys = new HashSet<KeyCode>();
-            mouseUp = mouseDown;
             mouseDown = nextTap;
             if (nextTap)
             {
@@ -162,9 +160,8 @@ namespace UnityEngine
             frameCount = 0;
             Time.timeScale = 1f;
             keysDown.Clear();
-            keysUp.Clear();
             nextKeys.Clear();
-            mouseDown = mouseUp = nextTap = false;
+            mouseDown = nextTap = false;
             mousePosition = Vector3.zero;
             QuitRequested = false;
             SceneManager.ClearHandlers();
