@@ -13,13 +13,7 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Engine.DeltaTime * timeScale; } }
 
-        public static float unscaledDeltaTime { get { return Engine.DeltaTime; } }
-
         public static float time { get { return Engine.time; } }
-
-        public static float realtimeSinceStartup { get { return Engine.realTime; } }
-
-        public static int frameCount { get { return Engine.frameCount; } }
 
         public static float timeScale { get; set; } = 1f;
     }
@@ -62,8 +56,6 @@ namespace UnityEngine
     public sealed class Debug
     {
         public static void Log(object message) { Engine.WriteLog("", message); }
-
-        public static void LogWarning(object message) { Engine.WriteLog("Warning: ", message); }
 
         public static void LogError(object message) { Engine.WriteLog("Error: ", message); }
 
@@ -116,10 +108,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }
 
@@ -136,8 +124,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name { get { return nameValue ?? ""; } }
-
-        public bool isLoaded { get { return true; } }
     }
 
     public enum LoadSceneMode

@@ -33,7 +33,6 @@ namespace UnityEngine
         static string pendingScene;
 
         internal static float time;
-        internal static float realTime;
         internal static int frameCount;
         internal static string activeScene = "";
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
@@ -100,7 +99,6 @@ namespace UnityEngine
             }
             nextTap = false;
             time += DeltaTime * Time.timeScale;
-            realTime += DeltaTime;
             frameCount++;
 
             RunStarts();
@@ -156,7 +154,7 @@ namespace UnityEngine
             invokes.Clear();
             pendingScene = null;
             activeScene = "";
-            time = realTime = 0f;
+            time = 0f;
             frameCount = 0;
             Time.timeScale = 1f;
             keysDown.Clear();
