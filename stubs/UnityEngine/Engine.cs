@@ -587,11 +587,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.Owner == (object)owner && i.Method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry i in invokes.ToArray())
