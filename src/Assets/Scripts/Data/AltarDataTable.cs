@@ -371,9 +371,7 @@ public class AltarDataTable
     }
     writer.WriteArrayEnd();
 
-    JsonData js = JsonMapper.ToObject(sb.ToString());
-
-    return js;
+    return JsonMapper.ToObject(sb.ToString());
   }
 
 }

@@ -11,7 +11,7 @@ public class EquipDataTable : IEnumerable<KeyValuePair<int, int>>
 
   System.Collections.IEnumerator IEnumerable.GetEnumerator()
   {
-    return (IEnumerator)dictEquip.GetEnumerator();
+    return dictEquip.GetEnumerator();
   }
 
   public int this[int key]
@@ -98,10 +98,7 @@ public class EquipDataTable : IEnumerable<KeyValuePair<int, int>>
       }
     }
 
-    Dictionary<int, int> equipsortdic = new Dictionary<int, int>();
-    equipsortdic = dictEquip.OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value);
-
-    dictEquip = equipsortdic;
+    dictEquip = dictEquip.OrderBy(entry => entry.Key).ToDictionary(pair => pair.Key, pair => pair.Value);
   }
 
   public JsonData ToJsonData()
@@ -122,9 +119,7 @@ public class EquipDataTable : IEnumerable<KeyValuePair<int, int>>
     }
     writer.WriteArrayEnd();
 
-    JsonData js = JsonMapper.ToObject(sb.ToString());
-
-    return js;
+    return JsonMapper.ToObject(sb.ToString());
   }
 
   public IEnumerator<KeyValuePair<int, int>> GetEnumerator()

@@ -302,8 +302,6 @@ public class GuardDataTable
 
     writer.WriteObjectEnd();
 
-    JsonData js = JsonMapper.ToObject(sb.ToString());
-
-    return js;
+    return JsonMapper.ToObject(sb.ToString());
   }
 }

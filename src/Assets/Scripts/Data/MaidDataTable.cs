@@ -10,7 +10,7 @@ public class MaidDataTable : IEnumerable<KeyValuePair<int, int>>
 
   System.Collections.IEnumerator IEnumerable.GetEnumerator()
   {
-    return (IEnumerator)dictMaid.GetEnumerator();
+    return dictMaid.GetEnumerator();
   }
 
   public int this[int key]
@@ -102,9 +102,7 @@ public class MaidDataTable : IEnumerable<KeyValuePair<int, int>>
 
     writer.WriteArrayEnd();
 
-    JsonData js = JsonMapper.ToObject(sb.ToString());
-
-    return js;
+    return JsonMapper.ToObject(sb.ToString());
   }
 
   public IEnumerator<KeyValuePair<int, int>> GetEnumerator()

@@ -130,8 +130,6 @@ public class MiracleDataTable
 
     writer.WriteObjectEnd();
 
-    JsonData js = JsonMapper.ToObject(sb.ToString());
-
-    return js;
+    return JsonMapper.ToObject(sb.ToString());
   }
 }
