@@ -8,8 +8,8 @@ public class AltarInfo
   private int lv;
   private BigInteger experience;
   private BigInteger energy;
-  private int challengesnum;
-  private int complementnum;
+  private int plunderCount;
+  private int restPlunderCount;
   private int altarattack;
   private int minuteoutput;
   private BigInteger maxenergypoint;
@@ -91,22 +91,22 @@ public class AltarInfo
   {
     get
     {
-      return challengesnum;
+      return plunderCount;
     }
     set
     {
-      challengesnum = value;
+      plunderCount = value;
     }
   }
   public int RestPlunderCount
   {
     get
     {
-      return complementnum;
+      return restPlunderCount;
     }
     set
     {
-      complementnum = value;
+      restPlunderCount = value;
     }
   }
   public int Altarattack
