@@ -141,7 +141,7 @@ public class GuideTests
             Tap(game, EnumUIType.panel_guide_signup_1);
             Tap(game, EnumUIType.panel_guide_signup_2);
             Assert.False(Open(EnumUIType.ui_signupaward_panel));
-            Assert.Equal(0, ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSingUp);
+            Assert.Equal(0, ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSignUp);
             Assert.False(Device.NeedSignUpGuide);
 
             // round 70: the miracle panel, summoning miracle 1, its upgrade, the crystal box, the close button

@@ -13,7 +13,7 @@ public class SignUpDataTable
     /// <summary>
     /// 1 when today's sign-up is still open, else 0.
     /// </summary>
-    public int TodayCanSingUp { get; private set; }
+    public int TodayCanSignUp { get; private set; }
 
     public void SetSignUpDay(int day)
     {
@@ -22,7 +22,7 @@ public class SignUpDataTable
 
     public void SetIsCanSignUp(int canSignUp)
     {
-        TodayCanSingUp = canSignUp;
+        TodayCanSignUp = canSignUp;
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ public class GuardRankLogo
 	/// 转换等级的 英雄等级<=等级 取得相应等级的logo资源
 	/// </summary>
 	/// <value>The identifier.</value>
-	public int RandLv
+	public int RankLv
 	{
 		set;
 		get;

@@ -101,7 +101,7 @@ public class UISignUp : BaseUI
             dayObj[i].GetComponent<UISprite>().spriteName = "qiandao_beiban2";
             dayObj[i].transform.FindChild("getsprite").gameObject.SetActive(true);
         }
-        if ( signupData.TodayCanSingUp == 1)
+        if ( signupData.TodayCanSignUp == 1)
         {
              dayObj[signupData.SignUpTotalDay + 1].GetComponent<UISprite>().spriteName = "qiandao_beiban2";
              if (getBtn != null)
@@ -139,7 +139,7 @@ public class UISignUp : BaseUI
     }
     public void GetSignUpReward(GameObject btn)
     {
-        if (signupData.TodayCanSingUp == 1)
+        if (signupData.TodayCanSignUp == 1)
         {
             ModuleManager.Instance.GetModule<SignUpModule>().GetSignUpReward();
             dayObj[signupData.SignUpTotalDay].transform.FindChild("getsprite").gameObject.SetActive(true);

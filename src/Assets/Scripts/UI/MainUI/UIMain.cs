@@ -132,7 +132,7 @@ public class UIMain : BaseUI
         CheckMonthCUpData();
         CheckIsCaslebtn();
         CheckIsRankGamebtn();
-        signUpTip.SetActive(ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSingUp == 1);
+        signUpTip.SetActive(ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSignUp == 1);
         mailTip.SetActive(false);
         DesTx();
         equipmentNew.SetActive(false);

@@ -221,7 +221,7 @@ public class UIAltarPlunder : BaseUI
         for (int i = 0; i < gardRankList.Count; i++)
         {
             GuardRankLogo rankLogo = gardRankList[i];
-            if (rankLogo.RandLv == gardRankLv)
+            if (rankLogo.RankLv == gardRankLv)
             {
                 name = rankLogo.RankLogoPath; ;
             }

@@ -181,7 +181,7 @@ public class MainUIModule : BaseObject
         if (Singleton<UserData>.Instance.NeedSignUpGuide &&
             !Game.Instance.IsGuideState &&
             !Singleton<UserData>.Instance.NeedMaidGuide &&
-            ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSingUp == 1 &&
+            ModuleManager.Instance.GetModule<SignUpModule>().SignupDataTable.TodayCanSignUp == 1 &&
             NetMessageStation.Instance.StatisticsDataTable.PassRoundId + 1 >= 10 &&
             !guideCanShowSign)
         {

@@ -365,7 +365,7 @@ public class UIGardTranscript : BaseUI {
 	private string getGardRankName(int gardRankLv) {
 		string path = string.Empty;
 		for(int i = 0; i < gardRankList.Count; i++) {
-			if(gardRankList[i].RandLv == gardRankLv) {
+			if(gardRankList[i].RankLv == gardRankLv) {
 				path = gardRankList[i].RankLogoPath;
 			}
 		}

@@ -296,7 +296,7 @@ public class GuardModule : BaseObject {
 				GuardRankLogo data = new GuardRankLogo();
 				if(temp.Keys.Contains("RankLv"))
 				{
-					data.RandLv = Int32.Parse(temp["RankLv"].ToString());
+					data.RankLv = Int32.Parse(temp["RankLv"].ToString());
 				}
 				if(temp.Keys.Contains("RankPath"))
 				{
