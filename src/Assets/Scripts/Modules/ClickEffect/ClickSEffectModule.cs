@@ -162,7 +162,6 @@ public class ClickSEffectModule : BaseObject
             GameObject obj = null;
             if(txDataList[i] != null)
             {
-                string path = txDataList[i].Path;
                 obj = Resources.Load(txDataList[i].Path) as GameObject;
                 string name = txDataList[i].Name;
                 float time = txDataList[i].TotalTime;
@@ -184,7 +183,6 @@ public class ClickSEffectModule : BaseObject
             GameObject obj = null;
             if (critTxDataList[i] != null)
             {
-                string path = critTxDataList[i].Path;
                 obj = Resources.Load(critTxDataList[i].Path) as GameObject;
                 string name = critTxDataList[i].Name;
                 float time = critTxDataList[i].TotalTime;
@@ -372,7 +370,7 @@ public class ClickSEffectModule : BaseObject
         float time = 0;
         string animation = null;
         GameObject txObj = ChooseTxByMaid(dis, NetMessageStation.Instance.RoleDataTable.CurrentMaidId,out time,out animation);
-        float angle = 57.29578f * Mathf.Atan((vec.y - tapPos.y) / (vec.x - tapPos.x));
+        float angle = Mathf.Rad2Deg * Mathf.Atan((vec.y - tapPos.y) / (vec.x - tapPos.x));
         angle = (vec.x - tapPos.x) < 0 ? angle + 90 : angle - 90;
         if (txObj != null)
         {
@@ -513,21 +511,20 @@ public class ClickSEffectModule : BaseObject
                 Transform Monster = MonsterGroup.transform.GetChild(index);
                 if (Monster != null)
                 {
-                    GameObject mostObj = Monster.gameObject;
-                    if (mostObj != null&&mostObj.GetComponent<MonsterController>().monsterState != MonsterState.Dead)
+                    GameObject monsterObj = Monster.gameObject;
+                    if (monsterObj != null&&monsterObj.GetComponent<MonsterController>().monsterState != MonsterState.Dead)
                     {
-                        if (mostObj.transform.position.x < UnityEngine.Camera.main.transform.position.x + 10.5f)
+                        if (monsterObj.transform.position.x < UnityEngine.Camera.main.transform.position.x + 10.5f)
                         {
                             if (isAddList)
                             {
-                                monster.Add(mostObj);
+                                monster.Add(monsterObj);
                             }
-                            Transform tap = mostObj.transform.FindChild(targetPoint);
+                            Transform tap = monsterObj.transform.FindChild(targetPoint);
                             if (tap != null)
                             {
                                 Vector3 monsterVec = tap.position;
-                                Vector3 temp2 = UnityEngine.Camera.main.WorldToScreenPoint(monsterVec);
-                                temp = temp2;
+                                temp = UnityEngine.Camera.main.WorldToScreenPoint(monsterVec);
                             }
                             else
                             {
@@ -675,18 +672,17 @@ public class ClickSEffectModule : BaseObject
         // 怪物存在
         if (temp != new Vector3(0, 0, 0))
         {
-            Vector3 pos1 = pos;
             GameObject txcurrent = Object.Instantiate(Resources.Load("skill/zhml/launch")) as GameObject;
             txcurrent.transform.parent = hero.transform;
-            txcurrent.transform.position = pos1;
+            txcurrent.transform.position = pos;
             txcurrent.transform.localScale = new Vector3(2, 2, 1);
             Game.Instance.StartCoroutine(DestoryMerlinObj(txcurrent, 0.2f));
 
 
             //取世界坐标
             Vector3 worldPos = UnityEngine.Camera.main.ScreenToWorldPoint(temp);
-            float angle = 57.29578f * Mathf.Atan((pos1.y - worldPos.y) / (worldPos.x - pos1.x));
-            angle = (worldPos.x - pos1.x) < 0 ? angle - 90 : angle + 10;
+            float angle = Mathf.Rad2Deg * Mathf.Atan((pos.y - worldPos.y) / (worldPos.x - pos.x));
+            angle = (worldPos.x - pos.x) < 0 ? angle - 90 : angle + 10;
             //飞出去射击球
             GameObject txshoot = Object.Instantiate(Resources.Load("skill/zhml/fire")) as GameObject;
             txshoot.transform.parent = hero.transform;
@@ -716,7 +712,7 @@ public class ClickSEffectModule : BaseObject
     /// 爆炸效果
     /// </summary>
     /// <param name="pos"> 爆炸位置 Position.</param>
-    public void InitializeAttack03(Vector3 pos)
+    public void InitializeExplosion(Vector3 pos)
     {
         GameObject txbomb = Object.Instantiate(Resources.Load("skill/zhml/explosion")) as GameObject;
         txbomb.transform.parent = hero.transform;
@@ -954,7 +950,7 @@ public class TxMove : MonoBehaviour
 
     private void OnComplete()
     {
-        ModuleManager.Instance.GetModule<ClickSEffectModule>().InitializeAttack03(targetPos);
+        ModuleManager.Instance.GetModule<ClickSEffectModule>().InitializeExplosion(targetPos);
         GameObject.Destroy(gameObject);
     }
 
