@@ -70,11 +70,11 @@ public class MiracleBookData
 public class MiracleBookModule : BaseObject
 {
 
-    private const string mairacleBookDataPath = "data/miraclebook_list";
+    private const string miracleBookDataPath = "data/miraclebook_list";
 
     List<MiracleBookData> miracleBookDataList = new List<MiracleBookData>();
 
-    private MiracleBookData maidData = new MiracleBookData();
+    private MiracleBookData bookData = new MiracleBookData();
                                     
 
     public MiracleBookModule()
@@ -98,27 +98,25 @@ public class MiracleBookModule : BaseObject
     public void initLocalMiracleBookList()
     {
 
-        TextAsset szj = Resources.Load(mairacleBookDataPath) as TextAsset;
-        string jsonStr = szj.text;
+        TextAsset textAsset = Resources.Load(miracleBookDataPath) as TextAsset;
+        string jsonStr = textAsset.text;
 
-        JsonData root = null;
-
-        root = JsonMapper.ToObject(jsonStr);
+        JsonData root = JsonMapper.ToObject(jsonStr);
 
         if (root.Keys.Contains("MiracleBook"))
         {
             JsonData data = root["MiracleBook"];
             for (int i = 0; i < data.Count; i++)
             {
-                MiracleBookData maidData = new MiracleBookData();
+                MiracleBookData bookData = new MiracleBookData();
 
-                JsonData payData = data[i];
-                maidData.MiracleBookID = int.Parse(payData["MiracleBookID"].ToString());
-                maidData.MiracleBookSpriteName = (string)payData["MiracleBookSpriteName"];
-                maidData.MiracleBookName = (string)payData["MiracleBookName"];
-                maidData.MiracleBookDes = (string)payData["MiracleBookDes"];
+                JsonData jdBook = data[i];
+                bookData.MiracleBookID = int.Parse(jdBook["MiracleBookID"].ToString());
+                bookData.MiracleBookSpriteName = (string)jdBook["MiracleBookSpriteName"];
+                bookData.MiracleBookName = (string)jdBook["MiracleBookName"];
+                bookData.MiracleBookDes = (string)jdBook["MiracleBookDes"];
 
-                miracleBookDataList.Add(maidData);
+                miracleBookDataList.Add(bookData);
             }
         }
     }
