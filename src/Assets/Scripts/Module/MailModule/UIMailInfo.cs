@@ -179,9 +179,9 @@ public class UIMailInfo : BaseUI
 
     private void CloseMailInfoPanel(GameObject go)
     {
-        GameObject duobaomin = UIManager.Instance.GetUIObject(EnumUIType.ui_mail_info_panel);
+        GameObject mailInfoPanel = UIManager.Instance.GetUIObject(EnumUIType.ui_mail_info_panel);
 
-        duobaomin.SetActive(false);
+        mailInfoPanel.SetActive(false);
 
         UIManager.Instance.GetUI<UIMail>(EnumUIType.ui_mail_panel).UpdataMail();
     }
@@ -230,7 +230,7 @@ public class UIMailInfo : BaseUI
         if (notifyContent == null) return;
 
 
-        JsonData dataroot = null;
+        JsonData jdAward = null;
 
         JsonData root = JsonMapper.ToObject(notifyContent);
 
@@ -250,30 +250,30 @@ public class UIMailInfo : BaseUI
             JsonData dataAwardlist = root["mail_award"];
             for (int i = 0; i < dataAwardlist.Count; i++)
             {
-                dataroot = dataAwardlist[i];
+                jdAward = dataAwardlist[i];
 
                 MailAwardData mailaward = new MailAwardData();
 
-                if (dataroot.Keys.Contains("id"))
+                if (jdAward.Keys.Contains("id"))
                 {
-                    mailaward.Id = int.Parse(dataroot["id"].ToString());
+                    mailaward.Id = int.Parse(jdAward["id"].ToString());
 
                 }
 
-                if (dataroot.Keys.Contains("mail_id"))
+                if (jdAward.Keys.Contains("mail_id"))
                 {
-                    mailaward.MailId = int.Parse(dataroot["mail_id"].ToString());
+                    mailaward.MailId = int.Parse(jdAward["mail_id"].ToString());
 
                 }
-                if (dataroot.Keys.Contains("mail_award_type"))
+                if (jdAward.Keys.Contains("mail_award_type"))
                 {
-                    mailaward.MailAwardType = int.Parse(dataroot["mail_award_type"].ToString());
+                    mailaward.MailAwardType = int.Parse(jdAward["mail_award_type"].ToString());
 
                 }
 
-                if (dataroot.Keys.Contains("mail_award_count"))
+                if (jdAward.Keys.Contains("mail_award_count"))
                 {
-                    mailaward.MailAwardCount = dataroot["mail_award_count"].ToString();
+                    mailaward.MailAwardCount = jdAward["mail_award_count"].ToString();
 
                 }
 
