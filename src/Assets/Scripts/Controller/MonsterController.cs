@@ -166,8 +166,8 @@ public class MonsterController : MonoBehaviour
         else
         {
             isUpdate = true;
-            Transform loadObj = PathologicalGames.PoolManager.Pools["Blood"].prefabs["life_bar"];
-            Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(loadObj);
+            Transform lifeBarPrefab = PathologicalGames.PoolManager.Pools["Blood"].prefabs["life_bar"];
+            Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(lifeBarPrefab);
             if (objInstance!=null)
             {
                 this.LifeBar = objInstance.GetComponent<LifeBar>();
@@ -393,12 +393,12 @@ public class MonsterController : MonoBehaviour
     /// <summary>
     /// 创建怪物受到攻击后的数值
     /// </summary>
-    public void AttackfightNum(string AttackNum, string path, bool isCritAtk)
+    public void AttackfightNum(string attackNum, string path, bool isCritAtk)
     {
         // 数值预设
-        Transform prefInstance = PathologicalGames.PoolManager.Pools["Blood"].prefabs[path];
+        Transform prefab = PathologicalGames.PoolManager.Pools["Blood"].prefabs[path];
         // 实例化对象
-        Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(prefInstance);
+        Transform objInstance = PathologicalGames.PoolManager.Pools["Blood"].Spawn(prefab);
 
         if (GlobalManager.currentFightState == FightState.FightingBoss)
         {
@@ -432,7 +432,7 @@ public class MonsterController : MonoBehaviour
         }
 
         UILabel label = objInstance.GetComponent<UILabel>();
-        label.text = Singleton<LanguageManager>.Instance.GetNumberValue(AttackNum, label);
+        label.text = Singleton<LanguageManager>.Instance.GetNumberValue(attackNum, label);
 
         // 播放漂浮动作
         objInstance.GetComponent<BloodFloatEffect>().StartMove();
@@ -443,10 +443,10 @@ public class MonsterController : MonoBehaviour
     /// </summary>
     /// <param name="index"></param>
     /// <param name="animationName"></param>
-    /// <param name="isTrue"></param>
-    public void PlayAnimation(int index, string animationName, bool isTrue)
+    /// <param name="loop"></param>
+    public void PlayAnimation(int index, string animationName, bool loop)
     {
-        enemyAnimation.state.SetAnimation(index, animationName, isTrue);
+        enemyAnimation.state.SetAnimation(index, animationName, loop);
     }
 
 
@@ -455,12 +455,12 @@ public class MonsterController : MonoBehaviour
     /// </summary>
     /// <param name="index"></param>
     /// <param name="animationName"></param>
-    /// <param name="isTrue"></param>
+    /// <param name="loop"></param>
     /// <param name="e"></param>
-    public void PlayAnimation(int index, string animationName, bool isTrue, Spine.AnimationState.CompleteDelegate e)
+    public void PlayAnimation(int index, string animationName, bool loop, Spine.AnimationState.CompleteDelegate e)
     {
-        Spine.TrackEntry tt = enemyAnimation.state.SetAnimation(index, animationName, isTrue);
-        tt.Complete += e;
+        Spine.TrackEntry entry = enemyAnimation.state.SetAnimation(index, animationName, loop);
+        entry.Complete += e;
     }
 
     /// <summary>

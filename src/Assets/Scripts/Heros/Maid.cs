@@ -19,20 +19,20 @@ public class Maid : MonoBehaviour {
         PlayAnimation(0, "breath", true);
 	}
 
-    public void PlayAnimation(int index, string animationName, bool isTrue)
+    public void PlayAnimation(int index, string animationName, bool loop)
     {
         maidAnimation.Skeleton.SetSlotsToSetupPose();
-        maidAnimation.state.SetAnimation(index, animationName, isTrue);
+        maidAnimation.state.SetAnimation(index, animationName, loop);
     }
 
-    public void PlayAnimation(int index, string animationName, bool isTrue, int Timer)
+    public void PlayAnimation(int index, string animationName, bool loop, int delay)
     {
-        maidAnimation.state.AddAnimation(index,animationName,isTrue,Timer);
+        maidAnimation.state.AddAnimation(index,animationName,loop,delay);
     }
 
-    public void PlayAnimation(int index, string animationName, bool isTrue, Spine.AnimationState.CompleteDelegate e)
+    public void PlayAnimation(int index, string animationName, bool loop, Spine.AnimationState.CompleteDelegate e)
     {
-        TrackEntry entry = maidAnimation.state.AddAnimation(index,animationName,isTrue,0);
+        TrackEntry entry = maidAnimation.state.AddAnimation(index,animationName,loop,0);
         entry.Complete += e;
     }
 
