@@ -34,7 +34,7 @@ public class HeroController : MonoBehaviour
 
     private BgController _bgController;
     private RoundModule roundModule;
-    Vector3 heroPos2;
+    Vector3 bossGuideHeroPos;
     public bool guideFightBoss = false;
     bool guideMainUICanMove = false;
 
@@ -49,7 +49,7 @@ public class HeroController : MonoBehaviour
         myTransform = transform;
         myTransform.position = heroPos;
         myTransform.rotation = Quaternion.identity;
-        heroAnimation = (Spine.Unity.SkeletonAnimation)transform.GetComponent<Spine.Unity.SkeletonAnimation>();
+        heroAnimation = transform.GetComponent<Spine.Unity.SkeletonAnimation>();
     }
     List<Transform> monsterTran = new List<Transform>();
     float attackDistance = 2.5f;
@@ -57,7 +57,7 @@ public class HeroController : MonoBehaviour
     void Start()
     {
         GlobalManager.currentHeroState = HeroState.Run;
-        heroSpeed = 2.0f;
+        heroSpeed = basicHeroSpeed;
         currentEntry = heroAnimation.state.SetAnimation(0, "run2", true);
         heroAnimation.state.Event += HandleEvent;
         monsterTran = ModuleManager.Instance.GetModule<MonsterModule>().MonsterTran;
@@ -96,7 +96,7 @@ public class HeroController : MonoBehaviour
             GlobalManager.CanMonsterMove = false;
             return;
         }
-        if (guideFightBoss && roundModule.CurrentPoint_Id == 5 && Singleton<UserData>.Instance.NeedFightBossGuide && currentHeroPos.x >= heroPos2.x+4)
+        if (guideFightBoss && roundModule.CurrentPoint_Id == 5 && Singleton<UserData>.Instance.NeedFightBossGuide && currentHeroPos.x >= bossGuideHeroPos.x+4)
         {
             if (heroAnimation.state.GetCurrent(0).animation.name != "loading")
             {
@@ -216,14 +216,13 @@ public class HeroController : MonoBehaviour
     {
         if (current >= 1)
         {
-            string animationName = ModuleManager.Instance.GetModule<HeroModule>().AnimationNameList[current - 1];
-            return animationName;
+            return ModuleManager.Instance.GetModule<HeroModule>().AnimationNameList[current - 1];
         }
 
         return null;
     }
 
-    public void removeAttakcEnemy(MonsterController enemy)
+    public void removeAttackEnemy(MonsterController enemy)
     {
 
         if (targetEnemy.Contains(enemy))
@@ -233,13 +232,13 @@ public class HeroController : MonoBehaviour
     //动态改变速度方法
     public void changeSpeed(float speed)
     {
-        heroSpeed = 2.0f*speed;
+        heroSpeed = basicHeroSpeed*speed;
     }
 
     //改变spine动画播放速度
-    public void ChangeHeroAnimationSpeed(float animaitonSpeed)
+    public void ChangeHeroAnimationSpeed(float animationSpeed)
     {
-        heroAnimation.timeScale = animaitonSpeed;
+        heroAnimation.timeScale = animationSpeed;
     }
 
     private void EndAnimation(Spine.AnimationState state, int trackIndex)
@@ -265,10 +264,10 @@ public class HeroController : MonoBehaviour
     {
     }
 
-    public void playAnimation(int index, string animationName, bool isTrue)
+    public void playAnimation(int index, string animationName, bool loop)
     {
         heroAnimation.Skeleton.SetSlotsToSetupPose();
-        currentEntry = heroAnimation.state.SetAnimation(index, animationName, isTrue);
+        currentEntry = heroAnimation.state.SetAnimation(index, animationName, loop);
      }
 
     public void onAttackStart(Spine.AnimationState state, int trackIndex)
@@ -322,16 +321,16 @@ public class HeroController : MonoBehaviour
         
     }
 
-    public void playAnimation(int index, string animationName, bool isTrue, Spine.AnimationState.CompleteDelegate e)
+    public void playAnimation(int index, string animationName, bool loop, Spine.AnimationState.CompleteDelegate e)
     {
-        TrackEntry entry = heroAnimation.state.AddAnimation(index, animationName, isTrue, 0);
+        TrackEntry entry = heroAnimation.state.AddAnimation(index, animationName, loop, 0);
 
         entry.Complete += e;
     }
 
-    public void SetAnimation(int index, string animationName, bool isTrue, Spine.AnimationState.CompleteDelegate e)
+    public void SetAnimation(int index, string animationName, bool loop, Spine.AnimationState.CompleteDelegate e)
     {
-        TrackEntry entry = heroAnimation.state.SetAnimation(index, animationName, isTrue);
+        TrackEntry entry = heroAnimation.state.SetAnimation(index, animationName, loop);
        
         entry.Complete += e;
 
@@ -341,9 +340,9 @@ public class HeroController : MonoBehaviour
         }
     }
 
-    public void SetAnimation(int index, string animationName, bool isTrue)
+    public void SetAnimation(int index, string animationName, bool loop)
     {
-        heroAnimation.state.SetAnimation(index, animationName, isTrue);
+        heroAnimation.state.SetAnimation(index, animationName, loop);
     }
 
     public void clearAnimation(int index)
@@ -382,7 +381,7 @@ public class HeroController : MonoBehaviour
 
         if (ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id == 5 && Singleton<UserData>.Instance.NeedFightBossGuide)
         {
-            heroPos2 = Pos;
+            bossGuideHeroPos = Pos;
             guideFightBoss = true;
         }
 

@@ -486,7 +486,7 @@ public class HeroModule : BaseObject
 
 	public void RemoveAttakcEnemy(MonsterController enemy)
 	{
-		HeroController.Instance.removeAttakcEnemy(enemy);
+		HeroController.Instance.removeAttackEnemy(enemy);
 	}
 
 	public void PlayAnimation(int index, string animationName, bool isTrue)
