@@ -211,7 +211,7 @@ public class ClickSEffectModule : BaseObject
             scenepos = new Vector3(0.2f, -0.2f, 0);
         }
         ChangeCritTx(NetMessageStation.Instance.RoleDataTable.CurrentMaidId, scenepos);
-        ReduceMosnterHpByCrit();
+        ReduceMonsterHpByCrit();
     }
 
     /// <summary>
@@ -569,7 +569,7 @@ public class ClickSEffectModule : BaseObject
     /// <summary>
     /// 减少 怪物 hp
     /// </summary>
-    private void ReduceMosnterHpByCrit()
+    private void ReduceMonsterHpByCrit()
     {
         MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_FightScene_MonBAttackByCritTx.ToString(), this, true);
     }
