@@ -364,8 +364,8 @@ public class HookModule : BaseObject
         {
               int earnMoney = ModuleManager.Instance.GetModule<RoundModule>().Round_BasicGold;
 
-             BigIntegerLibrary.BigInteger endMoney = (BigIntegerLibrary.BigInteger)earnMoney * ((BigIntegerLibrary.BigInteger)6 * BigIntegerLibrary.BigInteger.ShiftRight(BigIntegerLibrary.BigInteger.Pow((BigIntegerLibrary.BigInteger)12, (endId - 1)), (endId - 1)) - (BigIntegerLibrary.BigInteger)6);
-             BigIntegerLibrary.BigInteger startMoney = (BigIntegerLibrary.BigInteger)earnMoney * ((BigIntegerLibrary.BigInteger)6 * BigIntegerLibrary.BigInteger.ShiftRight(BigIntegerLibrary.BigInteger.Pow((BigIntegerLibrary.BigInteger)12, (StartRoundId - 1)), (StartRoundId - 1)) - (BigIntegerLibrary.BigInteger)6);
+             BigInteger endMoney = (BigInteger)earnMoney * (6 * BigInteger.ShiftRight(BigInteger.Pow(12, (endId - 1)), (endId - 1)) - 6);
+             BigInteger startMoney = (BigInteger)earnMoney * (6 * BigInteger.ShiftRight(BigInteger.Pow(12, (StartRoundId - 1)), (StartRoundId - 1)) - 6);
 
             hookReward.HookGold = endMoney - startMoney;
             ModuleManager.Instance.GetModule<HeroModule>().HeroGold += hookReward.HookGold;
