@@ -5,7 +5,7 @@ public class UHookReward : BaseUI
     private UILabel round;
     private UILabel goldLabel;
     private UILabel iceLabel;
-    private UILabel fireLaebl;
+    private UILabel fireLabel;
     private UILabel earthLabel;
     private UILabel lifeLabel;
     private UILabel thunderLabel;
@@ -36,7 +36,7 @@ public class UHookReward : BaseUI
         round = transform.FindChild("roundLabel/roundId").GetComponent<UILabel>();
         goldLabel = transform.FindChild("goldLabel/gold").GetComponent<UILabel>();
         iceLabel = transform.FindChild("yuansu/sprite_ice/ice").GetComponent<UILabel>();
-        fireLaebl = transform.FindChild("yuansu/sprite_fire/fire").GetComponent<UILabel>();
+        fireLabel = transform.FindChild("yuansu/sprite_fire/fire").GetComponent<UILabel>();
         lifeLabel = transform.FindChild("yuansu/sprite_life/life").GetComponent<UILabel>();
         earthLabel = transform.FindChild("yuansu/sprite_earth/earth").GetComponent<UILabel>();
         thunderLabel = transform.FindChild("yuansu/sprite_thunder/thunder").GetComponent<UILabel>();
@@ -50,7 +50,7 @@ public class UHookReward : BaseUI
         goldLabel.text = SpecialNumber.ToScientificNotation(ModuleManager.Instance.GetModule<HookModule>().HookReward.HookGold);
         crystalLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.StrengthCrystalCount.ToString();
         iceLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Ice.ToString();
-        fireLaebl.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Fire.ToString();
+        fireLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Fire.ToString();
         lifeLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Life.ToString();
         earthLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Earth.ToString();
         thunderLabel.text = ModuleManager.Instance.GetModule<HookModule>().HookReward.Element_Thunder.ToString();
@@ -63,7 +63,7 @@ public class UHookReward : BaseUI
         goldLabel.text = SpecialNumber.ToScientificNotation(ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.HookGold);
         crystalLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.StrengthCrystalCount.ToString();
         iceLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Ice.ToString();
-        fireLaebl.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Fire.ToString();
+        fireLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Fire.ToString();
         lifeLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Life.ToString();
         earthLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Earth.ToString();
         thunderLabel.text = ModuleManager.Instance.GetModule<ReincarnModule>().ReincarnHRD.Element_Thunder.ToString();
