@@ -131,11 +131,9 @@ public class UiHookTip : BaseUI
 
     private string TranTimeFormat(float time)
     {
-        string itemText = string.Empty;
         int hour = Mathf.FloorToInt(time / 3600);
         int minu = Mathf.FloorToInt((time - 3600 * hour) / 60);
         int second = Mathf.FloorToInt((time - 3600 * hour) % 60);
-        itemText = hour.ToString("00") + ":" + minu.ToString("00") + ":" + second.ToString("00");
-        return itemText;
+        return hour.ToString("00") + ":" + minu.ToString("00") + ":" + second.ToString("00");
     }
 }
