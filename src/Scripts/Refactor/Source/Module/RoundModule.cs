@@ -146,8 +146,7 @@ public class RoundModule : BaseObject
 
         writer.WriteObjectEnd();
 
-        JsonData json = JsonMapper.ToObject(jsonString.ToString());
-        return json;
+        return JsonMapper.ToObject(jsonString.ToString());
     }
 
     private void OnReincarn(Notification notify)
@@ -186,8 +185,7 @@ public class RoundModule : BaseObject
 
     private void InitLocalData()
     {
-        UnityEngine.Object obj = Resources.Load("data/point_list");
-        TextAsset asset = obj as TextAsset;
+        TextAsset asset = Resources.Load("data/point_list") as TextAsset;
 
         string jsonString = asset.text;
         JsonData json = JsonMapper.ToObject(jsonString);
@@ -353,8 +351,7 @@ public class RoundModule : BaseObject
             sb.Append("00");
         }
         BigInteger devisor = BigInteger.Parse(sb.ToString());
-        BigInteger upgradeMonsterBlood = upgradeRatio / devisor;
-        return upgradeMonsterBlood;
+        return upgradeRatio / devisor;
     }
 
     /// <summary>
