@@ -59,36 +59,36 @@ public class SignUpModule : BaseObject {
         for (int i=0;i<jsondata.Count;i++)
         {
             tmpData = jsondata[i];
-            SignUpReward tmpAchiveData;
+            SignUpReward rewardData;
 
-            tmpAchiveData = new SignUpReward();
+            rewardData = new SignUpReward();
 
             if (tmpData.Keys.Contains("id"))
             {
-                tmpAchiveData.Id = (int)tmpData["id"];
+                rewardData.Id = (int)tmpData["id"];
             }
             if (tmpData.Keys.Contains("gold"))
             {
-                tmpAchiveData.Gold = (int)tmpData["gold"];
+                rewardData.Gold = (int)tmpData["gold"];
             }
             if (tmpData.Keys.Contains("diamond"))
             {
-                tmpAchiveData.Diamond = (int)tmpData["diamond"];
+                rewardData.Diamond = (int)tmpData["diamond"];
             }
             if (tmpData.Keys.Contains("pieceselements"))
             {
-                tmpAchiveData.PieceselEments = (int)tmpData["pieceselements"];
+                rewardData.PieceselEments = (int)tmpData["pieceselements"];
             }
             if (tmpData.Keys.Contains("crystal"))
             {
-                tmpAchiveData.StrengthCrystallization = (int)tmpData["crystal"];
+                rewardData.StrengthCrystallization = (int)tmpData["crystal"];
             }
             if (tmpData.Keys.Contains("rewardname"))
             {
-                tmpAchiveData.RewardSpriteName = tmpData["rewardname"].ToString();
+                rewardData.RewardSpriteName = tmpData["rewardname"].ToString();
             }
 
-            signupReward.Add(tmpAchiveData.Id,tmpAchiveData);
+            signupReward.Add(rewardData.Id,rewardData);
         }
 
     }
@@ -130,17 +130,17 @@ public class SignUpModule : BaseObject {
 
     private void SendSuccessRequestToServe()
     {
-        JsonData data = makeRequstRoleData();
-        string monthcardtype = NetDefine.GetRequestType(EnumNetRequstType.ROLE);
-        string monthcardaction = NetDefine.GetRoleAction(EnumRoleAction.SIGN_UP);
-        NetMessageBuilder builder = new NetMessageBuilder(monthcardtype, monthcardaction, data);
+        JsonData data = makeSignUpRequestData();
+        string messageType = NetDefine.GetRequestType(EnumNetRequstType.ROLE);
+        string messageAction = NetDefine.GetRoleAction(EnumRoleAction.SIGN_UP);
+        NetMessageBuilder builder = new NetMessageBuilder(messageType, messageAction, data);
         string jsonStr = builder.ToJson();
         Notification notification = new Notification("signup", this, jsonStr,"tcp");
         notification.Send(true);
         Debug.Log("发送签到成功的请求");
     }
 
-    private JsonData makeRequstRoleData()
+    private JsonData makeSignUpRequestData()
     {
 
         StringBuilder dataStr = new StringBuilder();
@@ -148,8 +148,7 @@ public class SignUpModule : BaseObject {
         writer.WriteObjectStart();
 
         writer.WriteObjectEnd();
-        JsonData jd = JsonMapper.ToObject(dataStr.ToString());
-        return jd;
+        return JsonMapper.ToObject(dataStr.ToString());
     }
 
     private string addGold(int day, string reward)
