@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class MiracleModule : BaseObject, IUpdate
 {
-    const string mairacleDataPath = "data/miracle_list";
+    const string miracleDataPath = "data/miracle_list";
     private List<MiracleData> miracleDataList = new List<MiracleData>();
     private Dictionary<int, MiracleData> miracleDataDic = new Dictionary<int, MiracleData>();
     private List<MiraclePropData> mpDataList = new List<MiraclePropData>();
@@ -46,7 +46,7 @@ public class MiracleModule : BaseObject, IUpdate
     public void initLocalMiracleList()
     {
         int[] MiracleIdArr = NetMessageStation.Instance.MiracleDataTable.GetOwnedMids();
-        TextAsset textAsset = Resources.Load(mairacleDataPath) as TextAsset;
+        TextAsset textAsset = Resources.Load(miracleDataPath) as TextAsset;
         string jsonDataString = textAsset.text;
         JsonData miracleListJsonData = JsonMapper.ToObject(jsonDataString);
         if (miracleListJsonData.Keys.Contains("MiraclePropBase"))
@@ -534,13 +534,13 @@ public class MiracleModule : BaseObject, IUpdate
     /// <returns></returns>
     public float ReturnReduceNum()
     {
-        float VaRReturn = 0f;
+        float varReturn = 0f;
         int[] MiracleIdArr = NetMessageStation.Instance.MiracleDataTable.GetOwnedMids();
         if (MiracleIdArr.Contains(18))
         {
-            VaRReturn = GetMiracleOrigionValue(18);
+            varReturn = GetMiracleOrigionValue(18);
         }
-        return VaRReturn;
+        return varReturn;
     }
 
 
