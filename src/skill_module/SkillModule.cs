@@ -313,18 +313,18 @@ public class SkillModule : BaseObject {
 				LitJson.JsonData auxUnJson = subJd["UnlockList"];
 				for(int i = 0;i < auxUnJson.Count;i++)
 				{
-					IntiiativeUnlockData iUlkdata = new IntiiativeUnlockData();
+					IntiiativeUnlockData unlockData = new IntiiativeUnlockData();
 					LitJson.JsonData subauxUnlockJson = auxUnJson[i];
 					if(subauxUnlockJson.Keys.Contains("skillid"))
 					{
-						iUlkdata.SkillId = int.Parse(subauxUnlockJson["skillid"].ToString());
+						unlockData.SkillId = int.Parse(subauxUnlockJson["skillid"].ToString());
 					}
 					if(subauxUnlockJson.Keys.Contains("unlocklv"))
 					{
-						iUlkdata.UnlockLv = int.Parse(subauxUnlockJson["unlocklv"].ToString());
+						unlockData.UnlockLv = int.Parse(subauxUnlockJson["unlocklv"].ToString());
 					}
 					
-					initiativeSkill.UnlockList.Add(iUlkdata);
+					initiativeSkill.UnlockList.Add(unlockData);
 					
 				}
 			}
@@ -1133,10 +1133,10 @@ public class SkillModule : BaseObject {
 		tapAtk = GetIniSkillAtk(NetMessageStation.Instance.SkillDataTable.GetSkillInfo(initiativeSkill.SkillId).Lv);
 		
 		tapAtk += ModuleManager.Instance.GetModule<RoleEquipmentModule>().GetAttackBuff(EquipmentEffect.TapAtk);
-		int tempInt =ModuleManager.Instance.GetModule<AchieveModule>().ComputeAllAchAddition()+100
+		int atkPercent =ModuleManager.Instance.GetModule<AchieveModule>().ComputeAllAchAddition()+100
 					+ ModuleManager.Instance.GetModule<MaidModule>().ComputeAllMaidAddition();
 		
-		tapAtk = (tapAtk * (int)tempInt) / 100;
+		tapAtk = (tapAtk * (int)atkPercent) / 100;
 		
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Tapatk.ToString(),this, tapAtk);
 		
@@ -1192,9 +1192,9 @@ public class SkillModule : BaseObject {
 	}
 	
 	//召唤灰机魔导师
-	public void SummonMerlin(bool bo, int skillid)
+	public void SummonMerlin(bool isSummon, int skillid)
 	{
-		if(bo)
+		if(isSummon)
 		{
 			isSkillOfML = true;
 			ModuleManager.Instance.GetModule<ClickSEffectModule>().InitializeMerlinTx(skillid);
