@@ -568,12 +568,10 @@ public class SkillModule : BaseObject {
 		writer.Write(asd.SkillId);
 		writer.WritePropertyName("cd_time");
 		float AddCD = ModuleManager.Instance.GetModule<MaidModule>().RevertSkillCD();
-		writer.Write((float)asd.SkillCdTime*(1-AddCD)*(1-ModuleManager.Instance.GetModule<MiracleModule>().ReturnAuxSkillNeedValue(asd.SkillId)));
+		writer.Write(asd.SkillCdTime*(1-AddCD)*(1-ModuleManager.Instance.GetModule<MiracleModule>().ReturnAuxSkillNeedValue(asd.SkillId)));
 		writer.WriteObjectEnd();
 		
-		LitJson.JsonData tmpJd = LitJson.JsonMapper.ToObject(builder.ToString());
-		
-		return tmpJd;
+		return LitJson.JsonMapper.ToObject(builder.ToString());
 	}
 	
 	//构造重置技能cd的请求数据
@@ -792,8 +790,8 @@ public class SkillModule : BaseObject {
 		
 		//用来激活自己和界面图标
 		//激活时间要减掉一个magic才是有效时间
-		float validTimes = (float)(skill.SkillValidTime-MagicNumber);
-		float cdTime = (float)skill.SkillCdTime;
+		float validTimes = skill.SkillValidTime-MagicNumber;
+		float cdTime = skill.SkillCdTime;
 		string skillId = skill.SkillId.ToString();
 		
 		//改变UIauxSkill,用于显示倒计时
@@ -814,9 +812,9 @@ public class SkillModule : BaseObject {
 
 		//这里根据勇气娃娃的cd系数做改变
 		float luckyAddCD = ModuleManager.Instance.GetModule<MaidModule>().RevertSkillCD();
-		cdTimes = (float)skill.SkillCdTime*(1-luckyAddCD)*(1-ModuleManager.Instance.GetModule<MiracleModule>().ReturnAuxSkillNeedValue(skill.SkillId));
+		cdTimes = skill.SkillCdTime*(1-luckyAddCD)*(1-ModuleManager.Instance.GetModule<MiracleModule>().ReturnAuxSkillNeedValue(skill.SkillId));
 		UnityEngine.Debug.Log("技能的cd时间   "+cdTimes);
-		float validTimes = (float)(skill.SkillValidTime-MagicNumber);
+		float validTimes = skill.SkillValidTime-MagicNumber;
 		string skillId = skill.SkillId.ToString();
 		
 		//改变UIauxSkill,用于显示倒计时
@@ -831,7 +829,7 @@ public class SkillModule : BaseObject {
 		skill.AuxSkillState = SkillState.Skill_Cding;
 		//享元辅助技能cd时间
 		float RemainCdTime = skill.RemainCdTime;
-		float validTimes = (float)(skill.SkillValidTime-MagicNumber);
+		float validTimes = skill.SkillValidTime-MagicNumber;
 		string skillId = skill.SkillId.ToString();
 		
 		//改变UIauxSkill,用于显示倒计时
@@ -1015,8 +1013,7 @@ public class SkillModule : BaseObject {
 	public float GetEffectValue(AuxSkillData skill)
 	{
 		
-		float value = skill.EffectValue;
-		return value;
+		return skill.EffectValue;
 	}
 	
 	//获取 主动技能升级价格
@@ -1029,7 +1026,7 @@ public class SkillModule : BaseObject {
 		{
 			BigInteger price = BigInteger.ShiftRight(IniSkillPrice,initiativeSkill.SkillLv);
 
-			price = (BigInteger)price 
+			price = price 
 				*((int)((1.0f - ModuleManager.Instance.GetModule<MiracleModule>().LinSeMiracleAddValue()) *100.0f))/100;
 			IniSkillPrice = price;
 				
@@ -1043,7 +1040,7 @@ public class SkillModule : BaseObject {
 			IniSkillPrice*=tmpr2;
 		
 			BigInteger price = BigInteger.ShiftRight(IniSkillPrice,multipe + initiativeSkill.SkillLv - 1);
-			price = (BigInteger)price 
+			price = price 
 				*((int)((1.0f - ModuleManager.Instance.GetModule<MiracleModule>().LinSeMiracleAddValue()) *100.0f))/100;
 			IniSkillPrice = price;
 		}
@@ -1136,7 +1133,7 @@ public class SkillModule : BaseObject {
 		int atkPercent =ModuleManager.Instance.GetModule<AchieveModule>().ComputeAllAchAddition()+100
 					+ ModuleManager.Instance.GetModule<MaidModule>().ComputeAllMaidAddition();
 		
-		tapAtk = (tapAtk * (int)atkPercent) / 100;
+		tapAtk = (tapAtk * atkPercent) / 100;
 		
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Tapatk.ToString(),this, tapAtk);
 		
@@ -1176,7 +1173,7 @@ public class SkillModule : BaseObject {
 			}
 		}
 		int tempnum1 = (lv-200)/25;
-		int tempnum2 = (int)lv/1000;
+		int tempnum2 = lv/1000;
 		if(tempnum1 > 0)
 		{
 			tempnum1 = tempnum1 - tempnum2-1 ;
