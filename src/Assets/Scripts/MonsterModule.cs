@@ -18,7 +18,7 @@ public class MonsterModule : BaseObject
     const string monster_beattacked_small = "monster_beattack_effect/monster_beattacked_small";
 
     #region 变量
-    int currentMonsterC = 0;
+    int spawnedMonsterCount = 0;
     const string bossDropCfgName = "data/boss_drop_list";
 
     /// <summary>
@@ -659,7 +659,7 @@ public class MonsterModule : BaseObject
     void RestMonsterData()
     {
         currentRoundMonsterCount = ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount;
-        currentMonsterC = 0;
+        spawnedMonsterCount = 0;
         deadMonsterCount = 0;
         if (this.currentMonsterId > 100)
         {
@@ -675,7 +675,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void InstantiateMonster(float offest)
     {
-        currentMonsterC++;
+        spawnedMonsterCount++;
         SetMosnterInfo(offest, false);
     }
 
@@ -687,7 +687,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void InstantiateBoss(float offest)
     {
-		currentMonsterC ++;
+		spawnedMonsterCount ++;
         SetMosnterInfo(offest, false);
     }
 
@@ -706,7 +706,7 @@ public class MonsterModule : BaseObject
     /// <returns></returns>
     bool JudgeIsInitMonster()
     {
-        if (currentMonsterC < ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount)
+        if (spawnedMonsterCount < ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount)
         {
             return true;
         }
@@ -1202,7 +1202,7 @@ public class MonsterModule : BaseObject
         if (monsterObj != null)
         {
             bool isBoss;
-            string hurt_test = SpecialNumber.ToArtWordScientificNotation(attack);
+            string hurtText = SpecialNumber.ToArtWordScientificNotation(attack);
 
             if (monsterObj.CompareTag("Boss"))
             {
@@ -1221,13 +1221,13 @@ public class MonsterModule : BaseObject
                     if (monster.CurrentBlood > attack)
                     {
                         monster.CurrentBlood -= attack;
-                        ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                        ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                         SaveMonster(id, monster);
                     }
                     else
                     {
                         monster.CurrentBlood = 0;
-                        ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                        ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                         BossBeKilled(monster, monsterObj);
                         RemoveMonster(id);
                         Transform tran = monsterObj.transform.FindChild("pos").transform;
@@ -1247,13 +1247,13 @@ public class MonsterModule : BaseObject
                 {
                     monster.CurrentBlood -= attack;
 
-                    ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                    ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                     SaveMonster(id, monster);
                 }
                 else
                 {
                     monster.CurrentBlood = 0;
-                    ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                    ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                     MonsterBeKilled(monster,monsterObj);
                     RemoveMonster(id);
                     Transform tran = monsterObj.transform.FindChild("pos").transform;
@@ -1269,14 +1269,14 @@ public class MonsterModule : BaseObject
     }
 
     //计算怪兽血量
-    void ShowBossBlood(MonsterData monster, GameObject monsterObj,string hurt_test,string fightNumType,bool isCrit,bool isBoss)
+    void ShowBossBlood(MonsterData monster, GameObject monsterObj,string hurtText,string fightNumType,bool isCrit,bool isBoss)
     {
         if (isBoss)
         {
-            BigIntegerLibrary.BigInteger bssPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
-            int bloodPercentNum = int.Parse(bssPercent.ToString());
+            BigIntegerLibrary.BigInteger bloodPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
+            int bloodPercentNum = int.Parse(bloodPercent.ToString());
             float bossValue = bloodPercentNum / 100.0f;
-            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurt_test, fightNumType, isCrit);
+            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurtText, fightNumType, isCrit);
             //计算boss血量
             if (UIManager.Instance.GetUIObject(EnumUIType.ui_boss_life_bar) != null)
             {
@@ -1285,14 +1285,14 @@ public class MonsterModule : BaseObject
         }
         else
         {
-            BigIntegerLibrary.BigInteger bssPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
-            int bloodPercentNum = int.Parse(bssPercent.ToString());
+            BigIntegerLibrary.BigInteger bloodPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
+            int bloodPercentNum = int.Parse(bloodPercent.ToString());
 
             AudioManager.Instance.PlayAudioEffect("s19_monster_got_hit");
 
-            float bssValue = bloodPercentNum / 100.0f;
-            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurt_test,fightNumType,isCrit);
-            monsterObj.GetComponent<MonsterController>().LifeBar.ChangeValue(bssValue);
+            float bloodValue = bloodPercentNum / 100.0f;
+            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurtText,fightNumType,isCrit);
+            monsterObj.GetComponent<MonsterController>().LifeBar.ChangeValue(bloodValue);
         }
     }
 
@@ -1586,7 +1586,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void CheckNowRemainMonster()
     {
-        remainMonsterCount = currentRoundMonsterCount - currentMonsterC;
+        remainMonsterCount = currentRoundMonsterCount - spawnedMonsterCount;
         if (remainMonsterCount == 0 && deadMonsterCount == currentRoundMonsterCount)
         {
             ModuleManager.Instance.GetModule<RoundModule>().CurrentRoundOver();
