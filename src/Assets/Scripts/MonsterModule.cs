@@ -202,8 +202,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void initBossDropData()
     { 
-        Object obj = Resources.Load(bossDropCfgName);
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load(bossDropCfgName);
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
 
@@ -229,7 +228,7 @@ public class MonsterModule : BaseObject
 
                 if (item.Keys.Contains("name"))
                 {
-                    bdi.Name = (string)item["name"].ToString();
+                    bdi.Name = item["name"].ToString();
                 }
 
                 if (item.Keys.Contains("rate"))
@@ -271,7 +270,7 @@ public class MonsterModule : BaseObject
 
                 if (item.Keys.Contains("name"))
                 {
-                    cdi.Name = (string)item["name"].ToString();
+                    cdi.Name = item["name"].ToString();
                 }
 
                 if (item.Keys.Contains("num"))
@@ -299,8 +298,7 @@ public class MonsterModule : BaseObject
 
     void initBeAttackedEffectData()
     {
-        Object obj = Resources.Load("data/monster_beattackedtx_list");
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load("data/monster_beattackedtx_list");
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
         if (jd.Keys.Contains("MonsterTX"))
@@ -387,8 +385,7 @@ public class MonsterModule : BaseObject
 
     void InitBossNameData()
     {
-        Object obj = Resources.Load("data/boss_name_list");
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load("data/boss_name_list");
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
         if (jd.Keys.Contains("BossName"))
