@@ -18,7 +18,7 @@ public class MonsterModule : BaseObject
     const string monster_beattacked_small = "monster_beattack_effect/monster_beattacked_small";
 
     #region 变量
-    int currentMonsterC = 0;
+    int spawnedMonsterCount = 0;
     const string bossDropCfgName = "data/boss_drop_list";
 
     /// <summary>
@@ -202,8 +202,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void initBossDropData()
     { 
-        Object obj = Resources.Load(bossDropCfgName);
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load(bossDropCfgName);
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
 
@@ -229,7 +228,7 @@ public class MonsterModule : BaseObject
 
                 if (item.Keys.Contains("name"))
                 {
-                    bdi.Name = (string)item["name"].ToString();
+                    bdi.Name = item["name"].ToString();
                 }
 
                 if (item.Keys.Contains("rate"))
@@ -271,7 +270,7 @@ public class MonsterModule : BaseObject
 
                 if (item.Keys.Contains("name"))
                 {
-                    cdi.Name = (string)item["name"].ToString();
+                    cdi.Name = item["name"].ToString();
                 }
 
                 if (item.Keys.Contains("num"))
@@ -299,8 +298,7 @@ public class MonsterModule : BaseObject
 
     void initBeAttackedEffectData()
     {
-        Object obj = Resources.Load("data/monster_beattackedtx_list");
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load("data/monster_beattackedtx_list");
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
         if (jd.Keys.Contains("MonsterTX"))
@@ -387,8 +385,7 @@ public class MonsterModule : BaseObject
 
     void InitBossNameData()
     {
-        Object obj = Resources.Load("data/boss_name_list");
-        TextAsset assetsReader = (TextAsset)obj;
+        TextAsset assetsReader = (TextAsset)Resources.Load("data/boss_name_list");
         string jsonString = assetsReader.text;
         JsonData jd = JsonMapper.ToObject(jsonString);
         if (jd.Keys.Contains("BossName"))
@@ -659,7 +656,7 @@ public class MonsterModule : BaseObject
     void RestMonsterData()
     {
         currentRoundMonsterCount = ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount;
-        currentMonsterC = 0;
+        spawnedMonsterCount = 0;
         deadMonsterCount = 0;
         if (this.currentMonsterId > 100)
         {
@@ -675,7 +672,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void InstantiateMonster(float offest)
     {
-        currentMonsterC++;
+        spawnedMonsterCount++;
         SetMosnterInfo(offest, false);
     }
 
@@ -687,7 +684,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void InstantiateBoss(float offest)
     {
-		currentMonsterC ++;
+		spawnedMonsterCount ++;
         SetMosnterInfo(offest, false);
     }
 
@@ -706,7 +703,7 @@ public class MonsterModule : BaseObject
     /// <returns></returns>
     bool JudgeIsInitMonster()
     {
-        if (currentMonsterC < ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount)
+        if (spawnedMonsterCount < ModuleManager.Instance.GetModule<RoundModule>().CRound_MonsterCount)
         {
             return true;
         }
@@ -1202,7 +1199,7 @@ public class MonsterModule : BaseObject
         if (monsterObj != null)
         {
             bool isBoss;
-            string hurt_test = SpecialNumber.ToArtWordScientificNotation(attack);
+            string hurtText = SpecialNumber.ToArtWordScientificNotation(attack);
 
             if (monsterObj.CompareTag("Boss"))
             {
@@ -1221,13 +1218,13 @@ public class MonsterModule : BaseObject
                     if (monster.CurrentBlood > attack)
                     {
                         monster.CurrentBlood -= attack;
-                        ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                        ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                         SaveMonster(id, monster);
                     }
                     else
                     {
                         monster.CurrentBlood = 0;
-                        ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                        ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                         BossBeKilled(monster, monsterObj);
                         RemoveMonster(id);
                         Transform tran = monsterObj.transform.FindChild("pos").transform;
@@ -1247,13 +1244,13 @@ public class MonsterModule : BaseObject
                 {
                     monster.CurrentBlood -= attack;
 
-                    ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                    ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                     SaveMonster(id, monster);
                 }
                 else
                 {
                     monster.CurrentBlood = 0;
-                    ShowBossBlood(monster, monsterObj,hurt_test,fightNumType,isCrit,isBoss);
+                    ShowBossBlood(monster, monsterObj,hurtText,fightNumType,isCrit,isBoss);
                     MonsterBeKilled(monster,monsterObj);
                     RemoveMonster(id);
                     Transform tran = monsterObj.transform.FindChild("pos").transform;
@@ -1269,14 +1266,14 @@ public class MonsterModule : BaseObject
     }
 
     //计算怪兽血量
-    void ShowBossBlood(MonsterData monster, GameObject monsterObj,string hurt_test,string fightNumType,bool isCrit,bool isBoss)
+    void ShowBossBlood(MonsterData monster, GameObject monsterObj,string hurtText,string fightNumType,bool isCrit,bool isBoss)
     {
         if (isBoss)
         {
-            BigIntegerLibrary.BigInteger bssPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
-            int bloodPercentNum = int.Parse(bssPercent.ToString());
+            BigIntegerLibrary.BigInteger bloodPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
+            int bloodPercentNum = int.Parse(bloodPercent.ToString());
             float bossValue = bloodPercentNum / 100.0f;
-            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurt_test, fightNumType, isCrit);
+            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurtText, fightNumType, isCrit);
             //计算boss血量
             if (UIManager.Instance.GetUIObject(EnumUIType.ui_boss_life_bar) != null)
             {
@@ -1285,14 +1282,14 @@ public class MonsterModule : BaseObject
         }
         else
         {
-            BigIntegerLibrary.BigInteger bssPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
-            int bloodPercentNum = int.Parse(bssPercent.ToString());
+            BigIntegerLibrary.BigInteger bloodPercent = monster.CurrentBlood * 100 / monster.MaxBlood;
+            int bloodPercentNum = int.Parse(bloodPercent.ToString());
 
             AudioManager.Instance.PlayAudioEffect("s19_monster_got_hit");
 
-            float bssValue = bloodPercentNum / 100.0f;
-            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurt_test,fightNumType,isCrit);
-            monsterObj.GetComponent<MonsterController>().LifeBar.ChangeValue(bssValue);
+            float bloodValue = bloodPercentNum / 100.0f;
+            monsterObj.GetComponent<MonsterController>().AttackfightNum(hurtText,fightNumType,isCrit);
+            monsterObj.GetComponent<MonsterController>().LifeBar.ChangeValue(bloodValue);
         }
     }
 
@@ -1586,7 +1583,7 @@ public class MonsterModule : BaseObject
     /// </summary>
     void CheckNowRemainMonster()
     {
-        remainMonsterCount = currentRoundMonsterCount - currentMonsterC;
+        remainMonsterCount = currentRoundMonsterCount - spawnedMonsterCount;
         if (remainMonsterCount == 0 && deadMonsterCount == currentRoundMonsterCount)
         {
             ModuleManager.Instance.GetModule<RoundModule>().CurrentRoundOver();
