@@ -72,24 +72,24 @@ public class UIRankGame : BaseUI
 
 	private void CheckRule(GameObject go)
 	{
-		GameObject gameobj = UIManager.Instance.GetUIObject(EnumUIType.ui_game_rank_panel);
+		GameObject rulePanel = UIManager.Instance.GetUIObject(EnumUIType.ui_game_rank_panel);
 
-		if (gameobj == null)
+		if (rulePanel == null)
 		{
 			UIManager.Instance.OpenUI(EnumUIType.ui_game_rank_panel, typeof(UIChechRule));
 			UIManager.Instance.GetUIObject(EnumUIType.ui_game_rank_panel).gameObject.transform.parent = this.transform.parent;
 			UIManager.Instance.SetUITweenPos(EnumUIType.ui_game_rank_panel, new Vector3(0, -1890, 0), new Vector3(0, 0, 0), false);
 		}else
 		{
-			gameobj.SetActive(true);
+			rulePanel.SetActive(true);
 		}
 
 	}
 	//打开领取奖励界面
 	private void CheckRankGameAward(GameObject go)
 	{
-		GameObject gameobj = UIManager.Instance.GetUIObject(EnumUIType.ui_check_award_panel);
-		if (gameobj == null)
+		GameObject awardPanel = UIManager.Instance.GetUIObject(EnumUIType.ui_check_award_panel);
+		if (awardPanel == null)
 		{
 			Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.Maid;
 			UIManager.Instance.OpenUI(EnumUIType.ui_check_award_panel, typeof(UICheckAward));
@@ -97,7 +97,7 @@ public class UIRankGame : BaseUI
 			UIManager.Instance.SetUITweenPos(EnumUIType.ui_check_award_panel, new Vector3(0, -1890, 0), new Vector3(0, 0, 0), false);
 		}else
 		{
-			gameobj.SetActive(true);
+			awardPanel.SetActive(true);
 		}
 	}
 
@@ -179,33 +179,33 @@ public class UIRankGame : BaseUI
 			r.Rank_list.Clear();
 			for (int i = 0; i < rank_list.Count; i ++)
 			{
-				JsonData obj = rank_list[i];
+				JsonData row = rank_list[i];
 				GroupRankData data = new GroupRankData();
 
-				if (obj.Keys.Contains ("uid"))
+				if (row.Keys.Contains ("uid"))
 				{
-					data.Uid = obj["uid"].ToString();
+					data.Uid = row["uid"].ToString();
 				}
 				
-				if (obj.Keys.Contains ("nick_name"))
+				if (row.Keys.Contains ("nick_name"))
 				{
-					if( obj["nick_name"]!=null)
+					if( row["nick_name"]!=null)
 					{
-						data.Nick_name = obj["nick_name"].ToString();
+						data.Nick_name = row["nick_name"].ToString();
 					}else
 					{
 						data.Nick_name = ("未命名");
 					}
 				}
 				
-				if (obj.Keys.Contains ("rank"))
+				if (row.Keys.Contains ("rank"))
 				{
-					data.Rank = int.Parse(obj["rank"].ToString());
+					data.Rank = int.Parse(row["rank"].ToString());
 				}
 				
-				if (obj.Keys.Contains ("max_round"))
+				if (row.Keys.Contains ("max_round"))
 				{
-					data.Max_round = int.Parse(obj["max_round"].ToString());
+					data.Max_round = int.Parse(row["max_round"].ToString());
 				}
 
 				r.Rank_list.Add(data);
@@ -218,18 +218,18 @@ public class UIRankGame : BaseUI
 			{
 				for(int i = 0; i < award.Count; i++)
 				{
-					JsonData obj = award[i];
+					JsonData item = award[i];
 					AwardData tdata = new AwardData();
 					
 					
-					if (obj.Keys.Contains ("type"))
+					if (item.Keys.Contains ("type"))
 					{
-						tdata.Type = obj["type"].ToString();
+						tdata.Type = item["type"].ToString();
 					}
 					
-					if (obj.Keys.Contains ("count"))
+					if (item.Keys.Contains ("count"))
 					{
-						tdata.Count = int.Parse(obj["count"].ToString());
+						tdata.Count = int.Parse(item["count"].ToString());
 					}
 
 					r.Award.Add(tdata);
@@ -298,9 +298,9 @@ public class UIRankGame : BaseUI
 	//玩家当前回合
 	private string GetCurrentRound(int myround)
 	{
-		int num = myround / 500;
+		int tier = myround / 500;
 		string rankinfo = string.Empty;
-		switch (num)
+		switch (tier)
 		{
 		case 0:
 		case 1:
@@ -349,7 +349,7 @@ public class UIRankGame : BaseUI
 				rankcount -=  count;
 				for (int i = 0; i < rankcount; i++)
 				{
-					GameObject rankitem = UnityEngine.Object.Instantiate(ranklistmodule.rankgameitem) as GameObject;
+					GameObject rankitem = UnityEngine.Object.Instantiate(ranklistmodule.rankgameitem);
 					rankitem.transform.parent = grid.transform;
 					rankitem.transform.localScale = new Vector3(1,1,1);
 					rankitem.transform.localPosition = new Vector3(0, i * -145, 0);
@@ -448,58 +448,58 @@ public class UIRankGame : BaseUI
 	
 	private string GetAwardData(string atype, int count)
 	{
-		string combatValue = string.Empty;
+		string awardName = string.Empty;
 		switch (atype)
 		{
 		case "golb":		/// 金币
 			NetMessageStation.Instance.RoleDataTable.Gold += count;
-			combatValue = ("金币");
+			awardName = ("金币");
 			break;
 		case "diamond":		/// 钻石
 			ModuleManager.Instance.GetModule<HeroModule>().Diamond += count;
-			combatValue = ("魔晶");
+			awardName = ("魔晶");
 			break;
 		case "debris_thunder":		/// 雷电碎片
 			NetMessageStation.Instance.RoleDataTable.DebrisThunder += count;
-			combatValue = ("雷电碎片");
+			awardName = ("雷电碎片");
 			break;
 		case "debris_earth":		/// 地面碎片
 			NetMessageStation.Instance.RoleDataTable.DebrisEarth += count; 
-			combatValue = ("大地碎片");
+			awardName = ("大地碎片");
 			break;
 		case "debris_flame":		/// 火焰碎片
 			NetMessageStation.Instance.RoleDataTable.DebrisFlame += count; 
-			combatValue = ("火焰碎片");
+			awardName = ("火焰碎片");
 			break;
 		case "debris_life":		/// 生命碎片
 			NetMessageStation.Instance.RoleDataTable.DebrisLife += count; 
-			combatValue = ("生命碎片");
+			awardName = ("生命碎片");
 			break;
 		case "debris_ice":		/// 冰雪碎片
 			NetMessageStation.Instance.RoleDataTable.DebrisIce += count; 
-			combatValue = ("冰雪碎片");
+			awardName = ("冰雪碎片");
 			break;
 		case "power_crystal":		/// 力量结晶
 			ModuleManager.Instance.GetModule<HeroModule>().PowerCrystal += count;
-			combatValue = ("力量结晶");
+			awardName = ("力量结晶");
 			break;
 		case "reset_skill":		/// 重置技能
 			NetMessageStation.Instance.RoleDataTable.ResetSkillCount += count; 
-			combatValue = ("技能重置");
+			awardName = ("技能重置");
 			break;
 		case "sec_kill":		/// 秒杀
 			NetMessageStation.Instance.RoleDataTable.SecKillCount += count; 
-			combatValue = ("秒杀");
+			awardName = ("秒杀");
 			break;
 		case "add_fight_boss_time":		/// 增加挑战boss时间
 			NetMessageStation.Instance.RoleDataTable.FightBossLengthenTimeCount += count; 
-			combatValue = ("增加挑战boss时间");
+			awardName = ("增加挑战boss时间");
 			break;
 		default:
 			Debug.Log ("没有这个类型的道具");
 			break;
 		}
-		return combatValue;
+		return awardName;
 	}
 
 }

@@ -21,7 +21,7 @@ public class UIRanklistView : BaseUI
 
     private List<GameObject> rankitems = new List<GameObject>();
 
-    string str = string.Empty;
+    string titleName = string.Empty;
 
     private string playeruid;
 
@@ -154,8 +154,6 @@ public class UIRanklistView : BaseUI
     /// </summary>
     private IEnumerator Initdata()
     {
-        int num = rankDatas[0].Myrank;
-
         myrank.text = Singleton<LanguageManager>.Instance.GetValue("我的排行：{0}", myrank, rankDatas[0].Myrank);
         if (mygrid.transform.childCount != rankDatas.Count - 1)
         {
@@ -163,7 +161,7 @@ public class UIRanklistView : BaseUI
             rankitems.Clear();
             for (int i = 1; i < rankDatas.Count; i++)
             {
-                GameObject ranklist = UnityEngine.Object.Instantiate(ranklistmodule.Ranklistitem) as GameObject;
+                GameObject ranklist = UnityEngine.Object.Instantiate(ranklistmodule.Ranklistitem);
                 ranklist.transform.parent = mygrid.transform;
                 ranklist.transform.localScale = new Vector3(1, 1, 1);
                 ranklist.transform.localPosition = new Vector3(0, (i - 1) * -145, 0);
@@ -185,13 +183,13 @@ public class UIRanklistView : BaseUI
     {
         ranklistmodule.Uid = go.name;
         SendMessage();
-        GameObject gameobj = UIManager.Instance.GetUIObject(EnumUIType.ui_playerinfo_panel);
-        if (gameobj == null)
+        GameObject playerInfoPanel = UIManager.Instance.GetUIObject(EnumUIType.ui_playerinfo_panel);
+        if (playerInfoPanel == null)
         {
             Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.PlayerInfo;
             UIManager.Instance.OpenUI(EnumUIType.ui_playerinfo_panel, typeof(PlayerInfo));
-            gameobj = UIManager.Instance.GetUIObject(EnumUIType.ui_playerinfo_panel);
-            gameobj.transform.parent = this.transform.parent;
+            playerInfoPanel = UIManager.Instance.GetUIObject(EnumUIType.ui_playerinfo_panel);
+            playerInfoPanel.transform.parent = this.transform.parent;
         }
         else
         {
@@ -204,7 +202,7 @@ public class UIRanklistView : BaseUI
                 Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.PlayerInfo;
             }
         }
-        gameobj.SetActive(true);
+        playerInfoPanel.SetActive(true);
     }
 
     private void Show(GameObject ranklistitem, int index)
@@ -219,18 +217,17 @@ public class UIRanklistView : BaseUI
         sprite_title.gameObject.SetActive(false);
         playnamelabel.text = rankDatas[index].Nickname;
         checkpointLabel.text = ("最高关卡" + rankDatas[index].Max_round);
-        str = ModuleManager.Instance.GetModule<TitleModule>().GetPlayerTitleName(rankDatas[index].Max_round);
+        titleName = ModuleManager.Instance.GetModule<TitleModule>().GetPlayerTitleName(rankDatas[index].Max_round);
 
-        if (str != null)
+        if (titleName != null)
         {
-            entitle.text = "(" + str + ")";
+            entitle.text = "(" + titleName + ")";
         }
         else
         {
-            entitle.text = str;
+            entitle.text = titleName;
         }
 
-        int num = rankDatas[index].Rank;
         ranklabel.text = (rankDatas[index].Rank.ToString());
         sprite_title.gameObject.SetActive(false);
     }
