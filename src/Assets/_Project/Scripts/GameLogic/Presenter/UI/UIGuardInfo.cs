@@ -31,7 +31,7 @@ public class UIGuardInfo : BaseUI
     private Dictionary<int, GuardData> dicgd = new Dictionary<int, GuardData>();
     private Dictionary<int, GuardStarLevel> dictgsl = new Dictionary<int, GuardStarLevel>();
 
-    private UnityEngine.GameObject adddebris;
+    private GameObject adddebris;
     /// <summary>
     /// 质变石滑动条
     /// </summary>
@@ -252,7 +252,6 @@ public class UIGuardInfo : BaseUI
     private int Getaltar(int id)
     {
         int lv = gardmodule.GetGuardLv(id);
-        int altar = 0;
         if (lv <= 0)
         {
             lv = 1;
@@ -261,8 +260,7 @@ public class UIGuardInfo : BaseUI
         {
             lv = 30;
         }
-        altar = dictgsl[lv].capacity;
-        return altar;
+        return dictgsl[lv].capacity;
     }
 
     private string GetQuality(int id)
@@ -304,8 +302,8 @@ public class UIGuardInfo : BaseUI
             {
                 magnadebrislb.text = 0+"/"+omnipotentdebris;
                 debrislb.text = count + " /" + reduce;
-                guarddebrisslider.value = (float)count / (float)reduce;
-                magnadebrisslider.value = (float)0 / (float)reduce;
+                guarddebrisslider.value = (float)count / reduce;
+                magnadebrisslider.value = (float)0 / reduce;
                 magnaslider.value = 0;
                 if (count >= reduce)
                 {
@@ -332,7 +330,7 @@ public class UIGuardInfo : BaseUI
                     magnaslider.value = 0;
 
                     debrislb.text = count + " /" + reduce;
-                    guarddebrisslider.value = (float)count / (float)reduce;
+                    guarddebrisslider.value = (float)count / reduce;
                     CheckLv(lv);
                     return;
                 }
@@ -439,8 +437,8 @@ public class UIGuardInfo : BaseUI
         dicSpineObj[id].SetActive(true);
         for (int i = 0; i < spinepos.transform.childCount; i++)
         {
-            int num = i + 1;
-            if (num == id)
+            int guardId = i + 1;
+            if (guardId == id)
             {
                 continue;
             }
@@ -476,9 +474,9 @@ public class UIGuardInfo : BaseUI
 
     private void OnRigth(GameObject go)
     {
-        if (Currentid >= 20)//试验场最多20个守卫
+        if (Currentid >= MaxGuardCount)//试验场最多20个守卫
         {
-            Currentid = 20;
+            Currentid = MaxGuardCount;
         }
         else
         {
@@ -507,7 +505,7 @@ public class UIGuardInfo : BaseUI
             left.SetActive(false);
             rigth.SetActive(true);
         }
-        else if (currentid >= 20)
+        else if (currentid >= MaxGuardCount)
         {
             rigth.SetActive(false);
             left.SetActive(true);

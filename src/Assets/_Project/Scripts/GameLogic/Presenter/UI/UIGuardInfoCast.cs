@@ -203,7 +203,6 @@ public class UIGuardInfoCast : BaseUI
     private int Getaltar(int id)
     {
         int lv = gardmodule.GetGuardLv(id);
-        int altar = 0;
         if (lv <= 0)
         {
             lv = 1;
@@ -212,8 +211,7 @@ public class UIGuardInfoCast : BaseUI
         {
             lv = 30;
         }
-        altar = dictgsl[lv].capacity;
-        return altar;
+        return dictgsl[lv].capacity;
     }
 
     private string GetQuality(int id)
@@ -271,8 +269,8 @@ public class UIGuardInfoCast : BaseUI
         dicSpineObj[id].SetActive(true);
         for (int i = 0; i < spinepos.transform.childCount; i++)
         {
-            int num = i + 1;
-            if (num == id)
+            int guardId = i + 1;
+            if (guardId == id)
             {
                 continue;
             }
