@@ -9,7 +9,7 @@ public class UIAdjust : BaseUI {
 	private GameObject bg;
 	private GameObject des;
 	private GameObject surebtn;
-	private bool isplayed;
+	private bool isInLineup;
 	private int CurrentId;
 	private List<int> ownedGuardIds = new List<int>();
 	public List<int> selectguardidlist = new List<int>();
@@ -25,7 +25,7 @@ public class UIAdjust : BaseUI {
 	private Dictionary<int,GameObject> dicselectObj = new Dictionary<int, GameObject>();
 	private List<GameObject> selectedObj = new List<GameObject>();
 	private float time = 0.0f;
-	private bool isplay=false;
+	private bool isPressing=false;
 	private List<GuardBgIcon> gardBgIconList = new List<GuardBgIcon>();
 	
 	public UIAdjust()
@@ -86,24 +86,24 @@ public class UIAdjust : BaseUI {
 		
 		for(int i = 0;i<selectguardidlist.Count;i++)
 		{
-			GameObject go = Instantiate(guardmodule.selecteditem) as GameObject;
-			go.transform.parent = grid1.transform;
-			go.transform.localScale = new Vector3(1,1,0);
-			go.transform.localPosition = new Vector3(0,0,0);
-			go.name = selectguardidlist[i].ToString();
+			GameObject selected = Instantiate(guardmodule.selecteditem);
+			selected.transform.parent = grid1.transform;
+			selected.transform.localScale = new Vector3(1,1,0);
+			selected.transform.localPosition = new Vector3(0,0,0);
+			selected.name = selectguardidlist[i].ToString();
 			guardidlist.Add(selectguardidlist[i]);
-			SelectedRefershData(i,go);
+			SelectedRefershData(i,selected);
 		}
 
 		for(int i =0 ;i <ownedGuardIds.Count;i++)//可选护卫列表
 		{
-				GameObject obj = Instantiate(guardmodule.waitselectitem) as GameObject;
-				obj.transform.parent = grid2.transform;
-				obj.transform.localScale = new Vector3(1,1,0);
-				obj.transform.localPosition = new Vector3(0,0,0);
-				dicselectObj.Add(ownedGuardIds[i],obj);
-				obj.name =ownedGuardIds[i].ToString();
-				SelectRefershData(i,obj);
+				GameObject item = Instantiate(guardmodule.waitselectitem);
+				item.transform.parent = grid2.transform;
+				item.transform.localScale = new Vector3(1,1,0);
+				item.transform.localPosition = new Vector3(0,0,0);
+				dicselectObj.Add(ownedGuardIds[i],item);
+				item.name =ownedGuardIds[i].ToString();
+				SelectRefershData(i,item);
 		}
 		grid1.Reposition();
 		grid2.Reposition();
@@ -159,7 +159,7 @@ public class UIAdjust : BaseUI {
 		
 		for(int i = 0;i<selectguardidlist.Count;i++)
 		{
-			GameObject selected = Instantiate(guardmodule.selecteditem) as GameObject;
+			GameObject selected = Instantiate(guardmodule.selecteditem);
 			selected.transform.parent = grid1.transform;
 			selected.transform.localScale = new Vector3(1,1,0);
 			selected.transform.localPosition = new Vector3(0,0,0);
@@ -207,14 +207,14 @@ public class UIAdjust : BaseUI {
 		CurrentId= int.Parse(go.name);
 		if(selectguardidlist.Contains(CurrentId))
 		{
-			isplayed = true;
+			isInLineup = true;
 		}
 		else
 		{
-			isplayed = false;
+			isInLineup = false;
 		}
 		
-		if(isplayed)
+		if(isInLineup)
 		{
 			selectguardidlist.Remove(CurrentId);
 			GameObject mask = go.transform.FindChild("statemask").gameObject;
@@ -302,16 +302,16 @@ public class UIAdjust : BaseUI {
 	}
 	 
 	//可选护卫列表，长按打开护卫介绍界面
-	private void OnPressItem(GameObject game, bool go)
+	private void OnPressItem(GameObject item, bool pressed)
 	{
-		int id = int.Parse(game.name);
-		isplay = go;
-		if (!go)
+		int id = int.Parse(item.name);
+		isPressing = pressed;
+		if (!pressed)
 		{
 			if(time>0.3)//计时长按＞0.3s
 			{
-				GameObject TPressItem=UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel);
-				if(TPressItem==null)
+				GameObject infoPanel=UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel);
+				if(infoPanel==null)
 				{
 					UIManager.Instance.OpenUI(EnumUIType.ui_guard_info_cast_panel,typeof(UIGuardInfoCast));
 					UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel).gameObject.transform.parent = this.gameObject.transform.parent;
@@ -319,29 +319,29 @@ public class UIAdjust : BaseUI {
 				}
 				else
 				{
-					TPressItem.SetActive(true);
-					TPressItem.GetComponent<UIGuardInfoCast>().InitData(id);
+					infoPanel.SetActive(true);
+					infoPanel.GetComponent<UIGuardInfoCast>().InitData(id);
 				}
 				time = 0;
 			}
 			else
 			{
-				OnClickItem(game);
+				OnClickItem(item);
 				time=0;
 			}
 		}
 	}
 	//已选护卫列表护卫单元按压打开护卫介绍
-	private void OnPressSelectItem(GameObject game,bool go)
+	private void OnPressSelectItem(GameObject item,bool pressed)
 	{
-		int id = int.Parse(game.name);
-		isplay = go;
-		if(!go)
+		int id = int.Parse(item.name);
+		isPressing = pressed;
+		if(!pressed)
 		{
 			if(time>0.3)
 			{
-				GameObject TPressItem=UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel);
-				if(TPressItem==null)
+				GameObject infoPanel=UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel);
+				if(infoPanel==null)
 				{
 					UIManager.Instance.OpenUI(EnumUIType.ui_guard_info_cast_panel,typeof(UIGuardInfoCast));
 					UIManager.Instance.GetUIObject(EnumUIType.ui_guard_info_cast_panel).gameObject.transform.parent = this.gameObject.transform.parent;
@@ -349,21 +349,21 @@ public class UIAdjust : BaseUI {
 				}
 				else
 				{
-					TPressItem.SetActive(true);
-					TPressItem.GetComponent<UIGuardInfoCast>().InitData(id);
+					infoPanel.SetActive(true);
+					infoPanel.GetComponent<UIGuardInfoCast>().InitData(id);
 				}
 				time = 0;
 			}
 			else
 			{
-				OnMoveClickItem(game);
+				OnMoveClickItem(item);
 				time=0;
 			}
 		}
 	}
 	private void Update()
 	{
-		if (isplay)
+		if (isPressing)
 		{
 			time += Time.deltaTime;
 		}

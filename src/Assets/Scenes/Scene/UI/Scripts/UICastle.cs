@@ -28,10 +28,10 @@ public class UICastle : BaseUI {
 	
 	public void Refersh()
 	{
-		int nid=150;
+		int unlockRound=150;
 		if(ChannelSDK.Instance.isDebug)
-			nid=10;
-		if(NetMessageStation.Instance.StatisticsDataTable.PassRoundId+1>=nid)
+			unlockRound=10;
+		if(NetMessageStation.Instance.StatisticsDataTable.PassRoundId+1>=unlockRound)
 		{
 			weikaiqi.SetActive(false);
 			if(NetMessageStation.Instance.GuardDataTable.OwnedGuardIds.Count<=0)
