@@ -20,8 +20,8 @@ public class UIMail : BaseUI
     UIScrollView noticescrollview;
     UIScrollView mailsrollview;
 
-    string color1 = "[09607f]";
-    string color2 = "[0044ff]";
+    string titleColor = "[09607f]";
+    string clickedTitleColor = "[0044ff]";
 
     Dictionary<int, MailData> dicmaildatas = new Dictionary<int, MailData>();
     Dictionary<int, MailData> dicnoticedatas = new Dictionary<int, MailData>();
@@ -67,10 +67,10 @@ public class UIMail : BaseUI
     {
         foreach (KeyValuePair<int, MailData> item in dicnoticedatas)
         {
-            GameObject temp = Instantiate(mailModule.noticeitem);
-            temp.transform.parent = noticegrid.transform;
-            temp.transform.localScale = new Vector3(1f, 1f, 1f);
-            RefershNoticeData(temp, item.Key);
+            GameObject noticeItem = Instantiate(mailModule.noticeitem);
+            noticeItem.transform.parent = noticegrid.transform;
+            noticeItem.transform.localScale = new Vector3(1f, 1f, 1f);
+            RefershNoticeData(noticeItem, item.Key);
         }
         noticegrid.Reposition();
     }
@@ -78,14 +78,14 @@ public class UIMail : BaseUI
     {
         go.name = id.ToString();
         UILabel lb = go.GetComponent<UILabel>();
-        lb.text = "[u]" + color1 + dicnoticedatas[id].Mail_Title + "[/u]";
+        lb.text = "[u]" + titleColor + dicnoticedatas[id].Mail_Title + "[/u]";
         UIEventListener.Get(go).onClick = OnClickNotice;
     }
     void OnClickNotice(GameObject go)
     {
         int id = int.Parse(go.name);
         UILabel lb = go.GetComponent<UILabel>();
-        lb.text = "[u]" + color2 + dicnoticedatas[id].Mail_Title + "[/u]";
+        lb.text = "[u]" + clickedTitleColor + dicnoticedatas[id].Mail_Title + "[/u]";
         noticegrid.gameObject.SetActive(false);
         NoticeInfo(id);
     }
@@ -106,11 +106,11 @@ public class UIMail : BaseUI
     {
         foreach (KeyValuePair<int, MailData> item in dicmaildatas)
         {
-            GameObject temp = Instantiate(mailModule.mailitem);
-            temp.transform.parent = mailgrid.transform;
-            temp.transform.localScale = new Vector3(1f, 1f, 1f);
-            dicmailitemobj.Add(item.Key, temp);
-            RefershMailData(temp, item.Key);
+            GameObject mailItem = Instantiate(mailModule.mailitem);
+            mailItem.transform.parent = mailgrid.transform;
+            mailItem.transform.localScale = new Vector3(1f, 1f, 1f);
+            dicmailitemobj.Add(item.Key, mailItem);
+            RefershMailData(mailItem, item.Key);
         }
     }
     void updatamailitem(GameObject go, int id)
@@ -183,8 +183,8 @@ public class UIMail : BaseUI
     }
     void OnCloseThisPanel(GameObject go)
     {
-        GameObject go1 = UIManager.Instance.GetUIObject(EnumUIType.ui_mail_panel);
-        go1.SetActive(false);
+        GameObject mailPanel = UIManager.Instance.GetUIObject(EnumUIType.ui_mail_panel);
+        mailPanel.SetActive(false);
     }
     /// <summary>
     /// 获取全部邮件处理信息
@@ -194,8 +194,8 @@ public class UIMail : BaseUI
         JsonData getData = makeAllMailDisposeRequestData();
         string type = NetDefine.GetRequestType(EnumNetRequstType.ROLE);
         string action = NetDefine.GetRoleAction(EnumRoleAction.Set_Mail_All_State);
-        NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
-        string strJson = json.ToJson();
+        NetMessageBuilder builder = new NetMessageBuilder(type, action, getData);
+        string strJson = builder.ToJson();
         Notification notify = new Notification("set_mail_all_state", this, strJson, "tcp");
         notify.Send(true);
     }
@@ -220,19 +220,19 @@ public class UIMail : BaseUI
             return;
         }
         JsonData jd = JsonMapper.ToObject(Json);
-        JsonData jstemp = null;
+        JsonData awardJson = null;
         if (jd.Keys.Contains("received")) received = int.Parse(jd["received"].ToString());
         if (jd.Keys.Contains("mail_award"))
         {
             JsonData maila = jd["mail_award"];
             for (int i = 0; i < maila.Count; i++)
             {
-                jstemp = maila[i];
+                awardJson = maila[i];
                 MailAwardData madata = new MailAwardData();
-                if (jstemp.Keys.Contains("id")) madata.Id = int.Parse(jstemp["id"].ToString());
-                if (jstemp.Keys.Contains("mail_id")) madata.MailId = int.Parse(jstemp["mail_id"].ToString());
-                if (jstemp.Keys.Contains("mail_award_type")) madata.MailAwardType = int.Parse(jstemp["mail_award_type"].ToString());
-                if (jstemp.Keys.Contains("mail_award_count")) madata.MailAwardCount = jstemp["mail_award_count"].ToString();
+                if (awardJson.Keys.Contains("id")) madata.Id = int.Parse(awardJson["id"].ToString());
+                if (awardJson.Keys.Contains("mail_id")) madata.MailId = int.Parse(awardJson["mail_id"].ToString());
+                if (awardJson.Keys.Contains("mail_award_type")) madata.MailAwardType = int.Parse(awardJson["mail_award_type"].ToString());
+                if (awardJson.Keys.Contains("mail_award_count")) madata.MailAwardCount = awardJson["mail_award_count"].ToString();
                 if (received == 1)
                 {
                     mailModule.SetGetAward(madata.MailId, disposestate);
@@ -244,16 +244,16 @@ public class UIMail : BaseUI
         Debug.Log(4);
         foreach (KeyValuePair<int,MailData> item in dicmaildatas)
         {
-            int id1 = item.Key;
-            if (dicmaildatas[id1].Mail_Dispose_State != 2)
+            int mailId = item.Key;
+            if (dicmaildatas[mailId].Mail_Dispose_State != 2)
             {
-                dicmaildatas[id1].Mail_Dispose_State = 2;
+                dicmaildatas[mailId].Mail_Dispose_State = 2;
             }
-            if (dicmaildatas[id1].Mail_Award_State != 2)
+            if (dicmaildatas[mailId].Mail_Award_State != 2)
             {
-                dicmaildatas[id1].Mail_Award_State = 2;
+                dicmaildatas[mailId].Mail_Award_State = 2;
             }
-            RefershMailData(dicmailitemobj[id1], id1);
+            RefershMailData(dicmailitemobj[mailId], mailId);
         }
         UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main).MailTX(false);
         mailModule.CheckMailTX();
@@ -290,8 +290,8 @@ public class UIMail : BaseUI
         JsonData getData = makeSingleMailRequestData();
         string type = NetDefine.GetRequestType(EnumNetRequstType.ROLE);
         string action = NetDefine.GetRoleAction(EnumRoleAction.Set_Mail_Dispose_State);
-        NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
-        string strJson = json.ToJson();
+        NetMessageBuilder builder = new NetMessageBuilder(type, action, getData);
+        string strJson = builder.ToJson();
         Notification notify = new Notification("set_mail_dispose_state", this, strJson, "tcp");
         notify.Send(true);
     }
