@@ -409,8 +409,8 @@ public class UIMiracleCallBook : BaseUI
 
 
 		//引导召唤神迹判断
-		GameObject guide_3 = UIManager.Instance.GetUIObject (EnumUIType.panel_guide_miracle_2);
-		if (guide_3) {
+		GameObject guide = UIManager.Instance.GetUIObject (EnumUIType.panel_guide_miracle_2);
+		if (guide) {
 			//关闭第二次召唤神迹引导
 			UIManager.Instance.CloseUI (EnumUIType.panel_guide_miracle_2);
 			//打开第三次召唤神迹引导

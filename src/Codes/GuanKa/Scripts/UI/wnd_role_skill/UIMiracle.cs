@@ -135,7 +135,7 @@ public class UIMiracle : BaseUI
         if (notify!=null)
         {
             int index = int.Parse(notify.Content.ToString());
-            miracleItem = (GameObject)Instantiate(Resources.Load("ui_prefab/ui_miracle_item") as GameObject);
+            miracleItem = Instantiate(Resources.Load("ui_prefab/ui_miracle_item") as GameObject);
             miracleItem.transform.parent = miracleGrid.transform;
             miracleItem.transform.localScale = new Vector3(1f, 1f, 1f);
             UIEventListener.Get(miracleItem.transform.GetChild(0).gameObject).onClick = OnClickMiracleUpBtn;
@@ -164,7 +164,7 @@ public class UIMiracle : BaseUI
         }
         for (int i = 0; i < miracleIDList.Count; i++)
         {
-            miracleItem = (GameObject)Instantiate(Resources.Load("ui_prefab/ui_miracle_item") as GameObject);
+            miracleItem = Instantiate(Resources.Load("ui_prefab/ui_miracle_item") as GameObject);
             miracleItem.transform.parent = miracleGrid.transform;
             miracleItem.transform.localScale = new Vector3(1f, 1f, 1f);
             UIEventListener.Get(miracleItem.transform.GetChild(0).gameObject).onClick = OnClickMiracleUpBtn;
@@ -372,8 +372,8 @@ public class UIMiracle : BaseUI
         if (null != miracle)
         {
             int index = int.Parse(miracle.transform.GetChild(0).name);
-            int totemp = string.Compare(ModuleManager.Instance.GetModule<MiracleModule>().MiracleDataDic[index].MiracleCurrentLv.ToString(), ModuleManager.Instance.GetModule<MiracleModule>().MiracleDataDic[index].MiracleMaxLv);
-            if (totemp == 0)
+            int result = string.Compare(ModuleManager.Instance.GetModule<MiracleModule>().MiracleDataDic[index].MiracleCurrentLv.ToString(), ModuleManager.Instance.GetModule<MiracleModule>().MiracleDataDic[index].MiracleMaxLv);
+            if (result == 0)
             {
                 miracle.transform.FindChild(index.ToString()).gameObject.SetActive(false);
                 miracle.transform.FindChild("upmiraceUseDiaBtn").gameObject.SetActive(false);
