@@ -61,7 +61,7 @@ public class UIRoleEquipment : BaseUI
     {
         for (int i = 0; i < RoleEquipDataDic.Count; i++)
         {
-            EquipmentItem = Instantiate(roleequipmentModule.EquipmentItem) as GameObject;
+            EquipmentItem = Instantiate(roleequipmentModule.EquipmentItem);
             Utilities.ResetShader(EquipmentItem);
             EquipmentItem.transform.parent = myGrid.transform;
             EquipmentItem.transform.localScale = new Vector3(1, 1, 1);
@@ -92,7 +92,7 @@ public class UIRoleEquipment : BaseUI
     /// </summary>
     void CreatEffect(GameObject obj, float X)
     {
-        GameObject suxingitem = Instantiate(roleequipmentModule.suxingitem) as GameObject;
+        GameObject suxingitem = Instantiate(roleequipmentModule.suxingitem);
         txObjList.Add(suxingitem);
 
         GameObject onetemp = txObjList[0];
@@ -164,61 +164,61 @@ public class UIRoleEquipment : BaseUI
 
     void Instantiateitem(GameObject item, int id)
     {
-        GameObject game = item.transform.FindChild("ScrollView").transform.FindChild("WrapContent").gameObject;
+        GameObject wrapContent = item.transform.FindChild("ScrollView").transform.FindChild("WrapContent").gameObject;
         if (roleequipmentModule.GetEquipLv(id) < 10)//创建一个闪星
         {
-            CreatEffect(game, 0);//创建闪星
-            GameObject obj = game.transform.GetChild(0).gameObject;
+            CreatEffect(wrapContent, 0);//创建闪星
+            GameObject obj = wrapContent.transform.GetChild(0).gameObject;
             obj.transform.FindChild("LevelLabel").GetComponent<UILabel>().text = string.Empty;
             obj.GetComponent<UISprite>().spriteName = texiaospritename(roleequipmentModule.GetEquipLv(id), id);
         }
         else//创建多个闪星  -90
         {
-            CreatEffect(game, -90);
-            CreatEffect(game, 0);
-            Show(game, id);//灵魂装备贴图
+            CreatEffect(wrapContent, -90);
+            CreatEffect(wrapContent, 0);
+            Show(wrapContent, id);//灵魂装备贴图
         }
     }
 
 
-    void ItweenPos(GameObject game, int id)
+    void ItweenPos(GameObject wrapContent, int id)
     {
         //整体移动一位
-        GameObject ga = null;
-        CreatEffect(game, 90);//创建闪星
-        for (int i = 0; i < game.transform.childCount; i++)
+        GameObject star = null;
+        CreatEffect(wrapContent, 90);//创建闪星
+        for (int i = 0; i < wrapContent.transform.childCount; i++)
         {
-            ga = game.transform.GetChild(i).gameObject;
-            if (dicGos.ContainsKey(ga))
+            star = wrapContent.transform.GetChild(i).gameObject;
+            if (dicGos.ContainsKey(star))
             {
-                dicGos[ga]++;
+                dicGos[star]++;
             }
             else
             {
-                dicGos.Add(ga, 1);
-                ChangePos(ga);
+                dicGos.Add(star, 1);
+                ChangePos(star);
             }
         }
 
-        Show(game, id);//灵魂装备贴图
+        Show(wrapContent, id);//灵魂装备贴图
     }
 
     /// <summary>
     ///最后两个item 赋值
     /// </summary>
-    void Show(GameObject game, int id)
+    void Show(GameObject wrapContent, int id)
     {
         if (roleequipmentModule.GetEquipLv(id) >= 10 && roleequipmentModule.GetEquipLv(id) < 25)
         {
             //倒数第二个item
-            GameObject obj = game.transform.GetChild(game.transform.childCount - 2).gameObject;
+            GameObject obj = wrapContent.transform.GetChild(wrapContent.transform.childCount - 2).gameObject;
             UILabel Levellabel = obj.transform.FindChild("LevelLabel").GetComponent<UILabel>();
             Levellabel.text = "Lv.\n" + 10;
             obj.GetComponent<UISprite>().spriteName = texiaospritename(roleequipmentModule.GetEquipLv(id), id);//第一张贴图
             obj.transform.FindChild("jiesuoSprite").gameObject.SetActive(false);
 
             //倒数第一个item(下一张贴图)
-            GameObject obj1 = game.transform.GetChild(game.transform.childCount - 1).gameObject;
+            GameObject obj1 = wrapContent.transform.GetChild(wrapContent.transform.childCount - 1).gameObject;
             obj1.transform.FindChild("LevelLabel").GetComponent<UILabel>().text = string.Empty;
             obj1.GetComponent<UISprite>().spriteName = texiaospritename(roleequipmentModule.GetEquipLv(id) + 25, id);//第二张贴图
             obj1.transform.FindChild("jiesuoSprite").gameObject.SetActive(true);
@@ -226,14 +226,14 @@ public class UIRoleEquipment : BaseUI
         if (roleequipmentModule.GetEquipLv(id) >= 25)
         {
             //倒数第二个item
-            GameObject objg = game.transform.GetChild(game.transform.childCount - 2).gameObject;
+            GameObject objg = wrapContent.transform.GetChild(wrapContent.transform.childCount - 2).gameObject;
             UILabel Levellabelg = objg.transform.FindChild("LevelLabel").GetComponent<UILabel>();
             Levellabelg.text = "Lv.\n" + (roleequipmentModule.GetEquipLv(id) / 25) * 25;
             objg.GetComponent<UISprite>().spriteName = texiaospritename(roleequipmentModule.GetEquipLv(id), id);//第一张贴图
             objg.transform.FindChild("jiesuoSprite").gameObject.SetActive(false);
 
             //倒数第一个item(下一张贴图)
-            GameObject objf = game.transform.GetChild(game.transform.childCount - 1).gameObject;
+            GameObject objf = wrapContent.transform.GetChild(wrapContent.transform.childCount - 1).gameObject;
             objf.transform.FindChild("LevelLabel").GetComponent<UILabel>().text = string.Empty;
             objf.GetComponent<UISprite>().spriteName = texiaospritename(roleequipmentModule.GetEquipLv(id) + 25, id);//第二张贴图
             objf.transform.FindChild("jiesuoSprite").gameObject.SetActive(true);
@@ -286,12 +286,12 @@ public class UIRoleEquipment : BaseUI
 
         int EquipmentId = int.Parse(equipmentBtn.name);
         GameObject equipment = equipmentBtn.transform.parent.transform.FindChild("Sprite_EquipmenItem").gameObject;
-        GameObject aniObject = GameObject.Instantiate(roleequipmentModule.btnani) as GameObject;
+        GameObject aniObject = GameObject.Instantiate(roleequipmentModule.btnani);
         aniObject.transform.parent = equipment.transform;
         aniObject.transform.localScale = new Vector3(1, 1, 1);
         aniObject.transform.localPosition = new Vector3(0, 0, 0);
         Game.Instance.StartCoroutine(DestroyObj(aniObject, 0.5f));
-        GameObject game = equipmentBtn.transform.parent.transform.FindChild("ScrollView").FindChild("WrapContent").gameObject;
+        GameObject wrapContent = equipmentBtn.transform.parent.transform.FindChild("ScrollView").FindChild("WrapContent").gameObject;
 
         if (!roleequipmentModule.OwnedEquipIds.Contains(EquipmentId))
         {
@@ -306,13 +306,13 @@ public class UIRoleEquipment : BaseUI
         {
             if (roleequipmentModule.GetEquipLv(EquipmentId) == 10 || roleequipmentModule.GetEquipLv(EquipmentId) % 25 == 0)
             {
-                ItweenPos(game, EquipmentId);
+                ItweenPos(wrapContent, EquipmentId);
             }
         }
         //等级大于等于10级的贴图刷新
         else if (roleequipmentModule.GetEquipLv(EquipmentId) >= 10)
         {
-            ItweenPos(game, EquipmentId);
+            ItweenPos(wrapContent, EquipmentId);
         }
 
         //升级的装备刷新
@@ -366,27 +366,25 @@ public class UIRoleEquipment : BaseUI
     {
         UILabel atkpercentlb = obj.transform.FindChild("atkpercentlb").GetComponent<UILabel>();
         int equiplv = roleequipmentModule.GetEquipLv(id);
-        BigInteger num;
+        BigInteger atkPercent;
         if (equiplv != 0)
         {
             BigInteger atk = roleequipmentModule.GetEquimentAtk(id, equiplv);
-            num = CalculateSliderV(atk, roleequipmentModule.MyEquipAtk);
+            atkPercent = CalculateSliderV(atk, roleequipmentModule.MyEquipAtk);
         }
         else
         {
-            num = 0;
+            atkPercent = 0;
         }
-        atkpercentlb.text = Singleton<LanguageManager>.Instance.GetValue("({0}%)", atkpercentlb, num);
+        atkpercentlb.text = Singleton<LanguageManager>.Instance.GetValue("({0}%)", atkpercentlb, atkPercent);
     }
     /// <summary>
     /// 计算进度条值
     /// </summary>
     int CalculateSliderV(BigInteger a, BigInteger b)
     {
-        int sliderValue;
         BigInteger p = BigInteger.Percent(a, b, 2);
-        sliderValue = int.Parse(p.ToString());
-        return sliderValue;
+        return int.Parse(p.ToString());
     }
 
     public void RefreshData(GameObject obj, int id)
@@ -426,7 +424,7 @@ public class UIRoleEquipment : BaseUI
         BigInteger cur_atk = roleequipmentModule.GetEquimentAtk(id, equiplv);
         EquipmentAtk.text = "Atk " + SpecialNumber.ToScientificNotation(cur_atk);
 
-        AddAtk.text = SpecialNumber.ToScientificNotation(equiplv > 0 ? (BigInteger)(roleequipmentModule.GetEquimentAtk(id, equiplv + roleequipmentModule.multipleNum) - cur_atk) : roleequipmentModule.GetEquimentAtk(id, 1));
+        AddAtk.text = SpecialNumber.ToScientificNotation(equiplv > 0 ? roleequipmentModule.GetEquimentAtk(id, equiplv + roleequipmentModule.multipleNum) - cur_atk : roleequipmentModule.GetEquimentAtk(id, 1));
         CheckIsEquiped(obj, id);
     }
 
