@@ -155,7 +155,6 @@ public class UIAchieve : BaseUI
         switch (index)
         {
             case 0:
-                BigInteger max = 0;
                 BigInteger cur = 0;
                 BigInteger mid = 0;
                 if (NetMessageStation.Instance.RoleDataTable.Atk > NetMessageStation.Instance.RoleDataTable.MaxAtk)
@@ -174,7 +173,6 @@ public class UIAchieve : BaseUI
                 Ref(obj,cur,index);
                 break;
             case 1:
-                BigInteger cur2 = 0;
                 BigInteger temp2 = 0;
                 BigInteger max2 = 0;
                 max2 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -189,7 +187,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp2, index);
                 break;
             case 2:
-                BigInteger cur3 = 0;
                 BigInteger temp3 = 0;
 
                 BigInteger max3 = 0;
@@ -205,7 +202,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp3, index);
                 break;
             case 3:
-                BigInteger cur4 = 0;
                 BigInteger temp4 = 0;
                 BigInteger max4 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
                 if (NetMessageStation.Instance.StatisticsDataTable.TotalGold >= max4)
@@ -219,7 +215,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp4, index);
                 break;
             case 4:
-                BigInteger cur5 = 0;
                 BigInteger temp5 = 0;
                 BigInteger max5 = 0;
                 max5 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -234,7 +229,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp5, index);
                 break;
             case 5:
-                BigInteger cur6 = 0;
                 BigInteger temp6 = 0;
                 BigInteger max6 = 0;
                 max6 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -250,7 +244,6 @@ public class UIAchieve : BaseUI
                 break;
 
             case 6:
-                BigInteger cur7 = 0;
                 BigInteger temp7 = 0;
                 BigInteger max7 = 0;
                 max7 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -265,7 +258,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp7, index);
                 break;
             case 7:
-                BigInteger cur8 = 0;
                 BigInteger temp8 = 0;
                 BigInteger max8 = 0;
                 max8 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -280,7 +272,6 @@ public class UIAchieve : BaseUI
                 Ref(obj,temp8,index);
                 break;
             case 8:
-                BigInteger cur9 = 0;
                 BigInteger temp9 = 0;
                 BigInteger max9 = 0;
                 max9 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -297,7 +288,6 @@ public class UIAchieve : BaseUI
                
                 break;
             case 9:
-                BigInteger cur10 = 0;
                 BigInteger temp10 = 0;
                 BigInteger max10 = 0;
                 max10 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
@@ -312,7 +302,6 @@ public class UIAchieve : BaseUI
                 Ref(obj, temp10, index);
                 break;
             case 10:
-                BigInteger cur11 = 0;
                 BigInteger temp11 = 0;
                 BigInteger max11 = 0;
                 max11 = this.achieveDataList[index].AchConditionNums[this.achieveDataList[index].AchMaxComplete - 1];
