@@ -43,33 +43,33 @@ public class UIActiviy : BaseUI
             string activityName = activityModule.ActivityDatas[id].ActivityName;
 
 
-            GameObject game = Instantiate(activityModule.itemlist[activityName]);
+            GameObject activityItem = Instantiate(activityModule.itemlist[activityName]);
 
-            game.transform.parent = diban.transform;
-            game.transform.localScale = new Vector3(1, 1, 1);
+            activityItem.transform.parent = diban.transform;
+            activityItem.transform.localScale = new Vector3(1, 1, 1);
 
-            GameObject gameBtn = GameObject.Instantiate(activityModule.uiactivitybtn);
-            gameBtn.transform.parent = btnGrid.transform;
-            gameBtn.transform.localScale = new Vector3(1, 1, 1);
-            UISprite gameBtnBg = gameBtn.GetComponent<UISprite>();
-            UISprite gameBtnZi = gameBtn.transform.FindChild("btnsprite").GetComponent<UISprite>();
+            GameObject activityBtn = GameObject.Instantiate(activityModule.uiactivitybtn);
+            activityBtn.transform.parent = btnGrid.transform;
+            activityBtn.transform.localScale = new Vector3(1, 1, 1);
+            UISprite activityBtnBg = activityBtn.GetComponent<UISprite>();
+            UISprite activityBtnZi = activityBtn.transform.FindChild("btnsprite").GetComponent<UISprite>();
 
-            gameBtnBg.spriteName = activityModule.ActivityDatas[id].ActivityBtnBg;
-            gameBtnZi.spriteName = activityModule.ActivityDatas[id].ActivityBtnZi;
+            activityBtnBg.spriteName = activityModule.ActivityDatas[id].ActivityBtnBg;
+            activityBtnZi.spriteName = activityModule.ActivityDatas[id].ActivityBtnZi;
 
-            gameBtn.GetComponent<UIToggledObjects>().activate = new List<GameObject>();
-            gameBtn.GetComponent<UIToggledObjects>().activate.Add(game);
+            activityBtn.GetComponent<UIToggledObjects>().activate = new List<GameObject>();
+            activityBtn.GetComponent<UIToggledObjects>().activate.Add(activityItem);
 
             Debug.Log(activityName);
             switch (activityName)
             {
                 case "houdong_lunpan":
-                    LuckGo = game.transform.FindChild("lunpan").gameObject;
-                    LuckGobtn = game.transform.FindChild("luckbtn").gameObject;
+                    LuckGo = activityItem.transform.FindChild("lunpan").gameObject;
+                    LuckGobtn = activityItem.transform.FindChild("luckbtn").gameObject;
                     UIEventListener.Get(LuckGobtn).onClick = OnRotation;
                     break;
                 case "houdong_fanli"://这个xxx.FindChild（）的find要精确到活动界面的位置
-                    GameObject fanligrid = game.transform.FindChild("Scroll View").FindChild("Grid").gameObject;
+                    GameObject fanligrid = activityItem.transform.FindChild("Scroll View").FindChild("Grid").gameObject;
                     break;
                 case "houdong_shuangbei":
                     break;
@@ -132,13 +132,12 @@ public class UIActiviy : BaseUI
         CreatHT(addAngle);
     }
 
-    private void CreatHT(float _temp)
+    private void CreatHT(float angle)
     {
-        float _angle = _temp / 360;
-        float _newangle = _angle;
-        Debug.Log(_newangle);
+        float turns = angle / 360;
+        Debug.Log(turns);
         Hashtable ht = new Hashtable();
-        ht.Add("z", -_newangle);  //沿着z轴旋转 为负是顺时针旋转
+        ht.Add("z", -turns);  //沿着z轴旋转 为负是顺时针旋转
         ht.Add("time", 3);
         ht.Add("oncomplete", "onMoveDone");
         ht.Add("oncompletetarget", gameObject);
@@ -158,50 +157,50 @@ public class UIActiviy : BaseUI
 
     private void onMoveDone()
     {
-        float _tempang = LuckGo.transform.localEulerAngles.z;
-        if (_tempang > 342f || _tempang < 18)
+        float angle = LuckGo.transform.localEulerAngles.z;
+        if (angle > 342f || angle < 18)
         {
             Debug.Log("一箱");
         }
-        else if (_tempang > 18 && _tempang < 54)
+        else if (angle > 18 && angle < 54)
         {
             Debug.Log("少量");
         }
-        else if (_tempang > 54 && _tempang < 90)
+        else if (angle > 54 && angle < 90)
         {
             Debug.Log("一盒");
         }
-        else if (_tempang > 90 && _tempang < 126)
+        else if (angle > 90 && angle < 126)
         {
             Debug.Log("一袋");
         }
-        else if (_tempang > 126 && _tempang < 162)
+        else if (angle > 126 && angle < 162)
         {
             Debug.Log("少量");
         }
-        else if (_tempang > 162 && _tempang < 198)
+        else if (angle > 162 && angle < 198)
         {
             Debug.Log("一袋");
         }
-        else if (_tempang > 198 && _tempang < 234)
+        else if (angle > 198 && angle < 234)
         {
             Debug.Log("少量");
         }
-        else if (_tempang > 234 && _tempang < 270)
+        else if (angle > 234 && angle < 270)
         {
             Debug.Log("一箱");
         }
-        else if (_tempang > 270 && _tempang < 306)
+        else if (angle > 270 && angle < 306)
         {
             Debug.Log("一盒");
         }
-        else if (_tempang > 306 && _tempang < 342)
+        else if (angle > 306 && angle < 342)
         {
             Debug.Log("少量");
         }
         else
         {
-            Debug.Log("错误 " + _tempang);
+            Debug.Log("错误 " + angle);
         }
     }
 }

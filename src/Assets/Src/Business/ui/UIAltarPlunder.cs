@@ -70,10 +70,10 @@ public class UIAltarPlunder : BaseUI
         gardDic = ModuleManager.Instance.GetModule<GuardModule>().GuardDic;
         for (int i = 0; i < currentGuardList.Count; i++)
         {
-            GameObject obj = Resources.Load(guardItemPath) as GameObject;
-            GameObject temp = NGUITools.AddChild(gameObject, obj);
-            uiGrid.AddChild(temp.transform);
-            setItemData(temp, currentGuardList[i]);
+            GameObject prefab = Resources.Load(guardItemPath) as GameObject;
+            GameObject item = NGUITools.AddChild(gameObject, prefab);
+            uiGrid.AddChild(item.transform);
+            setItemData(item, currentGuardList[i]);
         }
     }
 
@@ -121,10 +121,10 @@ public class UIAltarPlunder : BaseUI
         enemyDataList = ModuleManager.Instance.GetModule<AltarModule>().EnemyDataList;
         for (int i = 0; i < enemyDataList.Count; i++)
         {
-            GameObject obj = Resources.Load(enemyItemPath) as GameObject;
-            GameObject temp = NGUITools.AddChild(gameObject, obj);
-            enemyGrid.AddChild(temp.transform);
-            setEnemyItemData(temp, enemyDataList[i]);
+            GameObject prefab = Resources.Load(enemyItemPath) as GameObject;
+            GameObject item = NGUITools.AddChild(gameObject, prefab);
+            enemyGrid.AddChild(item.transform);
+            setEnemyItemData(item, enemyDataList[i]);
         }
     }
 
@@ -158,10 +158,10 @@ public class UIAltarPlunder : BaseUI
 
         for (int i = 0; i < data.EnemyGuardList.Count; i++)
         {
-            GameObject obj = Resources.Load(guardItemPath) as GameObject;
-            GameObject temp = NGUITools.AddChild(gameObject, obj);
-            humanGrid.AddChild(temp.transform);
-            setEnemyIconData(temp, data.EnemyGuardList[i]);
+            GameObject prefab = Resources.Load(guardItemPath) as GameObject;
+            GameObject item = NGUITools.AddChild(gameObject, prefab);
+            humanGrid.AddChild(item.transform);
+            setEnemyIconData(item, data.EnemyGuardList[i]);
         }
 
         UIEventListener.Get(challengeBtn).onClick = onClickPlunder;

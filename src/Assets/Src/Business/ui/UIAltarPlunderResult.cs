@@ -49,7 +49,7 @@ public class UIAltarPlunderResult : BaseUI
         btnLabel = transform.FindChild("bg_sprite/ok_btn/Label").GetComponent<UILabel>();
         btnObj = transform.FindChild("bg_sprite/ok_btn").gameObject;
         enemyNameLabel = transform.FindChild("bg_sprite/enemyName").GetComponent<UILabel>();
-        UIEventListener.Get(btnObj).onClick = onClickChangeArray;
+        UIEventListener.Get(btnObj).onClick = onClickOk;
     }
 
     private void setUIDataByWin()
@@ -76,7 +76,7 @@ public class UIAltarPlunderResult : BaseUI
         rewardLaebl.gameObject.SetActive(false);
     }
 
-    private void onClickChangeArray(GameObject btn)
+    private void onClickOk(GameObject btn)
     {
         UIManager.Instance.CloseUI(EnumUIType.ui_altar_plunder_result);
     }

@@ -28,8 +28,8 @@ public class OffLineAward : BaseUI {
         dic.Add("离线奖励增加金币", SpecialNumber.ToScientificNotation(ModuleManager.Instance.GetModule<RoundModule>().OfflineReward));
         TalkingDataSDK.OnEvent("增加金币", dic);
         UIManager.Instance.CloseUI(EnumUIType.ui_offlineaward_panel);
-        GameObject go1 = UIManager.Instance.GetUIObject(EnumUIType.ui_main);
-        go1.transform.FindChild("Grid1").FindChild("offlineaward_btn").gameObject.SetActive(false);
+        GameObject mainUI = UIManager.Instance.GetUIObject(EnumUIType.ui_main);
+        mainUI.transform.FindChild("Grid1").FindChild("offlineaward_btn").gameObject.SetActive(false);
         Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.None;
     }
 
