@@ -12,7 +12,7 @@ public class UIChooseElement :BaseUI
     GameObject guangming;
     GameObject heian;
 
-    private UIMain theTestMain;
+    private UIMain uiMain;
     public override EnumUIType GetUIType()
     {
         return EnumUIType.ui_choose_element;
@@ -28,7 +28,7 @@ public class UIChooseElement :BaseUI
         guangming = transform.FindChild("guangming").gameObject;
         heian = transform.FindChild("heian").gameObject;
 
-        theTestMain = UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main);
+        uiMain = UIManager.Instance.GetUI<UIMain>(EnumUIType.ui_main);
 
         AddButtonOnClick();     
     }
@@ -84,7 +84,7 @@ public class UIChooseElement :BaseUI
     private void ChangeElement(string ElementName)
     {
         UIManager.Instance.CloseUI(EnumUIType.ui_choose_element);
-        theTestMain.ElementSprite.spriteName = ElementName;
-        theTestMain.ElementSprite.gameObject.GetComponent<UIButton>().normalSprite = ElementName;
+        uiMain.ElementSprite.spriteName = ElementName;
+        uiMain.ElementSprite.gameObject.GetComponent<UIButton>().normalSprite = ElementName;
     }
 }
