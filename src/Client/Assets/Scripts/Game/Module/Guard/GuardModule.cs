@@ -503,11 +503,11 @@ public class GuardModule : BaseObject {
 			CurrentGuardId = gardID;
 			GlobalManager.currentTranscriptState = TranscriptState.GardTranscript;
 			GuardData gd = GetGardData(gardID);
-			loadGridTranscript(gd);
+			loadGardTranscript(gd);
 		}
 
 	}
-	private void loadGridTranscript(GuardData gard)
+	private void loadGardTranscript(GuardData gard)
 	{
 		FightScene fightScene = null;
 		if(Game.Instance.CurrentScene is FightScene)
@@ -534,7 +534,7 @@ public class GuardModule : BaseObject {
 		int guardTL = GetGuardTranscriptLv(id);
 		float bloodMul = transcriptBloodMul(guardTL);
 		int blood = getGuardTBasicBloodRound (id);
-		GuardBlood = ModuleManager.Instance.GetModule<RoundModule>().CalculateMonsterBlood(blood, PointType.Boss) * (BigInteger)((int)(bloodMul * 100)) / (BigInteger)100;
+		GuardBlood = ModuleManager.Instance.GetModule<RoundModule>().CalculateMonsterBlood(blood, PointType.Boss) * (int)(bloodMul * 100) / 100;
 		return GuardBlood;
 	}
 
@@ -924,7 +924,7 @@ public class GuardModule : BaseObject {
 	}
 	private void changeGTPower(int changeType)
 	{
-		JsonData requestData = makeHookRequestData (changeType);
+		JsonData requestData = makePowerRequestData (changeType);
 		string requestType = NetDefine.GetRequestType (EnumNetRequstType.ROLE);
 		string action = NetDefine.GetRoleAction (EnumRoleAction.CHANGE_TRANSCRIPT_POWER);
 		NetMessageBuilder builder = new NetMessageBuilder (requestType, action, requestData);
@@ -935,7 +935,7 @@ public class GuardModule : BaseObject {
 		
 		notify.Send (true);
 	}
-	private JsonData makeHookRequestData(int changeType)
+	private JsonData makePowerRequestData(int changeType)
 	{
 		StringBuilder sb = new StringBuilder ();
 		JsonWriter writer = new JsonWriter(sb); 
@@ -972,10 +972,10 @@ public class GuardModule : BaseObject {
 		{
 			CurrentPowerChangeType = (GTPowerChangeType)(int.Parse(jd["change_type"].ToString()));
 		}
-		UIGardTranscript uiaRoundBossOver = UIManager.Instance.GetUI<UIGardTranscript>(EnumUIType.ui_gard_transcript_panel);
-		if(uiaRoundBossOver != null)
+		UIGardTranscript uiGardTranscript = UIManager.Instance.GetUI<UIGardTranscript>(EnumUIType.ui_gard_transcript_panel);
+		if(uiGardTranscript != null)
 		{
-			uiaRoundBossOver.RefreshGTUI();
+			uiGardTranscript.RefreshGTUI();
 		}
 	}
 
