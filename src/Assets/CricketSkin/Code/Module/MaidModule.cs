@@ -14,7 +14,7 @@ public class MaidModule : BaseObject
     private MaidDesUI Maiddesui;
 
     private List<int> unlockedMaidID = new List<int>();    //获得的女仆id表
-    private List<int> notlockedMaidID = new List<int>();  //迷失的女仆id表
+    private List<int> lockedMaidID = new List<int>();  //迷失的女仆id表
 
     //Get Property
     public List<MaidData> MaidList
@@ -117,7 +117,7 @@ public class MaidModule : BaseObject
                 if (ownedMaid.Contains(item.MaidID)) {
                     item.MaidLevel = NetMessageStation.Instance.MaidDataTable.GetMaidLv(item.MaidID);
                 }
-                notlockedMaidID.Add(item.MaidID);
+                lockedMaidID.Add(item.MaidID);
                 maidDataList.Add(item);
             }
         }
@@ -148,7 +148,7 @@ public class MaidModule : BaseObject
     {
         if (maidData.MaidLevel > 0)
         {
-            notlockedMaidID.Remove(maidid);
+            lockedMaidID.Remove(maidid);
             unlockedMaidID.Add(maidid);
         } 
     }
@@ -295,7 +295,7 @@ public class MaidModule : BaseObject
                 NetMessageStation.Instance.MaidDataTable.SetMaidLv(maidid, maidDataList[i].MaidLevel);
                 if (maidDataList[i].MaidLevel == 1)
                 {
-                    notlockedMaidID.Remove(maidid);
+                    lockedMaidID.Remove(maidid);
                     NetMessageStation.Instance.MaidDataTable.OwnedMaidIds.Add(maidid);
                     Dictionary<string, object> dict = new Dictionary<string, object>();
                     dict.Add("Maid", GetMaid(maidid).MaidName);
@@ -417,12 +417,12 @@ public class MaidModule : BaseObject
     public int SecSkillBoss()
     {
         int seckillNum = 1;
-        int CurrentPoint_Ids = ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id;
-        if (CurrentPoint_Ids % 5 == 0)
+        int currentPointId = ModuleManager.Instance.GetModule<RoundModule>().CurrentPoint_Id;
+        if (currentPointId % 5 == 0)
         {
-            int boss = UnityEngine.Random.Range(2, 1000);
+            int roll = UnityEngine.Random.Range(2, 1000);
             float newValue = GetMaidTalentValue(5) * 10f;
-            if (boss >= 2 && boss <= newValue)
+            if (roll >= 2 && roll <= newValue)
             {
                 seckillNum = 0;
                 Debug.Log("秒杀！！！！！！！！");
