@@ -250,7 +250,7 @@ public class PowerGaugeController : MonoBehaviour
     // 自动攻击，定时攻击，每隔autoAttackCount(s)就会触发一次额外的攻击效果
     void automaticAttack()
     {
-        if (isAutoAttack && ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == 0)
+        if (isAutoAttack && ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == GameState.SingleGame)
         {
             ModuleManager.Instance.GetModule<ClickSEffectModule>().InitializeTX(tapPos);
         }       

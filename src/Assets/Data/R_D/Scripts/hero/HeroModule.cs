@@ -557,7 +557,7 @@ public class HeroModule : BaseObject
 	private void AnimationOver(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
 		//如果此时是挑战战斗且挑战成功，则进入下一场战斗，进行中英雄动作不变
-		if (ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == 0)
+		if (ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == GameState.SingleGame)
 		{
 			ClearAllAnimation(false);
 			if (GlobalManager.currentTranscriptState == TranscriptState.Void)
