@@ -284,8 +284,8 @@ public class HeroModule : BaseObject
 	{
 		var body  = Resources.Load ("data/hero_list") ;
 		TextAsset text = body as TextAsset;
-		string path = text.text;
-		JsonData jsonObj = JsonMapper.ToObject(path);
+		string json = text.text;
+		JsonData jsonObj = JsonMapper.ToObject(json);
 
 		if (jsonObj.Keys.Contains("AnimationName"))
 		{
@@ -296,8 +296,8 @@ public class HeroModule : BaseObject
 				JsonData animationsObj = AnimationNameObj[i];
 				if (animationsObj.Keys.Contains("Name"))
 				{
-					string naem = animationsObj["Name"].ToString();
-					animatinNameList.Add(naem);
+					string animationName = animationsObj["Name"].ToString();
+					animatinNameList.Add(animationName);
 				}
 			}
 		}
@@ -359,23 +359,23 @@ public class HeroModule : BaseObject
 		heroAtkSpeed = 1f + value;
 	}
 
-	public void AddDiamond(int Diamond)
+	public void AddDiamond(int diamond)
 	{
-		NetMessageStation.Instance.RoleDataTable.Diamond += Diamond;
+		NetMessageStation.Instance.RoleDataTable.Diamond += diamond;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Diamond.ToString(), this, NetMessageStation.Instance.RoleDataTable.Diamond);
 	}
 
-	public void ReduceHeroDiamond(int Diamond)
+	public void ReduceHeroDiamond(int diamond)
 	{
-		NetMessageStation.Instance.RoleDataTable.Diamond -= Diamond;
+		NetMessageStation.Instance.RoleDataTable.Diamond -= diamond;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Diamond.ToString(), this, NetMessageStation.Instance.RoleDataTable.Diamond);
 	}
 
 	public void AddHeroGold(BigInteger golds)
 	{
-        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (BigInteger)(((Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100))+altar_addbuff) )/ (BigInteger)100;
+        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (((Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100))+altar_addbuff) )/ 100;
 
-        statisticsDataTable.SetTotalGold(golds * (BigInteger)(Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100) + altar_addbuff) / (BigInteger)100);
+        statisticsDataTable.SetTotalGold(golds * (Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100) + altar_addbuff) / 100);
 
 
         MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.GoldUIAdd.ToString(), this, NetMessageStation.Instance.RoleDataTable.Gold);
@@ -411,9 +411,9 @@ public class HeroModule : BaseObject
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.MonthCard.ToString(), this, NetMessageStation.Instance.RoleDataTable.MonthCardOverTime);
 	}
 
-	public void AddPowerCrystal(int PowereCrystal)
+	public void AddPowerCrystal(int powerCrystal)
 	{
-		NetMessageStation.Instance.RoleDataTable.PowerCrystal += PowereCrystal;
+		NetMessageStation.Instance.RoleDataTable.PowerCrystal += powerCrystal;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_Refresh_Crystal.ToString(), this, NetMessageStation.Instance.RoleDataTable.PowerCrystal);
 	}
 
@@ -681,10 +681,10 @@ public class HeroModule : BaseObject
 
 
 		PowerCrystal +=  ObtainPowerCrystalCountByReincarn;
-		Dictionary<string, object> event2 = new Dictionary<string, object>();
-		event2.Add("Type", "转生增加");
-		event2.Add("PowerCrystal", ObtainPowerCrystalCountByReincarn.ToString());
-		TalkingDataSDK.OnEvent("AddPowerCrystal", event2);
+		Dictionary<string, object> eventData = new Dictionary<string, object>();
+		eventData.Add("Type", "转生增加");
+		eventData.Add("PowerCrystal", ObtainPowerCrystalCountByReincarn.ToString());
+		TalkingDataSDK.OnEvent("AddPowerCrystal", eventData);
 		
 		HeroController.Instance.clearAllAnimation(true);
 		ResetHeroPos();
