@@ -224,11 +224,11 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         //初始化装备数据
         if (jd.Keys.Contains("Equipment"))
         {
-            LitJson.JsonData monsterjs = jd["Equipment"];
+            LitJson.JsonData equipmentList = jd["Equipment"];
 
-            for (int i = 0; i < monsterjs.Count; i++)
+            for (int i = 0; i < equipmentList.Count; i++)
             {
-                LitJson.JsonData tempJd = monsterjs[i];
+                LitJson.JsonData tempJd = equipmentList[i];
                 RoleEquipmentData roleEquipmentData = new RoleEquipmentData();
 
                 if (tempJd.Keys.Contains("equipmentId"))
@@ -277,32 +277,32 @@ public class RoleEquipmentModule : BaseObject, IUpdate
                     for (int j = 0; j < equipEffectList.Count; j++)
                     {
                         LitJson.JsonData equipEffectJD = equipEffectList[j];
-                        EquipmentEffectData efff = new EquipmentEffectData();
+                        EquipmentEffectData effectData = new EquipmentEffectData();
                         if (equipEffectJD.Keys.Contains("lv"))
                         {
-                            efff.Lv = (int)equipEffectJD["lv"];
+                            effectData.Lv = (int)equipEffectJD["lv"];
                         }
                         if (equipEffectJD.Keys.Contains("effectId"))
                         {
-                            efff.EquipmentEffectType = (EquipmentEffect)((int)equipEffectJD["effectId"]);
+                            effectData.EquipmentEffectType = (EquipmentEffect)((int)equipEffectJD["effectId"]);
                         }
                         if (equipEffectJD.Keys.Contains("effectValue"))
                         {
-                            efff.EffectValue = float.Parse((equipEffectJD["effectValue"].ToString())) / 10000;
+                            effectData.EffectValue = float.Parse((equipEffectJD["effectValue"].ToString())) / 10000;
                         }
                         if (equipEffectJD.Keys.Contains("sprite"))
                         {
-                            efff.Effectsprite = (string)equipEffectJD["sprite"];
+                            effectData.Effectsprite = (string)equipEffectJD["sprite"];
                         }
                         if (equipEffectJD.Keys.Contains("name"))
                         {
-                            efff.Effectname = (string)equipEffectJD["name"];
+                            effectData.Effectname = (string)equipEffectJD["name"];
                         }
                         if (equipEffectJD.Keys.Contains("describe"))
                         {
-                            efff.Describe = (string)equipEffectJD["describe"];
+                            effectData.Describe = (string)equipEffectJD["describe"];
                         }
-                        roleEquipmentData.EquipmentEffectList.Add(efff);
+                        roleEquipmentData.EquipmentEffectList.Add(effectData);
                     }
                 }
 
@@ -399,8 +399,8 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         //装备升级次数放入日志
         statisticsDataTable.SetUpgradeEquipCount(multipleNum);
         //购买装备扣金币
-        BigInteger HeroGold = GetCurrEquipmentPrice(id);
-        ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroGold(HeroGold);
+        BigInteger price = GetCurrEquipmentPrice(id);
+        ModuleManager.Instance.GetModule<HeroModule>().ReduceHeroGold(price);
         //升级装备对相应装备的值加倍数
         if (OwnedEquipIds.Contains(id))
         {
@@ -426,7 +426,7 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         data.Add("装备名称", roleEquipdataDic[id].EquipmentName);
         data.Add("提升装备等级量级", multipleNum.ToString());
         data.Add("升级后装备等级", GetEquipLv(id).ToString());
-        data.Add("消耗的金币数", SpecialNumber.ToScientificNotation(HeroGold));
+        data.Add("消耗的金币数", SpecialNumber.ToScientificNotation(price));
 
         TalkingDataSDK.OnEvent("消耗金币", data);
     }
@@ -436,9 +436,9 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         equipAtk = 0L;
         int equipmentId = 0;
 
-        AchieveModule module = ModuleManager.Instance.GetModule<AchieveModule>();
-        MiracleModule newmodule = ModuleManager.Instance.GetModule<MiracleModule>();
-        MaidModule newmodule2 = ModuleManager.Instance.GetModule<MaidModule>();
+        AchieveModule achieveModule = ModuleManager.Instance.GetModule<AchieveModule>();
+        MiracleModule miracleModule = ModuleManager.Instance.GetModule<MiracleModule>();
+        MaidModule maidModule = ModuleManager.Instance.GetModule<MaidModule>();
         for (int i = 0; i < OwnedEquipIds.Count; i++)
         {
             equipmentId = OwnedEquipIds[i];
@@ -447,9 +447,9 @@ public class RoleEquipmentModule : BaseObject, IUpdate
 
         myEquipAtk = equipAtk;
         equipAtk = equipAtk + GetAttackBuff(EquipmentEffect.HeroAtk);
-        if (module != null)
+        if (achieveModule != null)
         {
-            equipAtk = equipAtk * (module.ComputeAllAchAddition() + newmodule.ComputeAllMiracleAddition() + newmodule2.ComputeAllMaidAddition() + 100) / 100;
+            equipAtk = equipAtk * (achieveModule.ComputeAllAchAddition() + miracleModule.ComputeAllMiracleAddition() + maidModule.ComputeAllMaidAddition() + 100) / 100;
         }
         if (ModuleManager.Instance.GetModule<SkillModule>() != null)
         {
@@ -472,12 +472,12 @@ public class RoleEquipmentModule : BaseObject, IUpdate
     {
         int lv = GetEquipLv(id);
 
-        EquipmentEffectData efff = RoleEquipDataDic[id].EquipmentEffectList[RoleEquipDataDic[id].EquipmentEffectList.Count - 1];
-        int Lvs = efff.Lv;
+        EquipmentEffectData effectData = RoleEquipDataDic[id].EquipmentEffectList[RoleEquipDataDic[id].EquipmentEffectList.Count - 1];
+        int Lvs = effectData.Lv;
 
         if (Lvs <= lv)
         {
-            switch (efff.EquipmentEffectType)
+            switch (effectData.EquipmentEffectType)
             {
                 case EquipmentEffect.HeroAtk://增加英雄攻击力
                     CaculateEquipToaltAtk();
@@ -568,23 +568,23 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         }
         int PerBuff1 = 0;
         int PerBuff2 = 0;
-        foreach (EquipmentEffectData efff in RoleEquipDataDic[eid].EquipmentEffectList)
+        foreach (EquipmentEffectData effectData in RoleEquipDataDic[eid].EquipmentEffectList)
         {
-            if (efff.EquipmentEffectType != EquipmentEffect.EquipAtk)
+            if (effectData.EquipmentEffectType != EquipmentEffect.EquipAtk)
             {
                 continue;
             }
-            if (lv >= efff.Lv)
+            if (lv >= effectData.Lv)
             {
-                result = (result * ((int)(efff.EffectValue * 10))) / 10;
+                result = (result * ((int)(effectData.EffectValue * 10))) / 10;
             }
-            if (efff.Lv == 200)
+            if (effectData.Lv == 200)
             {
-                PerBuff1 = (int)(efff.EffectValue);
+                PerBuff1 = (int)(effectData.EffectValue);
             }
-            if (efff.Lv == 1000)
+            if (effectData.Lv == 1000)
             {
-                PerBuff2 = (int)(efff.EffectValue);
+                PerBuff2 = (int)(effectData.EffectValue);
             }
         }
         int count1 = (lv - 200) / 25;
@@ -610,14 +610,14 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         {
             int lv = GetEquipLv(OwnedEquipIds[i]);
 
-            EquipmentEffectData efff = RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList[RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList.Count - 1];
-            if (efff.EquipmentEffectType != efftype)
+            EquipmentEffectData effectData = RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList[RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList.Count - 1];
+            if (effectData.EquipmentEffectType != efftype)
             {
                 continue;
             }
-            if (lv >= efff.Lv)
+            if (lv >= effectData.Lv)
             {
-                int temp = Mathf.CeilToInt(efff.EffectValue * 1000);
+                int temp = Mathf.CeilToInt(effectData.EffectValue * 1000);
                 buff = equipAtk * (times * temp) / 1000;
                 times++;
             }
@@ -651,14 +651,14 @@ public class RoleEquipmentModule : BaseObject, IUpdate
         {
             int lv = GetEquipLv(OwnedEquipIds[i]);
 
-            EquipmentEffectData efff = RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList[RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList.Count - 1];
-            if (efff.EquipmentEffectType != efftype)
+            EquipmentEffectData effectData = RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList[RoleEquipDataDic[OwnedEquipIds[i]].EquipmentEffectList.Count - 1];
+            if (effectData.EquipmentEffectType != efftype)
             {
                 continue;
             }
-            if (lv >= efff.Lv)
+            if (lv >= effectData.Lv)
             {
-                buff = times * efff.EffectValue;
+                buff = times * effectData.EffectValue;
                 times++;
             }
         }
