@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class Equipmentinof : BaseUI
 {
-    private Dictionary<int, RoleEquipmentData> RoleEquipDataDiv;
+    private Dictionary<int, RoleEquipmentData> roleEquipDataDic;
     private UIGrid mygrid;
     private UILabel namelabel;
     private UISprite equipitemsprite;
@@ -28,7 +28,7 @@ public class Equipmentinof : BaseUI
     {
         base.OnLoad();
         this.roleequipmodule = ModuleManager.Instance.GetModule<RoleEquipmentModule>();
-        RoleEquipDataDiv = roleequipmodule.RoleEquipDataDic;
+        roleEquipDataDic = roleequipmodule.RoleEquipDataDic;
         Getjiemian();
         this.transform.position = new Vector3(0, -0.1f, 0);
         equipmentid = roleequipmodule.Onclickequipmentid;
@@ -54,14 +54,14 @@ public class Equipmentinof : BaseUI
     //加载数据
     public void ShowInitData()
     {
-        equipitemsprite.spriteName = RoleEquipDataDiv[equipmentid].EquipmentSpriteName;
-        namelabel.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentName, namelabel);
+        equipitemsprite.spriteName = roleEquipDataDic[equipmentid].EquipmentSpriteName;
+        namelabel.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentName, namelabel);
         EffectShow();
     }
     //装备效果的显示
     public void EffectShow()
     {
-        for (int i = 0; i < RoleEquipDataDiv[equipmentid].EquipmentEffectList.Count - 1; i++)
+        for (int i = 0; i < roleEquipDataDic[equipmentid].EquipmentEffectList.Count - 1; i++)
         {
             equipmentinofitem = Instantiate(roleequipmodule.equipmentinofitem) as GameObject;
             equipmentinofitem.transform.parent = mygrid.transform;
@@ -73,20 +73,20 @@ public class Equipmentinof : BaseUI
             UILabel name = equipmentinofitem.transform.FindChild("name").GetComponent<UILabel>();
             GameObject jiesuoSprite = equipmentinofitem.transform.FindChild("jiesuoSprite").gameObject;
 
-            Spritename.spriteName = RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Effectsprite;
-            levellabel.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Lv.ToString(), levellabel);
-            describelabel.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Describe, describelabel);
-            name.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Effectname, name);
+            Spritename.spriteName = roleEquipDataDic[equipmentid].EquipmentEffectList[i].Effectsprite;
+            levellabel.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentEffectList[i].Lv.ToString(), levellabel);
+            describelabel.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentEffectList[i].Describe, describelabel);
+            name.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentEffectList[i].Effectname, name);
 
-            if (RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Lv <= ModuleManager.Instance.GetModule<RoleEquipmentModule>().GetEquipLv(equipmentid))
+            if (roleEquipDataDic[equipmentid].EquipmentEffectList[i].Lv <= ModuleManager.Instance.GetModule<RoleEquipmentModule>().GetEquipLv(equipmentid))
             {
                 jiesuoSprite.SetActive(false);
             }
-            if (RoleEquipDataDiv[equipmentid].EquipmentEffectList[(RoleEquipDataDiv[equipmentid].EquipmentEffectList.Count - 1)].Lv == RoleEquipDataDiv[equipmentid].EquipmentEffectList[i].Lv)
+            if (roleEquipDataDic[equipmentid].EquipmentEffectList[(roleEquipDataDic[equipmentid].EquipmentEffectList.Count - 1)].Lv == roleEquipDataDic[equipmentid].EquipmentEffectList[i].Lv)
             {
-                Spritename.spriteName = RoleEquipDataDiv[equipmentid].EquipmentEffectList[(RoleEquipDataDiv[equipmentid].EquipmentEffectList.Count - 1)].Effectsprite;
-                name.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentEffectList[(RoleEquipDataDiv[equipmentid].EquipmentEffectList.Count - 1)].Effectname, name);
-                describelabel.text = Singleton<LanguageManager>.Instance.GetValue(RoleEquipDataDiv[equipmentid].EquipmentEffectList[(RoleEquipDataDiv[equipmentid].EquipmentEffectList.Count - 1)].Describe, describelabel);
+                Spritename.spriteName = roleEquipDataDic[equipmentid].EquipmentEffectList[(roleEquipDataDic[equipmentid].EquipmentEffectList.Count - 1)].Effectsprite;
+                name.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentEffectList[(roleEquipDataDic[equipmentid].EquipmentEffectList.Count - 1)].Effectname, name);
+                describelabel.text = Singleton<LanguageManager>.Instance.GetValue(roleEquipDataDic[equipmentid].EquipmentEffectList[(roleEquipDataDic[equipmentid].EquipmentEffectList.Count - 1)].Describe, describelabel);
             }
         }
     }
