@@ -37,12 +37,12 @@ public class AltarModule : BaseObject, IUpdate
     {
         MessageController.Instance.AddNotification("get_altar_plunder_data", parsingPlunderUIData);
         MessageController.Instance.AddNotification("get_altar_plunder_result", parsingPlunderResultData);
-        TextAsset Aft = Resources.Load("data/altardata") as TextAsset;//读取Json文件
-        string Json = Aft.text;
-        LitJson.JsonData news = LitJson.JsonMapper.ToObject(Json);
-        if (news.Keys.Contains("altar"))
+        TextAsset altarAsset = Resources.Load("data/altardata") as TextAsset;//读取Json文件
+        string json = altarAsset.text;
+        LitJson.JsonData altarJson = LitJson.JsonMapper.ToObject(json);
+        if (altarJson.Keys.Contains("altar"))
         {
-            LitJson.JsonData data = news["altar"];
+            LitJson.JsonData data = altarJson["altar"];
             for (int i = 0; i < data.Count; i++)
             {
                 LitJson.JsonData propData = data[i];
@@ -123,7 +123,7 @@ public class AltarModule : BaseObject, IUpdate
         else
         {
             time = 60;
-            SetEnergyPoint(type, (BigInteger)GetMinuteOutput(type));
+            SetEnergyPoint(type, GetMinuteOutput(type));
         }
     }
 
@@ -170,12 +170,12 @@ public class AltarModule : BaseObject, IUpdate
         StringBuilder stringBuilder = new StringBuilder();
         LitJson.JsonWriter jsonWriter = new LitJson.JsonWriter(stringBuilder);
         currentGuardList = ModuleManager.Instance.GetModule<GuardModule>().GetGuardCastIds(0);
-        int CardAttark = ModuleManager.Instance.GetModule<GuardModule>().Capacity;
+        int altarAttack = ModuleManager.Instance.GetModule<GuardModule>().Capacity;
         jsonWriter.WriteObjectStart();
         jsonWriter.WritePropertyName("type");
         jsonWriter.Write(type);
         jsonWriter.WritePropertyName("altar_attack");
-        jsonWriter.Write(CardAttark);
+        jsonWriter.Write(altarAttack);
         jsonWriter.WriteObjectEnd();
         return LitJson.JsonMapper.ToObject(stringBuilder.ToString());
     }
@@ -354,11 +354,11 @@ public class AltarModule : BaseObject, IUpdate
         BigInteger adBuyMaxEnergy = BigInteger.Parse("20000");
         if (level <= 1)
         {
-            maxEnergy = adBuyMaxEnergy + (BigInteger)GetBuyMaxEnergyPointCount(type) * adBuyMaxEnergy;
+            maxEnergy = adBuyMaxEnergy + GetBuyMaxEnergyPointCount(type) * adBuyMaxEnergy;
         }
         else
         {
-            maxEnergy = adBuyMaxEnergy + (BigInteger)(10000 * (level - 1)) + (BigInteger)GetBuyMaxEnergyPointCount(type) * adBuyMaxEnergy;
+            maxEnergy = adBuyMaxEnergy + 10000 * (level - 1) + GetBuyMaxEnergyPointCount(type) * adBuyMaxEnergy;
         }
 
 
@@ -368,28 +368,28 @@ public class AltarModule : BaseObject, IUpdate
     public string AdditionMultiplying(int type)
     {
         int level = GetAltarLv(type);
-        string AddtionMultiplying;
-        int temp;
-        int temp1 = 50;
+        string multiplying;
+        int percent;
+        int basePercent = 50;
         if (level <= 1)
         {
-            temp = temp1;
+            percent = basePercent;
 
         }
         else
         {
-            temp = temp1 + 15 * (level - 1);
+            percent = basePercent + 15 * (level - 1);
         }
-        if (temp < 100)
+        if (percent < 100)
         {
-            AddtionMultiplying = temp + "%";
+            multiplying = percent + "%";
         }
         else
         {
-            AddtionMultiplying = (temp / 100f).ToString("f1") + "倍";
+            multiplying = (percent / 100f).ToString("f1") + "倍";
         }
-        ModuleManager.Instance.GetModule<HeroModule>().Altar_AddBuff = temp; //供角色模块计算使用的buff
-        return AddtionMultiplying;
+        ModuleManager.Instance.GetModule<HeroModule>().Altar_AddBuff = percent; //供角色模块计算使用的buff
+        return multiplying;
     }
 
     public BigInteger GetMaxExperience(int type)
@@ -402,7 +402,7 @@ public class AltarModule : BaseObject, IUpdate
         }
         else
         {
-            maxExperince = maxExperince * (BigInteger)level * (BigInteger)(level - 1);
+            maxExperince = maxExperince * level * (level - 1);
             return maxExperince;
         }
 
@@ -474,7 +474,7 @@ public class AltarModule : BaseObject, IUpdate
             plunderResult.Name = jd["enemy_name"].ToString();
         }
         reducePlunderCount();//掠夺次数-1
-        addPlunderCount(plunderResult);
+        addPlunderExperience(plunderResult);
         openPlunderResultUI(plunderResult);
     }
 
@@ -484,10 +484,10 @@ public class AltarModule : BaseObject, IUpdate
         if (mOpenedSubPanel == null)
         {
             UIManager.Instance.OpenUI(EnumUIType.ui_altar_plunder_result, typeof(UIAltarPlunderResult), data);
-            GameObject mainUI = UIManager.Instance.GetUIObject(EnumUIType.ui_fortune_altar_panel);
-            if (mainUI != null)
+            GameObject altarUI = UIManager.Instance.GetUIObject(EnumUIType.ui_fortune_altar_panel);
+            if (altarUI != null)
             {
-                UIManager.Instance.GetUIObject(EnumUIType.ui_altar_plunder_result).gameObject.transform.parent = mainUI.transform;
+                UIManager.Instance.GetUIObject(EnumUIType.ui_altar_plunder_result).gameObject.transform.parent = altarUI.transform;
             }
         }
         //刷新祭坛UI
@@ -495,7 +495,7 @@ public class AltarModule : BaseObject, IUpdate
         UIManager.Instance.CloseUI(EnumUIType.ui_altar_plunder_panel);
     }
 
-    private void addPlunderCount(AltarPlunderResultData result)
+    private void addPlunderExperience(AltarPlunderResultData result)
     {
         if (result.Result == AltarPlunderResult.Win)
         {
