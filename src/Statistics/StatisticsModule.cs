@@ -76,14 +76,14 @@ public class StatisticsModule : BaseObject
     public GameObject StatisticsItem;
     private string path = "data/statistics_list";
 
-    private Dictionary<int, string> dicsd = new Dictionary<int, string>();
+    private Dictionary<int, string> dicStatisticsData = new Dictionary<int, string>();
 
-    public Dictionary<int, StatisticsData> dicintisd = new Dictionary<int, StatisticsData>();
+    public Dictionary<int, StatisticsData> DicStatisticsInfo = new Dictionary<int, StatisticsData>();
 
     public Dictionary<int, string> DicStatisticsData
     {
-        get { return dicsd; }
-        set { dicsd = value; }
+        get { return dicStatisticsData; }
+        set { dicStatisticsData = value; }
     }
 
     //攻击倍数
@@ -108,12 +108,12 @@ public class StatisticsModule : BaseObject
         JsonData jd = JsonMapper.ToObject(str);
         if (jd.Keys.Contains("statistics"))
         {
-            JsonData rj = jd["statistics"];
-            int count = rj.Count;
+            JsonData statisticsList = jd["statistics"];
+            int count = statisticsList.Count;
 
             for (int i = 0; i < count; i++)
             {
-                JsonData statisticsJD = rj[i];
+                JsonData statisticsJD = statisticsList[i];
                 StatisticsData statisticsSD = new StatisticsData();
                 if (statisticsJD.Keys.Contains("id"))
                 {
@@ -127,7 +127,7 @@ public class StatisticsModule : BaseObject
                 {
                     statisticsSD.SpriteName = statisticsJD["spritename"].ToString();
                 }
-                dicintisd.Add(statisticsSD.Id, statisticsSD);
+                DicStatisticsInfo.Add(statisticsSD.Id, statisticsSD);
             }
         }
 

@@ -71,8 +71,8 @@ public class UiStatistics : BaseUI
         UILabel name = go.transform.FindChild("Label").GetComponent<UILabel>();
         UISprite spritename = go.transform.FindChild("Sprite").GetComponent<UISprite>();
 
-        name.text = StatisticsM.dicintisd[id].Name;
-        spritename.spriteName = StatisticsM.dicintisd[id].SpriteName;
+        name.text = StatisticsM.DicStatisticsInfo[id].Name;
+        spritename.spriteName = StatisticsM.DicStatisticsInfo[id].SpriteName;
         if (id == 1 || id == 2)
         {
             value.text = StatisticsM.DicStatisticsData[id];
