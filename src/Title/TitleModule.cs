@@ -84,49 +84,48 @@ public class TitleModule : BaseObject
     public string GetPlayerTitleName(int round)
     {
         string title = string.Empty;
-        int num = round;
         int id = 0;
-        if (num > 0 && num < 50)
+        if (round > 0 && round < 50)
         {
             id = 1;
         }
-        else if (num >= 50 && num < 200)
+        else if (round >= 50 && round < 200)
         {
             id = 2;
         }
-        else if (num >= 200 && num < 500)
+        else if (round >= 200 && round < 500)
         {
             id = 3;
         }
-        else if (num >= 500 && num < 1000)
+        else if (round >= 500 && round < 1000)
         {
             id = 4;
         }
-        else if (num >= 1000 && num < 1500)
+        else if (round >= 1000 && round < 1500)
         {
             id = 5;
         }
-        else if (num >= 1500 && num < 2200)
+        else if (round >= 1500 && round < 2200)
         {
             id = 6;
         }
-        else if (num >= 2200 && num < 3000)
+        else if (round >= 2200 && round < 3000)
         {
             id = 7;
         }
-        else if (num >= 3000 && num < 4000)
+        else if (round >= 3000 && round < 4000)
         {
             id = 8;
         }
-        else if (num >= 4000 && num < 5500)
+        else if (round >= 4000 && round < 5500)
         {
             id = 9;
         }
-        else if (num >= 5500 && num < 7000)
+        else if (round >= 5500 && round < 7000)
         {
             id = 10;
         }
-        else if (num >= 7000)
+        else if (round >= 7000)
         {
             id = 11;
         }
