@@ -45,71 +45,71 @@ public class AchieveModule : BaseObject
         if (jsonDatas.Keys.Contains("Achievement"))
         {
   
-            JsonData mActList = jsonDatas["Achievement"];
-            for (int i = 0; i < mActList.Count; i++)
+            JsonData achieveList = jsonDatas["Achievement"];
+            for (int i = 0; i < achieveList.Count; i++)
             {
-                JsonData s1 = mActList[i];
-                AchieveData actDB = new AchieveData();
-                if (s1.Keys.Contains("achID"))
+                JsonData achieveJson = achieveList[i];
+                AchieveData achData = new AchieveData();
+                if (achieveJson.Keys.Contains("achID"))
                 {
-                    actDB.AchID = (int)(s1["achID"]);
+                    achData.AchID = (int)(achieveJson["achID"]);
                 }
-                if (s1.Keys.Contains("achName"))
+                if (achieveJson.Keys.Contains("achName"))
                 {
-                    actDB.AchName = s1["achName"].ToString();
+                    achData.AchName = achieveJson["achName"].ToString();
                 }
-                if (s1.Keys.Contains("achIconName"))
+                if (achieveJson.Keys.Contains("achIconName"))
                 {
-                    actDB.AchIconName = s1["achIconName"].ToString();
+                    achData.AchIconName = achieveJson["achIconName"].ToString();
                 }
-                if (s1.Keys.Contains("achCurrentComplete"))
+                if (achieveJson.Keys.Contains("achCurrentComplete"))
                 {
-                    actDB.AchCurrentComplete = (int)s1["achCurrentComplete"];
+                    achData.AchCurrentComplete = (int)achieveJson["achCurrentComplete"];
                 }
-                if (s1.Keys.Contains("achMaxComplete"))
+                if (achieveJson.Keys.Contains("achMaxComplete"))
                 {
-                    actDB.AchMaxComplete = (int)s1["achMaxComplete"];
+                    achData.AchMaxComplete = (int)achieveJson["achMaxComplete"];
                 }
-                if (s1.Keys.Contains("achConditionDes"))
+                if (achieveJson.Keys.Contains("achConditionDes"))
                 {
-                    actDB.AchConditionDes = s1["achConditionDes"].ToString();
+                    achData.AchConditionDes = achieveJson["achConditionDes"].ToString();
                 }
-                if (s1.Keys.Contains("achConditionDes_1"))
+                if (achieveJson.Keys.Contains("achConditionDes_1"))
                 {
-                    actDB.AchConditionDes_1 = s1["achConditionDes_1"].ToString();
+                    achData.AchConditionDes_1 = achieveJson["achConditionDes_1"].ToString();
                 }
-                if (s1.Keys.Contains("achBaseNum"))
+                if (achieveJson.Keys.Contains("achBaseNum"))
                 {
-                    actDB.AchBaseNum = BigInteger.Parse(s1["achBaseNum"].ToString());
+                    achData.AchBaseNum = BigInteger.Parse(achieveJson["achBaseNum"].ToString());
                 }
-                if (s1.Keys.Contains("achRewardDes"))
+                if (achieveJson.Keys.Contains("achRewardDes"))
                 {
-                    actDB.AchRewardDes = s1["achRewardDes"].ToString();
+                    achData.AchRewardDes = achieveJson["achRewardDes"].ToString();
                 }
-                if (s1.Keys.Contains("achRewardNum"))
+                if (achieveJson.Keys.Contains("achRewardNum"))
                 {
-                    actDB.AchRewardNum = (int)s1["achRewardNum"];
+                    achData.AchRewardNum = (int)achieveJson["achRewardNum"];
                 }
 
-                actDB.AchCurrentComplete = NetMessageStation.Instance.AchieveDataTable.GetAchieveVal(actDB.AchID);
+                achData.AchCurrentComplete = NetMessageStation.Instance.AchieveDataTable.GetAchieveVal(achData.AchID);
 
-                if (s1.Keys.Contains("achConditionNumList"))
+                if (achieveJson.Keys.Contains("achConditionNumList"))
                 {
-                    JsonData actNumList = s1["achConditionNumList"];
-                    for (int j = 0; j < actNumList.Count; j++)
+                    JsonData conditionNumList = achieveJson["achConditionNumList"];
+                    for (int j = 0; j < conditionNumList.Count; j++)
                     {
-                        JsonData s2 = actNumList[j];
-                        if (s2.Keys.Contains("achConditionNum"))
+                        JsonData conditionJson = conditionNumList[j];
+                        if (conditionJson.Keys.Contains("achConditionNum"))
                         {
-                            actDB.AchConditionNum = SpecialNumber.ToBigInteger(s2["achConditionNum"].ToString());
+                            achData.AchConditionNum = SpecialNumber.ToBigInteger(conditionJson["achConditionNum"].ToString());
                         }
 
-                        actDB.AchConditionNums.Add(actDB.AchConditionNum);
+                        achData.AchConditionNums.Add(achData.AchConditionNum);
                     }
                 }
 
-                achieveDataList.Add(actDB);
-                achieveDataDic.Add(actDB.AchID, actDB);
+                achieveDataList.Add(achData);
+                achieveDataDic.Add(achData.AchID, achData);
 
             }
 
@@ -221,26 +221,25 @@ public class AchieveModule : BaseObject
             switch (i)
             {
                 case 0:
-                    BigInteger CurrentMaxAtk = 0;
-                    BigInteger tempBigInit = 0;
+                    BigInteger reachedAtk = 0;
                     BigInteger currMaxAtk = 0;
                     if (NetMessageStation.Instance.RoleDataTable.Atk > NetMessageStation.Instance.RoleDataTable.MaxAtk)
                     {
-                        tempBigInit = NetMessageStation.Instance.RoleDataTable.Atk;
+                        reachedAtk = NetMessageStation.Instance.RoleDataTable.Atk;
                     }
                     else
                     {
-                        tempBigInit =  NetMessageStation.Instance.RoleDataTable.MaxAtk;
+                        reachedAtk =  NetMessageStation.Instance.RoleDataTable.MaxAtk;
                     }
 
                     currMaxAtk = achieveDataList[0].AchConditionNums[achieveDataList[0].AchMaxComplete - 1];
 
                     if (NetMessageStation.Instance.RoleDataTable.Atk >= currMaxAtk)
                     {
-                        tempBigInit = currMaxAtk;
+                        reachedAtk = currMaxAtk;
                     }
 
-                    if (achieveDataList[0].AchCurrentComplete < achieveDataList[0].AchMaxComplete && tempBigInit >= achieveDataList[0].AchConditionNums[achieveDataList[0].AchCurrentComplete])
+                    if (achieveDataList[0].AchCurrentComplete < achieveDataList[0].AchMaxComplete && reachedAtk >= achieveDataList[0].AchConditionNums[achieveDataList[0].AchCurrentComplete])
                     {
                         return true;
                     }
@@ -270,13 +269,13 @@ public class AchieveModule : BaseObject
                     }
                     break;
                 case 5:
-                    if (achieveDataList[5].AchCurrentComplete < achieveDataList[5].AchMaxComplete && (BigInteger)(long)NetMessageStation.Instance.RoleDataTable.Reincarn >= achieveDataList[5].AchConditionNums[achieveDataList[5].AchCurrentComplete])
+                    if (achieveDataList[5].AchCurrentComplete < achieveDataList[5].AchMaxComplete && NetMessageStation.Instance.RoleDataTable.Reincarn >= achieveDataList[5].AchConditionNums[achieveDataList[5].AchCurrentComplete])
                     {
                         return true;
                     }
                     break;
                 case 6:
-                    if (achieveDataList[6].AchCurrentComplete < achieveDataList[6].AchMaxComplete && (BigInteger)(long)NetMessageStation.Instance.StatisticsDataTable.MaxPerSecondTap >= achieveDataList[6].AchConditionNums[achieveDataList[6].AchCurrentComplete])
+                    if (achieveDataList[6].AchCurrentComplete < achieveDataList[6].AchMaxComplete && NetMessageStation.Instance.StatisticsDataTable.MaxPerSecondTap >= achieveDataList[6].AchConditionNums[achieveDataList[6].AchCurrentComplete])
                     {
                         return true;
                     }
@@ -288,13 +287,13 @@ public class AchieveModule : BaseObject
                     }
                     break;
                 case 8:
-                    if (achieveDataList[8].AchCurrentComplete < achieveDataList[8].AchMaxComplete && (BigInteger)(long)NetMessageStation.Instance.StatisticsDataTable.PassRoundId >= achieveDataList[8].AchConditionNums[achieveDataList[8].AchCurrentComplete])
+                    if (achieveDataList[8].AchCurrentComplete < achieveDataList[8].AchMaxComplete && NetMessageStation.Instance.StatisticsDataTable.PassRoundId >= achieveDataList[8].AchConditionNums[achieveDataList[8].AchCurrentComplete])
                     {
                         return true;
                     }
                     break;
                 case 9:
-                    if (achieveDataList[9].AchCurrentComplete < achieveDataList[9].AchMaxComplete && (BigInteger)(long)NetMessageStation.Instance.StatisticsDataTable.PassRoundId >= achieveDataList[9].AchConditionNums[achieveDataList[9].AchCurrentComplete])
+                    if (achieveDataList[9].AchCurrentComplete < achieveDataList[9].AchMaxComplete && NetMessageStation.Instance.StatisticsDataTable.PassRoundId >= achieveDataList[9].AchConditionNums[achieveDataList[9].AchCurrentComplete])
                     {
                         return true;
                     }
