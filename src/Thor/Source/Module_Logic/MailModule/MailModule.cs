@@ -85,8 +85,8 @@ public class MailModule : BaseObject
         JsonData getData = makeMailRequestData();
         string type = NetDefine.GetRequestType(EnumNetRequstType.ROLE);
         string action = NetDefine.GetRoleAction(EnumRoleAction.Get_Mail);
-        NetMessageBuilder json = new NetMessageBuilder(type, action, getData);
-        string strJson = json.ToJson();
+        NetMessageBuilder builder = new NetMessageBuilder(type, action, getData);
+        string strJson = builder.ToJson();
         Notification notify = new Notification("get_mail", this, strJson, "tcp");
         notify.Send(true);
         MessageController.Instance.AddNotification("get_mail", OnGetMail);
@@ -106,12 +106,12 @@ public class MailModule : BaseObject
     void OnGetMail(Notification notify)
     {
 
-        string Json = JsonMapper.ToJson(notify.Content);
-        if (Json == null)
+        string json = JsonMapper.ToJson(notify.Content);
+        if (json == null)
         {
             return;
         }
-        JsonData jd = JsonMapper.ToObject(Json);
+        JsonData jd = JsonMapper.ToObject(json);
         Init(jd);
         if (UIManager.Instance.GetUIObject(EnumUIType.ui_main) != null)
         {
@@ -123,30 +123,30 @@ public class MailModule : BaseObject
     {
         dicmaildatas.Clear();
         dicmailnoticedatas.Clear();
-        JsonData temp = null;
-        JsonData jds2 = null;
+        JsonData mailJson = null;
+        JsonData awardJson = null;
         if (jds.Keys.Contains("mail") == true)
         {
             JsonData mails = jds["mail"];
             for (int i = 0; i < mails.Count; i++)
             {
-                temp = mails[i];
+                mailJson = mails[i];
                 MailData data = new MailData();
-                if (temp.Keys.Contains("mail_id")) data.Mail_Id = int.Parse(temp["mail_id"].ToString());
-                if (temp.Keys.Contains("mail_type")) data.Mail_Type = int.Parse(temp["mail_type"].ToString());
-                if (temp.Keys.Contains("mail_title")) data.Mail_Title = temp["mail_title"].ToString();
-                if (temp.Keys.Contains("mail_info")) data.Mail_Info = temp["mail_info"].ToString();
-                if (temp.Keys.Contains("mail_dispose_state")) data.Mail_Dispose_State = int.Parse(temp["mail_dispose_state"].ToString());
-                if (temp.Keys.Contains("mail_award_state")) data.Mail_Award_State = int.Parse(temp["mail_award_state"].ToString());
-                if (temp.Keys.Contains("mail_award"))
+                if (mailJson.Keys.Contains("mail_id")) data.Mail_Id = int.Parse(mailJson["mail_id"].ToString());
+                if (mailJson.Keys.Contains("mail_type")) data.Mail_Type = int.Parse(mailJson["mail_type"].ToString());
+                if (mailJson.Keys.Contains("mail_title")) data.Mail_Title = mailJson["mail_title"].ToString();
+                if (mailJson.Keys.Contains("mail_info")) data.Mail_Info = mailJson["mail_info"].ToString();
+                if (mailJson.Keys.Contains("mail_dispose_state")) data.Mail_Dispose_State = int.Parse(mailJson["mail_dispose_state"].ToString());
+                if (mailJson.Keys.Contains("mail_award_state")) data.Mail_Award_State = int.Parse(mailJson["mail_award_state"].ToString());
+                if (mailJson.Keys.Contains("mail_award"))
                 {
-                    JsonData mailawards = temp["mail_award"];
+                    JsonData mailawards = mailJson["mail_award"];
                     for (int j = 0; j < mailawards.Count; j++)
                     {
-                        jds2 = mailawards[j];
+                        awardJson = mailawards[j];
                         MailAwardDatas awards = new MailAwardDatas();
-                        if (jds2.Keys.Contains("mail_award_type")) awards.Mail_Award_Type = int.Parse(jds2["mail_award_type"].ToString());
-                        if (jds2.Keys.Contains("mail_award_count")) awards.Mail_Award_Count = jds2["mail_award_count"].ToString();
+                        if (awardJson.Keys.Contains("mail_award_type")) awards.Mail_Award_Type = int.Parse(awardJson["mail_award_type"].ToString());
+                        if (awardJson.Keys.Contains("mail_award_count")) awards.Mail_Award_Count = awardJson["mail_award_count"].ToString();
                         data.AwardDataList.Add(awards);
                     }
                 }
