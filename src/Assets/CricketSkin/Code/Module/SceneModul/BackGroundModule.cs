@@ -43,10 +43,10 @@ public class BackGroundModule : BaseObject
     public int GetPrevBgId(bool isRemove)
     {
         isPrevPoint = true;
-        int num = -1;
+        int bgId = -1;
         if (bgIdList.Count > 3)
         {
-            num = bgIdList[1];
+            bgId = bgIdList[1];
             if (isRemove) {
                 int remove = bgIdList[0];
                 for (int i = 3; i > 0; i--)
@@ -57,7 +57,7 @@ public class BackGroundModule : BaseObject
             }
             
         }
-        return num;
+        return bgId;
     }
 
  
@@ -194,8 +194,8 @@ public class BackGroundModule : BaseObject
     }
     private int  GetNextPointBgId()
     {
-        int num = backGroundData.BgIds.Count;
-        int index = UnityEngine.Random.Range(0, num);
+        int count = backGroundData.BgIds.Count;
+        int index = UnityEngine.Random.Range(0, count);
        int  currentBGId = backGroundData.BgIds[index];
         afterID.Add(currentBGId);
         addBgId(currentBGId);
