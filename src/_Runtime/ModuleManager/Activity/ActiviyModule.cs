@@ -27,15 +27,15 @@ public class ActiviyModule : BaseObject
 	{
 		base.OnLoad ();
 		Object resObject = Resources.Load (fanli_list);
-		TextAsset tt = resObject as TextAsset;
-		string datastr = tt.text;
+		TextAsset activityAsset = resObject as TextAsset;
+		string datastr = activityAsset.text;
         JsonData datajd = JsonMapper.ToObject(datastr);
         if (datajd.Keys.Contains("activity"))
         {
-            JsonData datajda = datajd["activity"];
-            for (int i = 0; i < datajda.Count; i++)
+            JsonData activityList = datajd["activity"];
+            for (int i = 0; i < activityList.Count; i++)
             {
-                JsonData jd = datajda[i];
+                JsonData jd = activityList[i];
                 ActivityData data = new ActivityData();
                 if (jd.Keys.Contains("id"))
                 {
