@@ -433,45 +433,45 @@ public class HeroModule : BaseObject
                 break;
             case BossDropType.PowerCrystal:
                 PowerCrystal += count;
-                Dictionary<string, object> event2 = new Dictionary<string, object>();
-                event2.Add("Type", "Boss掉落");
-                event2.Add("PowerCrystal", count.ToString());
-                TalkingDataSDK.OnEvent("AddPowerCrystal", event2);
+                Dictionary<string, object> crystalEvent = new Dictionary<string, object>();
+                crystalEvent.Add("Type", "Boss掉落");
+                crystalEvent.Add("PowerCrystal", count.ToString());
+                TalkingDataSDK.OnEvent("AddPowerCrystal", crystalEvent);
                 break;
             case BossDropType.DebrisThunder:
                 DebrisThunder += count;
-                Dictionary<string, object> event3 = new Dictionary<string, object>();
-                event3.Add("Type", "击杀Boss");
-                event3.Add("雷电碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisThunder", event3);
+                Dictionary<string, object> thunderEvent = new Dictionary<string, object>();
+                thunderEvent.Add("Type", "击杀Boss");
+                thunderEvent.Add("雷电碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisThunder", thunderEvent);
                 break;
             case BossDropType.DebrisEarth:
                 DebrisEarth += count;
-                Dictionary<string, object> event4 = new Dictionary<string, object>();
-                event4.Add("Type", "击杀Boss");
-                event4.Add("大地碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisEarth", event4);
+                Dictionary<string, object> earthEvent = new Dictionary<string, object>();
+                earthEvent.Add("Type", "击杀Boss");
+                earthEvent.Add("大地碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisEarth", earthEvent);
                 break;
             case BossDropType.DebrisFlame:
                 DebrisFlame += count;
-                Dictionary<string, object> event5 = new Dictionary<string, object>();
-                event5.Add("Type", "击杀Boss");
-                event5.Add("火焰碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisFlame", event5);
+                Dictionary<string, object> flameEvent = new Dictionary<string, object>();
+                flameEvent.Add("Type", "击杀Boss");
+                flameEvent.Add("火焰碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisFlame", flameEvent);
                 break;
             case BossDropType.DebrisLife:
                 DebrisLife += count;
-                Dictionary<string, object> event6 = new Dictionary<string, object>();
-                event6.Add("Type", "击杀Boss");
-                event6.Add("生命碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisLife", event6);
+                Dictionary<string, object> lifeEvent = new Dictionary<string, object>();
+                lifeEvent.Add("Type", "击杀Boss");
+                lifeEvent.Add("生命碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisLife", lifeEvent);
                 break;
             case BossDropType.DebrisIce:
                 DebrisIce += count;
-                Dictionary<string, object> event7 = new Dictionary<string, object>();
-                event7.Add("Type", "击杀Boss");
-                event7.Add("冰雪碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisIce", event7);
+                Dictionary<string, object> iceEvent = new Dictionary<string, object>();
+                iceEvent.Add("Type", "击杀Boss");
+                iceEvent.Add("冰雪碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisIce", iceEvent);
                 break;
             default:
                 Debug.LogError("Unkown boss drop");
