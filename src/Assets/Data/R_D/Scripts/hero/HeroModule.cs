@@ -284,8 +284,8 @@ public class HeroModule : BaseObject
 	{
 		var body  = Resources.Load ("data/hero_list") ;
 		TextAsset text = body as TextAsset;
-		string path = text.text;
-		JsonData jsonObj = JsonMapper.ToObject(path);
+		string json = text.text;
+		JsonData jsonObj = JsonMapper.ToObject(json);
 
 		if (jsonObj.Keys.Contains("AnimationName"))
 		{
@@ -296,8 +296,8 @@ public class HeroModule : BaseObject
 				JsonData animationsObj = AnimationNameObj[i];
 				if (animationsObj.Keys.Contains("Name"))
 				{
-					string naem = animationsObj["Name"].ToString();
-					animatinNameList.Add(naem);
+					string animationName = animationsObj["Name"].ToString();
+					animatinNameList.Add(animationName);
 				}
 			}
 		}
@@ -359,23 +359,23 @@ public class HeroModule : BaseObject
 		heroAtkSpeed = 1f + value;
 	}
 
-	public void AddDiamond(int Diamond)
+	public void AddDiamond(int diamond)
 	{
-		NetMessageStation.Instance.RoleDataTable.Diamond += Diamond;
+		NetMessageStation.Instance.RoleDataTable.Diamond += diamond;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Diamond.ToString(), this, NetMessageStation.Instance.RoleDataTable.Diamond);
 	}
 
-	public void ReduceHeroDiamond(int Diamond)
+	public void ReduceHeroDiamond(int diamond)
 	{
-		NetMessageStation.Instance.RoleDataTable.Diamond -= Diamond;
+		NetMessageStation.Instance.RoleDataTable.Diamond -= diamond;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Diamond.ToString(), this, NetMessageStation.Instance.RoleDataTable.Diamond);
 	}
 
 	public void AddHeroGold(BigInteger golds)
 	{
-        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (BigInteger)(((Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100))+altar_addbuff) )/ (BigInteger)100;
+        NetMessageStation.Instance.RoleDataTable.Gold +=golds* (((Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100))+altar_addbuff) )/ 100;
 
-        statisticsDataTable.SetTotalGold(golds * (BigInteger)(Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100) + altar_addbuff) / (BigInteger)100);
+        statisticsDataTable.SetTotalGold(golds * (Mathf.RoundToInt((skill_MultipleGold + Equip_Addbuff) * 100) + altar_addbuff) / 100);
 
 
         MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.GoldUIAdd.ToString(), this, NetMessageStation.Instance.RoleDataTable.Gold);
@@ -411,9 +411,9 @@ public class HeroModule : BaseObject
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.MonthCard.ToString(), this, NetMessageStation.Instance.RoleDataTable.MonthCardOverTime);
 	}
 
-	public void AddPowerCrystal(int PowereCrystal)
+	public void AddPowerCrystal(int powerCrystal)
 	{
-		NetMessageStation.Instance.RoleDataTable.PowerCrystal += PowereCrystal;
+		NetMessageStation.Instance.RoleDataTable.PowerCrystal += powerCrystal;
 		MessageController.Instance.SendNotification(MessageTypes.LocalMessageType.Game_Refresh_Crystal.ToString(), this, NetMessageStation.Instance.RoleDataTable.PowerCrystal);
 	}
 
@@ -433,45 +433,45 @@ public class HeroModule : BaseObject
                 break;
             case BossDropType.PowerCrystal:
                 PowerCrystal += count;
-                Dictionary<string, object> event2 = new Dictionary<string, object>();
-                event2.Add("Type", "Boss掉落");
-                event2.Add("PowerCrystal", count.ToString());
-                TalkingDataSDK.OnEvent("AddPowerCrystal", event2);
+                Dictionary<string, object> crystalEvent = new Dictionary<string, object>();
+                crystalEvent.Add("Type", "Boss掉落");
+                crystalEvent.Add("PowerCrystal", count.ToString());
+                TalkingDataSDK.OnEvent("AddPowerCrystal", crystalEvent);
                 break;
             case BossDropType.DebrisThunder:
                 DebrisThunder += count;
-                Dictionary<string, object> event3 = new Dictionary<string, object>();
-                event3.Add("Type", "击杀Boss");
-                event3.Add("雷电碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisThunder", event3);
+                Dictionary<string, object> thunderEvent = new Dictionary<string, object>();
+                thunderEvent.Add("Type", "击杀Boss");
+                thunderEvent.Add("雷电碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisThunder", thunderEvent);
                 break;
             case BossDropType.DebrisEarth:
                 DebrisEarth += count;
-                Dictionary<string, object> event4 = new Dictionary<string, object>();
-                event4.Add("Type", "击杀Boss");
-                event4.Add("大地碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisEarth", event4);
+                Dictionary<string, object> earthEvent = new Dictionary<string, object>();
+                earthEvent.Add("Type", "击杀Boss");
+                earthEvent.Add("大地碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisEarth", earthEvent);
                 break;
             case BossDropType.DebrisFlame:
                 DebrisFlame += count;
-                Dictionary<string, object> event5 = new Dictionary<string, object>();
-                event5.Add("Type", "击杀Boss");
-                event5.Add("火焰碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisFlame", event5);
+                Dictionary<string, object> flameEvent = new Dictionary<string, object>();
+                flameEvent.Add("Type", "击杀Boss");
+                flameEvent.Add("火焰碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisFlame", flameEvent);
                 break;
             case BossDropType.DebrisLife:
                 DebrisLife += count;
-                Dictionary<string, object> event6 = new Dictionary<string, object>();
-                event6.Add("Type", "击杀Boss");
-                event6.Add("生命碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisLife", event6);
+                Dictionary<string, object> lifeEvent = new Dictionary<string, object>();
+                lifeEvent.Add("Type", "击杀Boss");
+                lifeEvent.Add("生命碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisLife", lifeEvent);
                 break;
             case BossDropType.DebrisIce:
                 DebrisIce += count;
-                Dictionary<string, object> event7 = new Dictionary<string, object>();
-                event7.Add("Type", "击杀Boss");
-                event7.Add("冰雪碎片", count.ToString());
-                TalkingDataSDK.OnEvent("AddDebrisIce", event7);
+                Dictionary<string, object> iceEvent = new Dictionary<string, object>();
+                iceEvent.Add("Type", "击杀Boss");
+                iceEvent.Add("冰雪碎片", count.ToString());
+                TalkingDataSDK.OnEvent("AddDebrisIce", iceEvent);
                 break;
             default:
                 Debug.LogError("Unkown boss drop");
@@ -557,7 +557,7 @@ public class HeroModule : BaseObject
 	private void AnimationOver(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
 		//如果此时是挑战战斗且挑战成功，则进入下一场战斗，进行中英雄动作不变
-		if (ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == 0)
+		if (ModuleManager.Instance.GetModule<HookModule>().CurrentGameState == GameState.SingleGame)
 		{
 			ClearAllAnimation(false);
 			if (GlobalManager.currentTranscriptState == TranscriptState.Void)
@@ -681,10 +681,10 @@ public class HeroModule : BaseObject
 
 
 		PowerCrystal +=  ObtainPowerCrystalCountByReincarn;
-		Dictionary<string, object> event2 = new Dictionary<string, object>();
-		event2.Add("Type", "转生增加");
-		event2.Add("PowerCrystal", ObtainPowerCrystalCountByReincarn.ToString());
-		TalkingDataSDK.OnEvent("AddPowerCrystal", event2);
+		Dictionary<string, object> eventData = new Dictionary<string, object>();
+		eventData.Add("Type", "转生增加");
+		eventData.Add("PowerCrystal", ObtainPowerCrystalCountByReincarn.ToString());
+		TalkingDataSDK.OnEvent("AddPowerCrystal", eventData);
 		
 		HeroController.Instance.clearAllAnimation(true);
 		ResetHeroPos();
