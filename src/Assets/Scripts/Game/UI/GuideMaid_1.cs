@@ -164,7 +164,7 @@ public class GuideMaid_1 : BaseUI {
         {
             Hashtable ht = new Hashtable();
             ht.Add("from", 0);
-            ht.Add("to", (int)1);
+            ht.Add("to", 1);
             ht.Add("onupdate", methodArr[i]);
             ht.Add("onupdatetarget", this.gameObject);
             ht.Add("time", 1);
@@ -179,7 +179,7 @@ public class GuideMaid_1 : BaseUI {
 
         Hashtable ht2 = new Hashtable();
         ht2.Add("from", 0);
-        ht2.Add("to", (int)1);
+        ht2.Add("to", 1);
         ht2.Add("onupdate", "fadeTip_3");
         ht2.Add("onupdatetarget", this.gameObject);
         ht2.Add("time", 1);

@@ -70,7 +70,7 @@ public class GuideMainUI_2 : BaseUI {
         {
             Hashtable ht = new Hashtable();
             ht.Add("from", 0);
-            ht.Add("to", (int)1);
+            ht.Add("to", 1);
             ht.Add("onupdate", methodArr[i]);
             ht.Add("onupdatetarget", this.gameObject);
             ht.Add("time", 1);

@@ -40,7 +40,7 @@ public class GuideMainUI_3 : BaseUI {
 
         Hashtable ht = new Hashtable();
         ht.Add("from", 0);
-        ht.Add("to", (int)1);
+        ht.Add("to", 1);
         ht.Add("onupdate", "fadeTip_1");
         ht.Add("onupdatetarget", this.gameObject);
         ht.Add("time", 1);

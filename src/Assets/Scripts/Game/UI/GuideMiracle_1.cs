@@ -48,7 +48,7 @@ public class GuideMiracle_1 : BaseUI {
         {
             Hashtable ht = new Hashtable();
             ht.Add("from", 0);
-            ht.Add("to", (int)1);
+            ht.Add("to", 1);
             ht.Add("onupdate", methodArr[i]);
             ht.Add("onupdatetarget", this.gameObject);
             ht.Add("time", 1);
