@@ -43,8 +43,7 @@ public class GuideMainUI_1 : BaseUI {
         labelTipOK.text = LanguageManager.Instance.GetValue(labelTipOK.text, labelTipOK);
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
         spriteOK.alpha = 0f;
 
         StartCoroutine(showTips());

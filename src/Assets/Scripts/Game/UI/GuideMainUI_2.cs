@@ -44,8 +44,7 @@ public class GuideMainUI_2 : BaseUI {
         spriteOK.alpha = 0f;
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
 
         StartCoroutine(showTips());
     }

@@ -28,8 +28,7 @@ public class GuideMainUI_3 : BaseUI {
         spriteOK = this.transform.FindChild("tip_2").GetComponent<UISprite>();
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
 
         StartCoroutine(showTips());
     }
