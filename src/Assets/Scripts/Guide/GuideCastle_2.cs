@@ -14,7 +14,7 @@ public class GuideCastle_2 : BaseUI
     private UISprite spriteTip_4;
     private UISprite spriteTip_5;
     private UISprite spriteTip_close;
-    private UILabel spriteTip_1;
+    private UILabel labelTip_1;
 
     private GameObject btnObj;
     private Transform oldTarget;
@@ -31,8 +31,8 @@ public class GuideCastle_2 : BaseUI
         base.OnLoad();
 
         //关闭神龛的引导 其他的提示
-        spriteTip_1 = transform.FindChild("level").GetComponent<UILabel>();
-        spriteTip_1.alpha = 0;
+        labelTip_1 = transform.FindChild("level").GetComponent<UILabel>();
+        labelTip_1.alpha = 0;
         spriteTip_2 = transform.FindChild("upgread").GetComponent<UISprite>();
         spriteTip_2.alpha = 0;
         spriteTip_3 = transform.FindChild("getres").GetComponent<UISprite>();
@@ -80,7 +80,7 @@ public class GuideCastle_2 : BaseUI
     //关闭神龛的引导 其他的提示
     void fadeTip_1(float val)
     {
-        spriteTip_1.alpha = val;
+        labelTip_1.alpha = val;
     }
     void fadeTip_2(float val)
     {
