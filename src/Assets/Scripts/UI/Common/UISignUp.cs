@@ -42,10 +42,10 @@ public class UISignUp : BaseUI
     /// </summary>
     void GetDayObj()
     {
-        GameObject r = transform.FindChild("daygroup").gameObject;
-        if(r != null)
+        GameObject dayGroup = transform.FindChild("daygroup").gameObject;
+        if(dayGroup != null)
         {
-        	foreach(Transform item in r.transform)
+        	foreach(Transform item in dayGroup.transform)
         	{
          		int index = int.Parse(item.name);
           		dayObj.Add(index, item.gameObject);
@@ -148,8 +148,8 @@ public class UISignUp : BaseUI
 	            getBtn.transform.FindChild("mask").gameObject.SetActive(true);
 	        }
         }
-        GameObject gm =  UIManager.Instance.GetUIObject(EnumUIType.panel_guide_signup_1);
-        if( gm )
+        GameObject guidePanel =  UIManager.Instance.GetUIObject(EnumUIType.panel_guide_signup_1);
+        if( guidePanel )
         {
             UIManager.Instance.CloseUI(EnumUIType.panel_guide_signup_1);
             UIManager.Instance.OpenUI(EnumUIType.panel_guide_signup_2, typeof(GuideSignup_2));
