@@ -303,13 +303,13 @@ public class UIMain : BaseUI
     }
 
     /// <summary>
-    /// The background changes with the round: the strip shows the current background first (b: back to the
+    /// The background changes with the round: the strip shows the current background first (isPrevPoint: back to the
     /// previous round).
     /// </summary>
-    public void change_Test(bool b, int a, int c)
+    public void ChangeBackground(bool isPrevPoint, int prevId, int currId)
     {
-        bgFirstSprite.spriteName = "bg_" + a;
-        bgAfterSprite.spriteName = "bg_" + c;
+        bgFirstSprite.spriteName = "bg_" + prevId;
+        bgAfterSprite.spriteName = "bg_" + currId;
     }
 
     /// <summary>

@@ -156,7 +156,7 @@ public class MainUIModule : BaseObject
         uiMainTo();
         if (uiMain != null)
         {
-            uiMain.change_Test(isPrevPoint, prevId, currId);
+            uiMain.ChangeBackground(isPrevPoint, prevId, currId);
             uiMain.CheckIsShowPopList();
             uiMain.CheckIsCaslebtn();
             uiMain.CheckIsRankGamebtn();
