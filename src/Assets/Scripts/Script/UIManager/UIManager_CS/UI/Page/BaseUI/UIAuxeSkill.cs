@@ -15,7 +15,7 @@ public class UIAuxeSkill : BaseUI
 
     public Dictionary<int ,GameObject> AbilitiesList;
 
-    ShopModule SM = ModuleManager.Instance.GetModule<ShopModule>();
+    ShopModule shopModule = ModuleManager.Instance.GetModule<ShopModule>();
 
     public override EnumUIType GetUIType()
     {
@@ -229,15 +229,15 @@ public class UIAuxeSkill : BaseUI
     /// </summary>
     private void InitializeTx(string path,GameObject btn,float time)
     {
-        GameObject prefab = UnityEngine.Object.Instantiate(Resources.Load(path) as GameObject);
+        GameObject effect = UnityEngine.Object.Instantiate(Resources.Load(path) as GameObject);
 
-        prefab.transform.parent = btn.transform;
+        effect.transform.parent = btn.transform;
 
-        prefab.transform.localPosition = new Vector3(0, 0, 0);
+        effect.transform.localPosition = new Vector3(0, 0, 0);
 
-        prefab.transform.localScale = new Vector3(3, 3, 1);
+        effect.transform.localScale = new Vector3(3, 3, 1);
 
-        Game.Instance.StartCoroutine(DestroyObj(prefab,time));
+        Game.Instance.StartCoroutine(DestroyObj(effect,time));
     }
 
     IEnumerator DestroyObj(GameObject obj, float time)
@@ -257,25 +257,25 @@ public class UIAuxeSkill : BaseUI
         int i;
 
         UIGrid grid = transform.Find("Scroll View/Grid").GetComponent<UIGrid>();
-        foreach (KeyValuePair<int, ShopData> tempValue in SM.Shopdatalist)
+        foreach (KeyValuePair<int, ShopData> tempValue in shopModule.Shopdatalist)
         {
             i = tempValue.Key;
-            if (SM.Shopdatalist[i].Shoptype == "diamond" || SM.Shopdatalist[i].Shoptype == "golb" || SM.Shopdatalist[i].Shoptype == "monthcard")
+            if (shopModule.Shopdatalist[i].Shoptype == "diamond" || shopModule.Shopdatalist[i].Shoptype == "golb" || shopModule.Shopdatalist[i].Shoptype == "monthcard")
             { continue; }
-            GameObject temp = Instantiate(ModuleManager.Instance.GetModule<SkillModule>().Abilities);
+            GameObject abilityItem = Instantiate(ModuleManager.Instance.GetModule<SkillModule>().Abilities);
 
-            temp.transform.parent = grid.transform;
-            temp.transform.localScale = new Vector3(1, 1, 1);
+            abilityItem.transform.parent = grid.transform;
+            abilityItem.transform.localScale = new Vector3(1, 1, 1);
 
-            GameObject OffButton = temp.transform.FindChild("hideitem").gameObject;
+            GameObject OffButton = abilityItem.transform.FindChild("hideitem").gameObject;
             OffButton.SetActive(true);
 
-            GameObject OnButton = temp.transform.FindChild("showitem").gameObject;
+            GameObject OnButton = abilityItem.transform.FindChild("showitem").gameObject;
             OnButton.name = i.ToString();
 
             UIEventListener.Get(OnButton).onClick = OnClickAbilities;
 
-            AbilitiesList.Add(i, temp);
+            AbilitiesList.Add(i, abilityItem);
         }
     }
 
@@ -287,22 +287,22 @@ public class UIAuxeSkill : BaseUI
 
     private void RefreshData(GameObject go,int id)
     {
-        UISprite UIS = go.transform.FindChild(id.ToString()).GetComponent<UISprite>();
-        UISprite HideUIS = go.transform.FindChild("hideitem").GetComponent<UISprite>();
-        UIS.spriteName = SM.Shopdatalist[id].Spritename1;
-        HideUIS.spriteName = SM.Shopdatalist[id].Spritename2;
-        UILabel UILB = go.transform.FindChild("CountLB").GetComponent<UILabel>();
-        UILB.text = SM.GetAbilitiesCount(id).ToString();
+        UISprite showSprite = go.transform.FindChild(id.ToString()).GetComponent<UISprite>();
+        UISprite hideSprite = go.transform.FindChild("hideitem").GetComponent<UISprite>();
+        showSprite.spriteName = shopModule.Shopdatalist[id].Spritename1;
+        hideSprite.spriteName = shopModule.Shopdatalist[id].Spritename2;
+        UILabel countLabel = go.transform.FindChild("CountLB").GetComponent<UILabel>();
+        countLabel.text = shopModule.GetAbilitiesCount(id).ToString();
         SelectSkill(go,id);
     }
 
     public void updataui()
     {
         int i;  
-        foreach (KeyValuePair<int, ShopData> tempValue in SM.Shopdatalist)
+        foreach (KeyValuePair<int, ShopData> tempValue in shopModule.Shopdatalist)
         {
             i = tempValue.Key;
-            if (SM.Shopdatalist[i].Shoptype == "diamond" || SM.Shopdatalist[i].Shoptype == "golb" || SM.Shopdatalist[i].Shoptype == "monthcard")
+            if (shopModule.Shopdatalist[i].Shoptype == "diamond" || shopModule.Shopdatalist[i].Shoptype == "golb" || shopModule.Shopdatalist[i].Shoptype == "monthcard")
             { continue; }
             RefreshData(AbilitiesList[i],i);
         }
@@ -314,7 +314,7 @@ public class UIAuxeSkill : BaseUI
 
     public void SelectSkill(GameObject go, int id)
     {
-        if(SM.GetAbilitiesCount(id)>0)
+        if(shopModule.GetAbilitiesCount(id)>0)
         {
             switch (id)
             {
