@@ -113,15 +113,15 @@ public class UIGardTranscript : BaseUI {
 				}
 			}
 			for(int i = 0; i < ownedGardList.Count; i++) {
-				GameObject obj = Resources.Load(gardItemPath) as GameObject;
-				GameObject gardItemObj = NGUITools.AddChild(gameObject,obj);
+				GameObject itemPrefab = Resources.Load(gardItemPath) as GameObject;
+				GameObject gardItemObj = NGUITools.AddChild(gameObject,itemPrefab);
 				grid.AddChild(gardItemObj.transform);
 				gardItemObjDic.Add(ownedGardList[i].Id,gardItemObj);
 				setGardItemObjInfo(gardItemObj,ownedGardList[i],true);
 			}
 			for(int i = 0; i < noOwnGardList.Count; i++) {
-				GameObject obj = Resources.Load(gardItemPath) as GameObject;
-				GameObject gardItemObj = NGUITools.AddChild(gameObject,obj);
+				GameObject itemPrefab = Resources.Load(gardItemPath) as GameObject;
+				GameObject gardItemObj = NGUITools.AddChild(gameObject,itemPrefab);
 				grid.AddChild(gardItemObj.transform);
 				gardItemObjDic.Add(noOwnGardList[i].Id,gardItemObj);
 				setGardItemObjInfo(gardItemObj,noOwnGardList[i],false);
@@ -407,10 +407,8 @@ public class UIGardTranscript : BaseUI {
 	/// </summary>
 	/// <returns>The guard identifier from name.</returns>
 	private string getGuardIdFromName(string name) {
-		string num = null;
 		char underline = '_';
 		string[] strArray = name.Split(new char[]{underline});
-		num = strArray[0];
-		return num;
+		return strArray[0];
 	}
 }
