@@ -207,13 +207,13 @@ public class UIFortuneAlatr : BaseUI
     /// <summary>
     /// 计算滑动条的值 
     /// </summary>
-    private float CalculateSliderV(BigInteger a, BigInteger b)
+    private float CalculateSliderV(BigInteger value, BigInteger maxValue)
     {
         float result = 0;
-        if (a.Length <= b.Length)
+        if (value.Length <= maxValue.Length)
         {
-            BigInteger d = BigInteger.Percent(a, b, 2);
-            float x = float.Parse(d.ToString());
+            BigInteger percent = BigInteger.Percent(value, maxValue, 2);
+            float x = float.Parse(percent.ToString());
             result = x / 100f;
         }
         else
@@ -231,11 +231,11 @@ public class UIFortuneAlatr : BaseUI
     {
         for (int i = 0; i < spinelistids.Count; i++)
         {
-            GameObject moduel = GameObject.Instantiate(guardmodule.altarguarditem) as GameObject;
-            moduel.transform.parent = grid.transform;
-            moduel.transform.localPosition = new Vector3(0, 0, 0);
-            moduel.transform.localScale = new Vector3(1, 1, 1);
-            ReferDataSpine(moduel, spinelistids[i]);
+            GameObject castItem = GameObject.Instantiate(guardmodule.altarguarditem) as GameObject;
+            castItem.transform.parent = grid.transform;
+            castItem.transform.localPosition = new Vector3(0, 0, 0);
+            castItem.transform.localScale = new Vector3(1, 1, 1);
+            ReferDataSpine(castItem, spinelistids[i]);
         }
     }
 
@@ -297,7 +297,7 @@ public class UIFortuneAlatr : BaseUI
     private void CreatSpine(Transform pos)
     {
         FightScene scene = null;
-        GameObject xiao = null;
+        GameObject guardSpine = null;
         if (Game.Instance.CurrentScene is FightScene)
         {
             scene = Game.Instance.CurrentScene as FightScene;
@@ -305,20 +305,20 @@ public class UIFortuneAlatr : BaseUI
 
         for (int i = 0; scene != null && i < spinelistids.Count; i++)
         {
-            xiao = scene.GetGardTranscriptBoss(spinelistids[i]);
-            xiao.transform.parent = pos.transform;
-            xiao.transform.localPosition = new Vector3(0 + i * 150, -250, 0);
-            xiao.transform.localScale = new Vector3(20, 20, 0);
-            xiao.transform.rotation = Quaternion.identity;
+            guardSpine = scene.GetGardTranscriptBoss(spinelistids[i]);
+            guardSpine.transform.parent = pos.transform;
+            guardSpine.transform.localPosition = new Vector3(0 + i * 150, -250, 0);
+            guardSpine.transform.localScale = new Vector3(20, 20, 0);
+            guardSpine.transform.rotation = Quaternion.identity;
 
-            xiao.layer = 5;//5uicamer
-            skeletonani = xiao.GetComponent<SkeletonAnimation>();
+            guardSpine.layer = 5;//5uicamer
+            skeletonani = guardSpine.GetComponent<SkeletonAnimation>();
             skeletonani.GetComponent<MeshRenderer>().sortingOrder=1;
             skeletonani.loop = true;
             skeletonani.timeScale = 0.7f;
             skeletonani.AnimationName = "run";
-            xiao.AddComponent<SpineAltarController>();
-            dicSpineObj.Add(i, xiao);
+            guardSpine.AddComponent<SpineAltarController>();
+            dicSpineObj.Add(i, guardSpine);
         }
     }
 
