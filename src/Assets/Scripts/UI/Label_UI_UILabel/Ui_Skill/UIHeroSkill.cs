@@ -500,16 +500,16 @@ public class UIHeroSkill : BaseUI
     //检查当前金币是否可以提升技能
     private void CheckIsLevelUp(GameObject skill)
     {
-        SkillModule m = ModuleManager.Instance.GetModule<SkillModule>();
+        SkillModule skillModule = ModuleManager.Instance.GetModule<SkillModule>();
         if (skill != null)
         {
             int SkillId = int.Parse(skill.transform.GetChild(0).name);
 
             BigIntegerLibrary.BigInteger gold = ModuleManager.Instance.GetModule<HeroModule>().HeroGold;
-            SkillType type = m.JudgeSkillType(SkillId);
+            SkillType type = skillModule.JudgeSkillType(SkillId);
             if (type == SkillType.Intiative)
             {
-                BigIntegerLibrary.BigInteger needGold = m.IniSkillPrice;
+                BigIntegerLibrary.BigInteger needGold = skillModule.IniSkillPrice;
                 if (gold >= needGold)
                 {
                     skill.transform.FindChild("Mask").gameObject.SetActive(false);
@@ -521,7 +521,7 @@ public class UIHeroSkill : BaseUI
             }
             else
             {
-                BigIntegerLibrary.BigInteger needGold = m.GetExistAuxPrice(SkillId);
+                BigIntegerLibrary.BigInteger needGold = skillModule.GetExistAuxPrice(SkillId);
                 if (gold >= needGold)
                 {
                     skill.transform.FindChild("Mask").gameObject.SetActive(false);
