@@ -30,7 +30,7 @@ public class MaidDesUI : BaseUI {
     private UISprite isCheckBtn;                        //魔晶支付判断UI
     private UIToggle maidToggle;                        //魔晶支付的Toggle组件
 
-    private MaidHeadItemUI[] maid;                      //女仆icon列表         
+    private MaidHeadItemUI[] maidHeads;                 //女仆icon列表         
 
     private List<MaidData> maidList = new List<MaidData>();      //女仆列表
     private List<GameObject> maidObj = new List<GameObject>();  //储存maidObj
@@ -818,24 +818,24 @@ public class MaidDesUI : BaseUI {
                 MaidIconGuidCount = maidIconGuid.transform.childCount;
                 if (MaidIconGuidCount > 4)
                 {
-                    maid = maidIconGuid.GetComponentsInChildren<MaidHeadItemUI>();
+                    maidHeads = maidIconGuid.GetComponentsInChildren<MaidHeadItemUI>();
                 }     
             }
                        
 
             maidIconID = (int)notify.Content;
 
-            for (int intC = 0; intC < maid.Length; intC++)
+            for (int i = 0; i < maidHeads.Length; i++)
             {
-                if (maid[intC] != null)
+                if (maidHeads[i] != null)
                 {
-                    maid[intC].GetComponent<UISprite>().enabled = false;
+                    maidHeads[i].GetComponent<UISprite>().enabled = false;
                 }
             }
 
-            if (maid[maidIconID] != null)
+            if (maidHeads[maidIconID] != null)
             {
-                maid[maidIconID].GetComponent<UISprite>().enabled = true;
+                maidHeads[maidIconID].GetComponent<UISprite>().enabled = true;
             }
         }
     }
