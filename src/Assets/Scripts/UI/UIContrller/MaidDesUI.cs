@@ -416,8 +416,8 @@ public class MaidDesUI : BaseUI {
             if (maidId == NetMessageStation.Instance.RoleDataTable.CurrentMaidId && ModuleManager.Instance.GetModule<MaidModule>().JudgeMaidUnlock(maidId))
             {
                 maid.transform.FindChild("followBtnMask").gameObject.SetActive(true);
-                UILabel text = maid.transform.FindChild("Label").GetComponent<UILabel>();
-                text.text = Singleton<LanguageManager>.Instance.GetValue("已跟随", text); ;
+                UILabel followLabel = maid.transform.FindChild("Label").GetComponent<UILabel>();
+                followLabel.text = Singleton<LanguageManager>.Instance.GetValue("已跟随", followLabel); ;
             }
         }
     }
@@ -926,18 +926,18 @@ public class MaidDesUI : BaseUI {
             if (ModuleManager.Instance.GetModule<MaidModule>().JudgeMaidUnlock(maidId))            
             {
                 btn.transform.FindChild("followBtnMask").gameObject.SetActive(true);
-                UILabel text = btn.transform.FindChild("Label").GetComponent<UILabel>();
-                text.text = Singleton<LanguageManager>.Instance.GetValue("已跟随", text); ;
+                UILabel followLabel = btn.transform.FindChild("Label").GetComponent<UILabel>();
+                followLabel.text = Singleton<LanguageManager>.Instance.GetValue("已跟随", followLabel); ;
             }
 
             int id = 0;
             List<int> ownedMaidIds = NetMessageStation.Instance.MaidDataTable.OwnedMaidIds;
             GameObject maidObj = null;
 
-            for (int intD = 0; intD < ownedMaidIds.Count; intD++)
+            for (int i = 0; i < ownedMaidIds.Count; i++)
             {
                 maidObj = null;
-                id = ownedMaidIds[intD];
+                id = ownedMaidIds[i];
 
                 if (dicMaidObjs.ContainsKey(id) && id != maidId)
                 {
@@ -948,8 +948,8 @@ public class MaidDesUI : BaseUI {
                 {
                     maidObj.transform.FindChild("followBtnMask").gameObject.SetActive(false);
 
-                    UILabel text = maidObj.transform.FindChild("Label").GetComponent<UILabel>();
-                    text.text = Singleton<LanguageManager>.Instance.GetValue("跟随", text); ;
+                    UILabel followLabel = maidObj.transform.FindChild("Label").GetComponent<UILabel>();
+                    followLabel.text = Singleton<LanguageManager>.Instance.GetValue("跟随", followLabel); ;
                 }
             }
         }
