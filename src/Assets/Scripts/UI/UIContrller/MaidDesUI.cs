@@ -9,8 +9,8 @@ public class MaidDesUI : BaseUI {
 
     public static int maidIconID = 0;
 
-    private UIGrid maidDesListGuid;                     //女仆列表
-    private UIGrid maidIconGuid;                        //头像列表
+    private UIGrid maidDesListGrid;                     //女仆列表
+    private UIGrid maidIconGrid;                        //头像列表
     private UIScrollView maidDesScrollView;             //女仆列表scrollView
     private UISprite closeBtn;                          //关闭按钮
 
@@ -36,7 +36,7 @@ public class MaidDesUI : BaseUI {
     private List<GameObject> maidObj = new List<GameObject>();  //储存maidObj
     Dictionary<int, GameObject> dicMaidObjs = new Dictionary<int, GameObject>();
 
-    private int maidIconGuidCount;                             //头像列表子物体个数       
+    private int maidIconGridCount;                             //头像列表子物体个数       
 
     private int selectCurrentMaidID;
 
@@ -51,10 +51,10 @@ public class MaidDesUI : BaseUI {
         set { selectCurrentMaidID = value; }
     }
 
-    public int MaidIconGuidCount
+    public int MaidIconGridCount
     {
-        get { return maidIconGuidCount; }
-        set { maidIconGuidCount = value; }
+        get { return maidIconGridCount; }
+        set { maidIconGridCount = value; }
     }
 
     //加载
@@ -81,8 +81,8 @@ public class MaidDesUI : BaseUI {
         //组件绑定
         isCheckBtn = transform.Find("UIMaidEquipment/checkbox").GetComponent<UISprite>();
         maidToggle = transform.Find("UIMaidEquipment/checkbox").GetComponent<UIToggle>();
-        maidDesListGuid = transform.Find("MaidItemBg/MaidSelectScroll View/Grid").GetComponent<UIGrid>();
-        maidIconGuid = transform.Find("MaidItemBg/MaidIconScroll View/Grid").GetComponent<UIGrid>();
+        maidDesListGrid = transform.Find("MaidItemBg/MaidSelectScroll View/Grid").GetComponent<UIGrid>();
+        maidIconGrid = transform.Find("MaidItemBg/MaidIconScroll View/Grid").GetComponent<UIGrid>();
         maidDesScrollView = transform.Find("MaidItemBg/MaidSelectScroll View").GetComponent<UIScrollView>();
         leftSpriteBtn = transform.Find("MaidItemBg/ClickBtnPanel/leftSelectBtn").GetComponent<UISprite>();
         rightSpriteBtn = transform.Find("MaidItemBg/ClickBtnPanel/rightSelectBtn").GetComponent<UISprite>();
@@ -156,7 +156,7 @@ public class MaidDesUI : BaseUI {
                 UIEventListener.Get(maidItemItem.transform.GetChild(2).gameObject).onClick = OnClickMaidUpDiaBtn;      //魔晶升级
                 UIEventListener.Get(maidItemItem.transform.GetChild(0).gameObject).onClick = ChangeMaid;     //选择女仆
 
-                maidDesListGuid.AddChild(maidItemItem.transform);
+                maidDesListGrid.AddChild(maidItemItem.transform);
                 maidObj.Add(maidItemItem);
 
                 if (!dicMaidObjs.ContainsKey(maidList[i].MaidID))
@@ -175,7 +175,7 @@ public class MaidDesUI : BaseUI {
                 GameObject maidHeadGo = Resources.Load(maidHeadPath) as GameObject;
                 GameObject maidHeadItem = NGUITools.AddChild(gameObject, maidHeadGo);
                 UIEventListener.Get(maidHeadItem.transform.gameObject).onClick = OnClickMaidHeadBtn;                //头像按钮点击事件
-                maidIconGuid.AddChild(maidHeadItem.transform);
+                maidIconGrid.AddChild(maidHeadItem.transform);
                 SetMaidHeadItemInfo(maidHeadItem, maidList[i]);               //刷新头像面板
             }
         }
@@ -749,7 +749,7 @@ public class MaidDesUI : BaseUI {
     /// <param name="isInstant">直接瞬间滑到该页面（不播放中间的滑行过程）</param>
     public void ScrollPage(int pageNum, bool isInstant = false)
     {
-        if (maidDesListGuid != null && maidDesScrollView != null)
+        if (maidDesListGrid != null && maidDesScrollView != null)
         {
             Vector3 startPos = maidDesScrollView.transform.localPosition;
 
@@ -757,12 +757,12 @@ public class MaidDesUI : BaseUI {
 
             if (maidDesScrollView.canMoveHorizontally)
             {
-                float horizontalOffset = -(pageNum - 1) * maidDesListGuid.cellWidth;
+                float horizontalOffset = -(pageNum - 1) * maidDesListGrid.cellWidth;
                 moveDelta = new Vector3(horizontalOffset, startPos.y, startPos.z);
             }
             else if (maidDesScrollView.canMoveVertically)
             {
-                float verticalOffset = (pageNum - 1) * maidDesListGuid.cellHeight;
+                float verticalOffset = (pageNum - 1) * maidDesListGrid.cellHeight;
                 moveDelta = new Vector3(startPos.x, verticalOffset, startPos.z);
             }
 
@@ -786,8 +786,8 @@ public class MaidDesUI : BaseUI {
     //向左滑动按钮
     public void LeftClickBtn(GameObject btn)
     {
-        MaidIconGuidCount = maidIconGuid.transform.childCount;      
-        if (maidIconID >= 0 && maidIconID < MaidIconGuidCount - 1)
+        MaidIconGridCount = maidIconGrid.transform.childCount;      
+        if (maidIconID >= 0 && maidIconID < MaidIconGridCount - 1)
         {
             maidIconID++;
             ScrollPage(maidIconID + 1, false);
@@ -799,8 +799,8 @@ public class MaidDesUI : BaseUI {
     //向右滑动按钮
     public void RightClickBtn(GameObject btn)
     {
-        MaidIconGuidCount = maidIconGuid.transform.childCount;
-        if (maidIconID > 0 && maidIconID <= MaidIconGuidCount - 1)
+        MaidIconGridCount = maidIconGrid.transform.childCount;
+        if (maidIconID > 0 && maidIconID <= MaidIconGridCount - 1)
         {
             maidIconID--;
             ScrollPage(maidIconID + 1, false);
@@ -813,12 +813,12 @@ public class MaidDesUI : BaseUI {
     {
         if (notify != null)
         {
-            if (maidIconGuid != null)
+            if (maidIconGrid != null)
             {
-                MaidIconGuidCount = maidIconGuid.transform.childCount;
-                if (MaidIconGuidCount > 4)
+                MaidIconGridCount = maidIconGrid.transform.childCount;
+                if (MaidIconGridCount > 4)
                 {
-                    maidHeads = maidIconGuid.GetComponentsInChildren<MaidHeadItemUI>();
+                    maidHeads = maidIconGrid.GetComponentsInChildren<MaidHeadItemUI>();
                 }     
             }
                        
