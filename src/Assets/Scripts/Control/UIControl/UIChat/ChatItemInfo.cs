@@ -46,9 +46,9 @@ public class ChatItemInfo : MonoBehaviour
 
 		transform.GetComponent<UIWidget>().height = nameLabel.height + chatBg.height;
 
-		Vector3 v = transform.GetComponent<BoxCollider> ().size;
-		v.y = nameLabel.height + chatBg.height;
-		v.y += 40;
-		transform.GetComponent<BoxCollider> ().size = v;
+		Vector3 colliderSize = transform.GetComponent<BoxCollider> ().size;
+		colliderSize.y = nameLabel.height + chatBg.height;
+		colliderSize.y += 40;
+		transform.GetComponent<BoxCollider> ().size = colliderSize;
 	}
 }

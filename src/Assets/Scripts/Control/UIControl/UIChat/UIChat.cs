@@ -60,14 +60,14 @@ public class UIChat : BaseUI {
 
 	private void AddBtnListener()
 	{
-		UIEventListener.Get (close_btn.gameObject).onClick = OnClickChatBtn;
+		UIEventListener.Get (close_btn.gameObject).onClick = OnClickCloseBtn;
 		UIEventListener.Get (send_btn.gameObject).onClick = OnClickSendChatSubmit;
 		UIEventListener.Get (usediamond_btn.gameObject).onClick = OnClickDiamondSendBtn;
 		UIEventListener.Get (horn_btn.gameObject).onClick = OnClickHornSendBtn;
 	}
 
 	//聊天面板关闭按钮
-	private void OnClickChatBtn(GameObject obj)
+	private void OnClickCloseBtn(GameObject obj)
 	{
 		Game.Instance.CurrentOpenedPanel = EnumOpenedPanel.None;
 		AudioManager.Instance.PlayAudioEffect ("button", AudioEffectType.Common, false);
@@ -81,16 +81,16 @@ public class UIChat : BaseUI {
 	//创建聊天列表
 	private void Init()
 	{
-		List<ChatData> temp = chatmodule.ChatDataList;
+		List<ChatData> chatList = chatmodule.ChatDataList;
 		NGUITools.DestroyChildren (chatGrid.transform);
 
 
-		for (int i = temp.Count - 1; i >=0; i--) 
+		for (int i = chatList.Count - 1; i >=0; i--) 
 		{
 			GameObject item = NGUITools.AddChild(this.gameObject,chatmodule.ChatItem);
 			item.transform.parent = chatGrid.transform;
 			ChatItemInfo chatItemInfo = item.AddComponent<ChatItemInfo>();
-			chatItemInfo.SetChatData(temp[i]);
+			chatItemInfo.SetChatData(chatList[i]);
 
 			BoxCollider itembox = item.GetComponent<BoxCollider>();
 			for(int j = 0;j < chatGrid.transform.childCount;j++)
@@ -106,16 +106,16 @@ public class UIChat : BaseUI {
 	//目前用来刷新聊天列表
 	private void InitChat()
 	{
-		List<ChatData> temp =chatmodule.ChatDataList;
+		List<ChatData> chatList =chatmodule.ChatDataList;
 		NGUITools.DestroyChildren (chatGrid.transform);
 		List<GameObject> itemlist = new List<GameObject> ();
 
-		for (int i = 0; i < temp.Count; i++) 
+		for (int i = 0; i < chatList.Count; i++) 
 		{
 			GameObject item = NGUITools.AddChild(this.gameObject,chatmodule.ChatItem);
 			item.transform.parent = chatGrid.transform;
 			ChatItemInfo chatItemInfo = item.AddComponent<ChatItemInfo>();
-			chatItemInfo.SetChatData(temp[i]);
+			chatItemInfo.SetChatData(chatList[i]);
 
 			BoxCollider itembox = item.GetComponent<BoxCollider>();
 			for(int j = 0;j < chatGrid.transform.childCount;j++)
