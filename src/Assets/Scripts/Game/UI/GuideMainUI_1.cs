@@ -43,8 +43,7 @@ public class GuideMainUI_1 : BaseUI {
         labelTipOK.text = LanguageManager.Instance.GetValue(labelTipOK.text, labelTipOK);
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
         spriteOK.alpha = 0f;
 
         StartCoroutine(showTips());
@@ -70,7 +69,7 @@ public class GuideMainUI_1 : BaseUI {
         {
             Hashtable ht = new Hashtable();
             ht.Add("from", 0);
-            ht.Add("to", (int)1);
+            ht.Add("to", 1);
             ht.Add("onupdate", methodArr[i]);
             ht.Add("onupdatetarget", this.gameObject);
             ht.Add("time", 1);

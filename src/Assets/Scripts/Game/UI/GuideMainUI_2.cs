@@ -44,8 +44,7 @@ public class GuideMainUI_2 : BaseUI {
         spriteOK.alpha = 0f;
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
 
         StartCoroutine(showTips());
     }
@@ -70,7 +69,7 @@ public class GuideMainUI_2 : BaseUI {
         {
             Hashtable ht = new Hashtable();
             ht.Add("from", 0);
-            ht.Add("to", (int)1);
+            ht.Add("to", 1);
             ht.Add("onupdate", methodArr[i]);
             ht.Add("onupdatetarget", this.gameObject);
             ht.Add("time", 1);

@@ -28,8 +28,7 @@ public class GuideMainUI_3 : BaseUI {
         spriteOK = this.transform.FindChild("tip_2").GetComponent<UISprite>();
 
         okBtn = spriteOK.transform.GetComponent<UIButton>();
-        GameObject purchaseBtnObj = okBtn.gameObject;
-        UIEventListener.Get(purchaseBtnObj).onClick = OnClick;
+        UIEventListener.Get(okBtn.gameObject).onClick = OnClick;
 
         StartCoroutine(showTips());
     }
@@ -40,7 +39,7 @@ public class GuideMainUI_3 : BaseUI {
 
         Hashtable ht = new Hashtable();
         ht.Add("from", 0);
-        ht.Add("to", (int)1);
+        ht.Add("to", 1);
         ht.Add("onupdate", "fadeTip_1");
         ht.Add("onupdatetarget", this.gameObject);
         ht.Add("time", 1);
