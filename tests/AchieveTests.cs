@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Achievements and statistics (issue 15): the panels that achieve_btn and statistics_btn open, claiming a tier, the
+/// Achievements and statistics: the panels that achieve_btn and statistics_btn open, claiming a tier, the
 /// counters; through Game as the player starts it, with a role of given counters in the server's roles file
 /// </summary>
 public class AchieveTests

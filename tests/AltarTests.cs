@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Fortune altar and plunder (issue 10): the altar panel in the castle and its energy, collecting and levelling up,
+/// Fortune altar and plunder: the altar panel in the castle and its energy, collecting and levelling up,
 /// expanding the energy cap, plundering the other roles; through Game as the player starts it, from roles at round 150
 /// with guards, lineups and altars in the server's roles file
 /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The castle and its guards (issue 9): unlocking, the guard dungeon (list, challenge, sweep, stamina, reset), guard info
+/// The castle and its guards: unlocking, the guard dungeon (list, challenge, sweep, stamina, reset), guard info
 /// and upgrade, lineups; through Game as the player starts it, from a role in the server's roles file
 /// </summary>
 public class CastleTests

@@ -10,7 +10,7 @@ using LitJson;
 using Xunit;
 
 /// <summary>
-/// Chat, horn and marquee, bad-word masking, the guild panels (issue 11); through Game as the player starts it, with a
+/// Chat, horn and marquee, bad-word masking, the guild panels; through Game as the player starts it, with a
 /// second role on the same server stand-in where a job needs one (Peer)
 /// </summary>
 public class ChatTests

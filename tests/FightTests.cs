@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The fight (issue 5): monster waves and the hero, the tap attack, chest and gold monsters and drops, the online-time
+/// The fight: monster waves and the hero, the tap attack, chest and gold monsters and drops, the online-time
 /// limit, boss fights, the element picker; through Game as the player starts it, the role in the roles file
 /// </summary>
 public class FightTests

@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// The new-player guide (issue 17): each chain from its start to its end, the order of the chains, and their flags kept
+/// The new-player guide: each chain from its start to its end, the order of the chains, and their flags kept
 /// on the device across runs; through Game as the player starts it on a new device (guides: true), the roles in the
 /// server's roles file
 /// </summary>

@@ -4,7 +4,7 @@ using BigIntegerLibrary;
 using Xunit;
 
 /// <summary>
-/// Idle hunting (issue 16): the hook tip, start, the hooking panel, stop / finish now / auto, the rewards and the
+/// Idle hunting: the hook tip, start, the hooking panel, stop / finish now / auto, the rewards and the
 /// resume after login; through Game as the player starts it, the role's diamonds, month card and hook in the roles file
 /// </summary>
 public class HookTests

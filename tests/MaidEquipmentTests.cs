@@ -7,7 +7,7 @@ using Xunit;
 using BigInteger = BigIntegerLibrary.BigInteger;
 
 /// <summary>
-/// Maids and equipment (issue 7): the maid panel, following a maid, her rage attack, buying and upgrading equipment;
+/// Maids and equipment: the maid panel, following a maid, her rage attack, buying and upgrading equipment;
 /// through Game as the player starts it, from a role with debris, diamonds and gold in the server's roles file
 /// </summary>
 public class MaidEquipmentTests

@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// Mail (issue 12): the mailbox from the server stand-in, notices, reading, claiming an award, handling all; through
+/// Mail: the mailbox from the server stand-in, notices, reading, claiming an award, handling all; through
 /// Game as the player starts it. A new role's mailbox: notice 1, award mail 2 (5000 gold, 100 diamonds, 20 crystals,
 /// 3 thunder debris), plain mail 3.
 /// </summary>

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Loading and the main screen (issue 4): modules, fight scene, HUD, rounds, offline reward, backgrounds, notice;
+/// Loading and the main screen: modules, fight scene, HUD, rounds, offline reward, backgrounds, notice;
 /// through Game from the login on, against the game server stand-in
 /// </summary>
 public class MainScreenTests

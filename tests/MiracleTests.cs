@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Miracles (issue 8): the panel, upgrades with crystals or diamonds, the handbook, the summon list and its re-roll,
+/// Miracles: the panel, upgrades with crystals or diamonds, the handbook, the summon list and its re-roll,
 /// summoning; through Game as the player starts it, from a role with crystals and diamonds in the server's roles file
 /// </summary>
 public class MiracleTests

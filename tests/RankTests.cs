@@ -7,7 +7,7 @@ using System.Text;
 using Xunit;
 
 /// <summary>
-/// The rank list, another player's info, the rank game and titles (issue 13); through Game as the player starts it,
+/// The rank list, another player's info, the rank game and titles; through Game as the player starts it,
 /// with several roles in the server's roles file
 /// </summary>
 public class RankTests

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
-/// The shop and month card, the daily sign-up and the activities (issue 14); through Game as the player starts it, against
+/// The shop and month card, the daily sign-up and the activities; through Game as the player starts it, against
 /// the server stand-in with the role "ann" in its roles file
 /// </summary>
 public class ShopTests

@@ -4,7 +4,7 @@ using BigIntegerLibrary;
 using Xunit;
 
 /// <summary>
-/// Skills and reincarnation (issue 6): the tap skill's levels, the aux skills and their info page, the skill bar with its
+/// Skills and reincarnation: the tap skill's levels, the aux skills and their info page, the skill bar with its
 /// cool-downs and props, the reincarnation; through Game as the player starts it, the role in the roles file
 /// </summary>
 public class SkillTests

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The start (issue 3): resource update, login, progress kept, message boxes, restart, quit; through Game as the
+/// The start: resource update, login, progress kept, message boxes, restart, quit; through Game as the
 /// player boots it, against the game server stand-in
 /// </summary>
 public class StartTests
