@@ -326,8 +326,8 @@ public class UIManager
         notification.Send(false);
         if (listMutexUI.Count == 0)
         {
-            Notification notification1 = new Notification("ui_close_mutex_all", this, null);
-            notification1.Send(false);
+            Notification closeAllNotification = new Notification("ui_close_mutex_all", this, null);
+            closeAllNotification.Send(false);
         }
     }
     #endregion
@@ -412,7 +412,7 @@ public class UIManager
         {
             do
             {
-                bool ifMaid = false;
+                bool isMaid = false;
                 uiInfoData = stackOpenUI.Pop();
 
                 obj = getUIObjFromLocalResource(uiInfoData.Path);
@@ -420,10 +420,10 @@ public class UIManager
                 if (obj == null)
                 {
                     // 区分加载女仆和常规UI
-                    if ((int)uiInfoData.UIType >= (int)EnumUIType.female_start && (int)uiInfoData.UIType <= (int)EnumUIType.female_end)
+                    if (uiInfoData.UIType >= EnumUIType.female_start && uiInfoData.UIType <= EnumUIType.female_end)
                     { 
                         obj = getMaidObjFromAssetBundle(uiInfoData.Path);
-                        ifMaid = true;
+                        isMaid = true;
                     }
                     else
                     {
@@ -434,7 +434,7 @@ public class UIManager
 
                 if (obj != null)
                 {
-                    if (ifMaid)
+                    if (isMaid)
                     {
                         
                         uiObject = obj as GameObject;
@@ -516,8 +516,8 @@ public class UIManager
         
         if (dicAllOpenUI.Count == 0)
         {
-            Notification notification1 = new Notification("ui_close_all", this, null);
-            notification1.Send(false);
+            Notification closeAllNotification = new Notification("ui_close_all", this, null);
+            closeAllNotification.Send(false);
         }
     }
 
@@ -996,28 +996,28 @@ public class UIManager
         UIPanel[] uiPanelTarget = go.GetComponentsInChildren<UIPanel>();
         List<UIPanel> uiPanelTargetList = new List<UIPanel>(uiPanelTarget);
         UIPanel[] uiPanelAll = Object.FindObjectsOfType<UIPanel>();
-        int min = 0;
+        int maxOtherDepth = 0;
         for (int i = 0; i < uiPanelAll.Length; i++)
         {
             if (!uiPanelTargetList.Contains(uiPanelAll[i]))
             {
-                if (uiPanelAll[i].depth > min)
+                if (uiPanelAll[i].depth > maxOtherDepth)
                 {
-                    min = uiPanelAll[i].depth;
+                    maxOtherDepth = uiPanelAll[i].depth;
                 }
             }
         }
-        int targetLayer = 0;
+        int minTargetDepth = 0;
         for (int i = 0; i < uiPanelTarget.Length; i++)
         {
-            if (targetLayer > uiPanelTarget[i].depth)
+            if (minTargetDepth > uiPanelTarget[i].depth)
             {
-                targetLayer = uiPanelTarget[i].depth;
+                minTargetDepth = uiPanelTarget[i].depth;
             }
         }
         for (int i = 0; i < uiPanelTarget.Length; i++)
         {
-            uiPanelTarget[i].depth += min - targetLayer + 1;
+            uiPanelTarget[i].depth += maxOtherDepth - minTargetDepth + 1;
         }
     }
 
