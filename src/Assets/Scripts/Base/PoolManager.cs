@@ -148,47 +148,47 @@ public class PoolManager  : Singleton<PoolManager>
         //初始化怪物列表
         Game.Instance.LoadingObj.Progress = 0f;
 
-        float progress1 = Game.Instance.LoadingObj.Progress;
-        float p1 = 0.99f;
-        float inc1 = (p1 - progress1) / monsterNames.Count;
+        float loadProgress = Game.Instance.LoadingObj.Progress;
+        float endProgress = 0.99f;
+        float progressStep = (endProgress - loadProgress) / monsterNames.Count;
 
-        UnityEngine.Object obj1 = null;
+        UnityEngine.Object prefab = null;
         GameObject go = null;
         for (int i = 0; i < monsterNames.Count; i++)
         {
-            obj1 = GetObj(monsterNames[i]);
-            go = addSpineComponent(obj1);
+            prefab = GetObj(monsterNames[i]);
+            go = addSpineComponent(prefab);
             if (!dicMonsterSpineObjs.ContainsKey(go.name))
             {
                 dicMonsterSpineObjs.Add(go.name, go);
                 go.SetActive(false);
             }
-            progress1 += inc1;
-            Game.Instance.LoadingObj.SetProgressing(progress1);
+            loadProgress += progressStep;
+            Game.Instance.LoadingObj.SetProgressing(loadProgress);
             Game.Instance.LoadingObj.Describe = "初始化游戏中...(不消耗流量)";
             yield return new WaitForSeconds(0.2f);
         }
 
 
         //初始化女仆列表
-        progress1 = Game.Instance.LoadingObj.Progress;
-        p1 = 0.99f;
-        inc1 = (p1 - progress1) / maidNames.Count;
+        loadProgress = Game.Instance.LoadingObj.Progress;
+        endProgress = 0.99f;
+        progressStep = (endProgress - loadProgress) / maidNames.Count;
 
-        obj1 = null;
+        prefab = null;
         go = null;
 
         GameObject rawObj = null;
         GameObject subObj = null;
         for (int i = 0; i < maidNames.Count; i++)
         {
-            obj1 = GetObj(maidNames[i]);
+            prefab = GetObj(maidNames[i]);
 
-            rawObj = GameObject.Instantiate(obj1) as GameObject;
-            rawObj.name = obj1.name;
+            rawObj = GameObject.Instantiate(prefab) as GameObject;
+            rawObj.name = prefab.name;
             GameObject.DontDestroyOnLoad(rawObj);
 
-            subObj = rawObj.transform.FindChild(obj1.name).gameObject;
+            subObj = rawObj.transform.FindChild(prefab.name).gameObject;
             go = addSpineComponent(subObj);
             go.transform.parent = subObj.transform.parent;
             GameObject.Destroy(subObj);
@@ -197,8 +197,8 @@ public class PoolManager  : Singleton<PoolManager>
                 dicMaidSpineObjs.Add(rawObj.name, rawObj);
                 rawObj.SetActive(false);
             }
-            progress1 += inc1;
-            Game.Instance.LoadingObj.SetProgressing(progress1);
+            loadProgress += progressStep;
+            Game.Instance.LoadingObj.SetProgressing(loadProgress);
             Game.Instance.LoadingObj.Describe = "初始化游戏中...(不消耗流量)";
             yield return new WaitForSeconds(0.2f);
         }
