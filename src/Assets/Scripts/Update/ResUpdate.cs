@@ -115,7 +115,7 @@ public class ResUpdate : MonoBehaviour
         string file = NeedDownFiles[0];
         NeedDownFiles.RemoveAt(0);
 
-        float progress = (float)(totalUpdateFileCount - NeedDownFiles.Count) / (float)totalUpdateFileCount;
+        float progress = (float)(totalUpdateFileCount - NeedDownFiles.Count) / totalUpdateFileCount;
         Game.Instance.LoadingObj.Progress = progress;
 
         StartCoroutine(DownLoad(SERVER_RES_URL + file, w =>
@@ -185,8 +185,8 @@ public class ResUpdate : MonoBehaviour
 
             using (System.IO.FileStream fs = new System.IO.FileStream(LOCAL_RES_PATH + VERSION_FILE, System.IO.FileMode.Create))
             {
-                byte[] gbkBuffer = Encoding.UTF8.GetBytes(contentBuilder.ToString());
-                fs.Write(gbkBuffer, 0, gbkBuffer.Length);
+                byte[] utf8Bytes = Encoding.UTF8.GetBytes(contentBuilder.ToString());
+                fs.Write(utf8Bytes, 0, utf8Bytes.Length);
                 fs.Flush();
                 fs.Close();
             }
@@ -311,8 +311,7 @@ public class ResUpdate : MonoBehaviour
         {
             Debug.Log("www.error is " + www.error);
             Debug.Log("url is " + url);
-            System.Action action = errorCallback;
-            Game.Instance.OnMsgBox("网络连接失败", action);
+            Game.Instance.OnMsgBox("网络连接失败", errorCallback);
             www.Dispose();
             yield break;
         }
