@@ -66,7 +66,7 @@ public class ModuleManager
         }
         else
         {
-            return null as T;
+            return null;
         }
     }
 
@@ -131,10 +131,10 @@ public class ModuleManager
 
     public void UnRegisterAllModule()
     {
-        List<string> logManager = new List<string>(dicModulesData.Keys);
-        for (int i = 0;i< logManager.Count;i++)
+        List<string> moduleKeys = new List<string>(dicModulesData.Keys);
+        for (int i = 0;i< moduleKeys.Count;i++)
         {
-            UnRegisterModule(logManager[i]);
+            UnRegisterModule(moduleKeys[i]);
         }
         dicModulesData.Clear();
 
