@@ -158,12 +158,12 @@ public class ServerInfoData
 		}
 		if(serverInfoData.Keys.Contains("server_list"))
 		{
-			JsonData jdserver = serverInfoData["server_list"];
-			JsonData jdTempServer = null;
-			for(int i = 0; i < jdserver.Count; i++)
+			JsonData jdServerList = serverInfoData["server_list"];
+			JsonData jdServer = null;
+			for(int i = 0; i < jdServerList.Count; i++)
 			{
-				jdTempServer = jdserver[i];
-				IpInfo ipInfo = new IpInfo(int.Parse(jdTempServer["id"].ToString()), jdTempServer["name"].ToString(), jdTempServer["ip"].ToString(), int.Parse(jdTempServer["port"].ToString()));
+				jdServer = jdServerList[i];
+				IpInfo ipInfo = new IpInfo(int.Parse(jdServer["id"].ToString()), jdServer["name"].ToString(), jdServer["ip"].ToString(), int.Parse(jdServer["port"].ToString()));
 				serverList.Add(ipInfo);
 			}
 		}

@@ -103,21 +103,21 @@ public class LanguageManager : Singleton<LanguageManager>
 
 	private void parse(JsonData jd)
 	{
-		JsonData jdTempL = null;
+		JsonData jdLanguagePack = null;
 		if(jd.Keys.Contains(currLanguageKey))
 		{
-			jdTempL = jd[currLanguageKey];
+			jdLanguagePack = jd[currLanguageKey];
 		}
 		dicLanguagePack.Clear();
-		if(jdTempL == null)
+		if(jdLanguagePack == null)
 		{
 			return;
 		}
-		foreach(string key in jdTempL.Keys)
+		foreach(string key in jdLanguagePack.Keys)
 		{
 			if(!dicLanguagePack.ContainsKey(key))
 			{
-				dicLanguagePack.Add(key, jdTempL[key].ToString());
+				dicLanguagePack.Add(key, jdLanguagePack[key].ToString());
 			}
 		}
 	}
