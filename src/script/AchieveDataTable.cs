@@ -72,7 +72,6 @@ public class AchieveDataTable
         }
 
         writer.WriteArrayEnd();
-        JsonData jd = LitJson.JsonMapper.ToObject(buffer.ToString());
-        return jd;
+        return LitJson.JsonMapper.ToObject(buffer.ToString());
     }
 }

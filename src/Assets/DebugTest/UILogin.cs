@@ -180,8 +180,7 @@ public class UILogin : BaseUI
         writer.Write(GlobalManager.serverInfoData.Server.id.ToString());
         writer.WriteObjectEnd();
 
-        JsonData data = JsonMapper.ToObject(strBuilder.ToString());
-        return data;
+        return JsonMapper.ToObject(strBuilder.ToString());
     }
 
     /// <summary>

@@ -167,11 +167,9 @@ public class UiHooking : BaseUI
      
      string TranTimeFormat(float time)
      {
-        string str = string.Empty;
 	int Hours = Mathf.FloorToInt(time / 3600.0f);
 	int Minutes = Mathf.FloorToInt( (time - 3600 * Hours) / 60.0f );
 	int Seconds = Mathf.FloorToInt((time - 3600 * Hours) % 60.0f);
-    str = Hours.ToString("00") + ":" + Minutes.ToString("00") + ":" + Seconds.ToString("00");
-        return str ;
+    return Hours.ToString("00") + ":" + Minutes.ToString("00") + ":" + Seconds.ToString("00");
      }
 }
