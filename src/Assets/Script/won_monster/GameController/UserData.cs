@@ -7,13 +7,13 @@ using UnityEngine;
 public class UserData
 {
     private string currentLanguage = PlayerPrefs.GetString("CurrentLanguage", "zh-hans");
-    private bool needMainUIGuide = flag("NeedMainUIGuide");
-    private bool needFightBossGuide = flag("NeedFightBossGuide");
-    private bool needMaidGuide = flag("NeedMaidGuide");
-    private bool needSignUpGuide = flag("NeedSignUpGuide");
-    private bool needMiracleGuide = flag("NeedMiracleGuide");
-    private bool needReincarnGuide = flag("NeedReincarnGuide");
-    private bool needCastleGuide = flag("NeedCastleGuide");
+    private bool needMainUIGuide = getFlag("NeedMainUIGuide");
+    private bool needFightBossGuide = getFlag("NeedFightBossGuide");
+    private bool needMaidGuide = getFlag("NeedMaidGuide");
+    private bool needSignUpGuide = getFlag("NeedSignUpGuide");
+    private bool needMiracleGuide = getFlag("NeedMiracleGuide");
+    private bool needReincarnGuide = getFlag("NeedReincarnGuide");
+    private bool needCastleGuide = getFlag("NeedCastleGuide");
 
     /// <summary>
     /// "zh-hans" or "zh-hant" (LanguageManager).
@@ -69,7 +69,7 @@ public class UserData
         set { needCastleGuide = value; setFlag("NeedCastleGuide", value); }
     }
 
-    private static bool flag(string key)
+    private static bool getFlag(string key)
     {
         return PlayerPrefs.GetInt(key, 1) == 1;
     }
