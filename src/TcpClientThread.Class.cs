@@ -65,8 +65,7 @@ public class TcpClientThread
         {
             isRunning = false;
             clientSocket.Close();
-            System.Action handler = errorCallback;
-            Game.Instance.OnMsgBox("无法连接网络", handler);
+            Game.Instance.OnMsgBox("无法连接网络", errorCallback);
         }
 
         //2.初始化客户端Tcp线程日数据块
@@ -120,19 +119,19 @@ public class TcpClientThread
         while (isRunning)
         {
             string receiveString = string.Empty;
-            byte[] pByteM = new byte[4 * 1024 * 1024];
-            int pByteLength = 0;
+            byte[] buffer = new byte[4 * 1024 * 1024];
+            int receivedLength = 0;
             Queue<string> receiveContentQueue = new Queue<string>();
             while(isRunning)
             {
                 try
                 {
                     //将接收到的信息存入到内存缓冲区，并返回其字节数组的长度      
-                    pByteLength = clientSocket.Receive(pByteM);
-                    if (pByteLength > 0)
+                    receivedLength = clientSocket.Receive(buffer);
+                    if (receivedLength > 0)
                     {
                         //将机器接受到的字节数组转换为人可以读懂的字符串    
-                        receiveString += Encoding.UTF8.GetString(pByteM, 0, pByteLength);
+                        receiveString += Encoding.UTF8.GetString(buffer, 0, receivedLength);
                         if (receiveString.Contains("\n"))
                         {
                             string[] strArr = receiveString.Split('\n');
@@ -181,13 +180,13 @@ public class TcpClientThread
 
 
             //异步线程回调
-            string temp = string.Empty;
+            string message = string.Empty;
 
             while (receiveContentQueue.Count > 0)
             {
-                temp = receiveContentQueue.Dequeue();
-                temp = RC4Crypt.Decrypt(temp, CRYPT_KEY);
-                TranslateData.Instance.DispatchMessage(temp);
+                message = receiveContentQueue.Dequeue();
+                message = RC4Crypt.Decrypt(message, CRYPT_KEY);
+                TranslateData.Instance.DispatchMessage(message);
                      
             }
 
